@@ -1,0 +1,16 @@
+using Ext.Net;
+
+using ValroVex;
+using ValroVex.UI;
+
+namespace DocPortalExt.UI
+{
+  public enum LanguageScript
+  {
+    [EnumString("DocPortalExt.EmbeddedScript.Locale.locale.min.js")]
+    Italiano,
+    [EnumString("DocPortalExt.EmbeddedScript.Locale.locale-en.min.js")]
+    English,
+  }
+
+}

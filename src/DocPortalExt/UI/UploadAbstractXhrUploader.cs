@@ -1,0 +1,15 @@
+namespace DocPortalExt.UI
+{
+
+  public class UploadAbstractXhrUploader : UploadAbstractUploader
+  {
+    public override string InstanceOf
+    {
+      get
+      {
+        return "UploadAbstractXhrUploader";
+      }
+    }
+  }
+
+}

@@ -1,0 +1,16 @@
+namespace DocPortalExt.UI
+{
+
+  public class UploadFormDataUploader : UploadAbstractXhrUploader
+  {
+    public override string InstanceOf
+    {
+      get
+      {
+        return "UploadFormDataUploader";
+      }
+    }
+
+  }
+
+}

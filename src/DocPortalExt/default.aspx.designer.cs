@@ -1,0 +1,7 @@
+namespace DocPortalExt
+{
+	public partial class Default
+	{
+		protected global::System.Web.UI.HtmlControls.HtmlForm frmMain;
+	}
+}

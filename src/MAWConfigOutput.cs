@@ -1,0 +1,10 @@
+using System.Windows.Forms;
+using Microsoft.Win32;
+using ValroVex;
+using ValroVex.OS;
+using ValroVex.Security;
+using ValroVex.Processes;
+using ValroVex.Collections;
+using ValroVex.Printing;
+using ValroVex.DB;
+using ValroVex.Media;

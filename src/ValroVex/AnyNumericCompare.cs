@@ -1,0 +1,8 @@
+namespace ValroVex
+{
+  public enum AnyNumericCompare
+  {
+    ByValue,
+    ByType
+  }
+}

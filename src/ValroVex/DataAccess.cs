@@ -1,0 +1,8 @@
+namespace ValroVex
+{
+  public enum DataAccess
+  {
+    Read,
+    Updatable
+  }
+}

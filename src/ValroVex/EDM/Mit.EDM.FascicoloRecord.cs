@@ -1,0 +1,4 @@
+namespace ValroVex.EDM
+{
+    internal sealed class FascicoloRecord : CustomTabellaRecord<Fascicolo, FascicoloRecord> { }
+}

@@ -1,0 +1,29 @@
+using System;
+using System.Data;
+
+using ValroVex.Diagnostics;
+using ValroVex.Drawing;
+using ValroVex.OS;
+using ValroVex.Utility;
+
+namespace ValroVex.Forms
+{
+	internal delegate void RowsetFormOpenHandler(DataRow row);
+
+	internal enum RowsetColumnImage
+	{
+		MailDownloaded,
+		MailImportance,
+		MailIcon,
+		MailAttachment,
+		MailStatusFlag,
+		Custom
+	}
+
+	internal enum RowsetMarking
+	{
+		Disabled = 0,
+		Single,
+		Multiple
+	}
+}

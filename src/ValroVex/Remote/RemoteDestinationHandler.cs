@@ -1,0 +1,6 @@
+using System.IO;
+
+namespace ValroVex.Remote
+{
+    public delegate Stream RemoteDestinationHandler(long length);
+}

@@ -1,0 +1,4 @@
+namespace ValroVex.Remote
+{
+    public delegate void RemoteMethodHandler(IRemoteServiceMethod method);
+}

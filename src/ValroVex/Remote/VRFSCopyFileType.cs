@@ -1,0 +1,9 @@
+namespace ValroVex.Remote
+{
+    public enum VRFSCopyFileType
+    {
+        Remote,
+        Download,
+        Upload
+    }
+}

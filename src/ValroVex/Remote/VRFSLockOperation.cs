@@ -1,0 +1,9 @@
+namespace ValroVex.Remote
+{
+    public enum VRFSLockOperation
+    {
+        IsLocked,
+        Lock,
+        Unlock
+    }
+}

@@ -1,0 +1,5 @@
+using System.Management;
+
+namespace ValroVex.RestManager
+{
+}

@@ -1,0 +1,10 @@
+using System.Security.Cryptography;
+
+namespace ValroVex.Security
+{
+    internal enum AsymmetricKeyKind
+    {
+        PrivateKey,
+        PublicKey
+    }
+}

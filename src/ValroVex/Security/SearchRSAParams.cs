@@ -1,0 +1,11 @@
+using System.Security.Cryptography;
+
+namespace ValroVex.Security
+{
+    internal enum SearchRSAParams
+    {
+        FirstAvailable,
+        Private,
+        Public
+    }
+}

@@ -1,0 +1,15 @@
+using System.Web;
+
+namespace ValroVex.Web {
+    internal static class HttpResponseExtensions {
+
+        public static void SetContentLength(this HttpResponse response, long length) {
+
+            if (response != null)
+                response.AppendHeader(HttpWorkerRequest.GetKnownResponseHeaderName(HttpWorkerRequest.HeaderContentLength), (string)length.ToAny());
+
+        } // SetContentLength
+
+    } // HttpResponseExtensions
+
+} // namespace ValroVex.Web

@@ -1,0 +1,3 @@
+using ADODB;
+using ValroVex;
+using ValroVex.OS;
