@@ -1,0 +1,10 @@
+#!/bin/bash
+# Installs what a clean machine lacks to build, test and run the portal (Debian packages).
+set -e
+PKGS="mono-devel libmono-system-web4.0-cil libmono-system-windows-forms4.0-cil libmono-sqlite4.0-cil"
+missing=""
+for p in $PKGS; do dpkg -s "$p" >/dev/null 2>&1 || missing="$missing $p"; done
+if [ -n "$missing" ]; then
+  apt-get update -qq
+  DEBIAN_FRONTEND=noninteractive apt-get install -y -qq $missing >/dev/null
+fi
