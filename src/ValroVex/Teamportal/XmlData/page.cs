@@ -54,4 +54,8 @@ namespace ValroVex.Teamportal.XmlData
 	[System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true)]
 	public class pagePwd {
 	}
+
+	[System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true)]
+	public class pageUtente {
+	}
 }
