@@ -257,7 +257,7 @@ namespace Ext.Net
             var hw = new HtmlTextWriter(sw);
             foreach (Control c in container.Controls) c.RenderControl(hw);
             var o = new JObject();
-            foreach (Match m in hidden.Matches(sw.ToString())) o[ConfigWriter.CamelCase(m.Groups[1].Value.TrimStart('_'))] = HttpUtility.HtmlDecode(m.Groups[2].Value);
+            foreach (Match m in hidden.Matches(sw.ToString())) o[m.Groups[1].Value == "__VIEWSTATE" ? "viewState" : m.Groups[1].Value == "__EVENTVALIDATION" ? "eventValidation" : "viewStateGenerator"] = HttpUtility.HtmlDecode(m.Groups[2].Value);
             o["script"] = ScriptQueue.Flush();
             o["success"] = true;
             if (Context.Items["Ext.Net.Result"] is string r) o["result"] = JToken.Parse(r);
