@@ -23,6 +23,14 @@ namespace Ext.Net
         internal bool RenderRequested;
         internal readonly List<ComponentDirectEvents> DirectEventHolders = new List<ComponentDirectEvents>();
 
+        MessageBusDirectEvents busEvents;
+
+        /// <summary>Server handlers of MessageBus events published on the client.</summary>
+        [PersistenceMode(PersistenceMode.InnerProperty), JsonIgnore]
+        public MessageBusDirectEvents MessageBusDirectEvents => busEvents ?? (busEvents = new MessageBusDirectEvents());
+
+        internal bool HasBusEvents => busEvents != null && busEvents.Count > 0;
+
         [Browsable(false), JsonIgnore]
         public ControlState State => state ?? (state = new ControlState());
 
@@ -174,9 +182,9 @@ namespace Ext.Net
         {
             var parts = (eventArgument ?? "").Split(new[] { '|' }, 2);
             var extra = DirectRequest.ExtraParams();
-            if (parts[0] == "bus" && this is Observable obs)
+            if (parts[0] == "bus")
             {
-                var ev = obs.MessageBusDirectEvents.ElementAtOrDefault(int.Parse(parts[1]));
+                var ev = MessageBusDirectEvents.ElementAtOrDefault(int.Parse(parts[1]));
                 ev?.Fire(this, new DirectEventArgs(extra));
                 return;
             }
@@ -213,19 +221,12 @@ namespace Ext.Net
     public abstract class Observable : BaseControl
     {
         ConfigItemCollection customConfig;
-        MessageBusDirectEvents busEvents;
-
         /// <summary>Options written to the client config; subclasses add theirs to the base collection.</summary>
         [Browsable(false), JsonIgnore]
         public virtual ConfigOptionsCollection ConfigOptions => new ConfigOptionsCollection();
 
         [PersistenceMode(PersistenceMode.InnerProperty), JsonIgnore]
         public ConfigItemCollection CustomConfig => customConfig ?? (customConfig = new ConfigItemCollection());
-
-        [PersistenceMode(PersistenceMode.InnerProperty), JsonIgnore]
-        public MessageBusDirectEvents MessageBusDirectEvents => busEvents ?? (busEvents = new MessageBusDirectEvents());
-
-        internal bool HasBusEvents => busEvents != null && busEvents.Count > 0;
 
         public void SuspendEvents() => Call("suspendEvents", false);
         public void ResumeEvents() => Call("resumeEvents");

@@ -159,7 +159,7 @@ namespace Ext.Net
             void Walk(Control c)
             {
                 if (!c.Visible) return;
-                if (c is Observable o && o.HasBusEvents) sb.Append(o.MessageBusDirectEvents.ToScript(o));
+                if (c is BaseControl o && o.HasBusEvents) sb.Append(o.MessageBusDirectEvents.ToScript(o));
                 if (c.HasControls()) foreach (Control ch in c.Controls) Walk(ch);
             }
             Walk(root);
