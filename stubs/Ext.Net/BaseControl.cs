@@ -218,7 +218,7 @@ namespace Ext.Net
         }
     }
 
-    public abstract class Observable : BaseControl
+    public abstract class Observable : BaseControl, IScriptable
     {
         ConfigItemCollection customConfig;
         /// <summary>Options written to the client config; subclasses add theirs to the base collection.</summary>
@@ -243,6 +243,11 @@ namespace Ext.Net
         }
 
         /// <summary>Config entries that are not options (id, xtype, items...).</summary>
-        internal virtual IEnumerable<KeyValuePair<string, string>> ExtraConfig() { yield break; }
+        internal virtual IEnumerable<KeyValuePair<string, string>> ExtraConfig() { yield return new KeyValuePair<string, string>("id", JsonConvert.ToString(ClientID)); }
+
+        internal override bool NeedsPlaceholder => false;
+
+        /// <summary>As a value of a config: a non-visual observable is created in place.</summary>
+        public virtual string ToScript() => "Ext.create(" + JsonConvert.ToString(InstanceOf) + "," + ToConfig() + ")";
     }
 }

@@ -64,11 +64,12 @@ namespace Ext.Net
         }
     }
 
-    public abstract class AbstractComponent : Observable, IScriptable
+    public abstract class AbstractComponent : Observable
     {
         ContentContainer content;
         ITemplate contentTemplate;
         ComponentLoader loader;
+        ItemsCollection<Plugin> plugins;
 
         public virtual string XType => "component";
         public override string InstanceOf => "Ext.Component";
@@ -92,6 +93,8 @@ namespace Ext.Net
         public string Overlay { get; set; }
 
         public ComponentLoader Loader { get => loader; set { loader = value; } }
+
+        [PersistenceMode(PersistenceMode.InnerProperty)] public ItemsCollection<Plugin> Plugins => plugins ?? (plugins = new ItemsCollection<Plugin>(this));
 
         /// <summary>ASP.NET controls shown in the component's body (the &lt;Content&gt; of markup).</summary>
         [Browsable(false), JsonIgnore]
@@ -135,19 +138,21 @@ namespace Ext.Net
                 c.Add("split", false, Split);
                 c.Add("frame", false, Frame);
                 c.Add("loader", null, Loader);
+                c.Add("plugins", new ConfigOption("plugins", new SerializationOptions("plugins", typeof(ItemCollectionJsonConverter)), null, plugins));
                 return c;
             }
         }
 
         internal override IEnumerable<KeyValuePair<string, string>> ExtraConfig()
         {
-            yield return Cfg.P("id", JsonConvert.ToString(ClientID));
+            if (ClientID != null) yield return Cfg.P("id", JsonConvert.ToString(ClientID));
             yield return Cfg.P("xtype", JsonConvert.ToString(XType));
             if (content != null && content.HasControls()) yield return Cfg.P("contentEl", JsonConvert.ToString(ClientID + "_Content"));
             if (OwnerComponent == null && NeedsPlaceholder) yield return Cfg.P("renderTo", JsonConvert.ToString(ClientID + "_Container"));
         }
 
-        public string ToScript() => ToConfig();
+        public override string ToScript() => ToConfig();
+        internal override bool NeedsPlaceholder => true;
 
         public void SetSize(int width, int height) { Width = width; Height = height; Call("setSize", width, height); }
         public void SetWidth(int width) { Width = width; Call("setWidth", width); }
@@ -613,13 +618,9 @@ namespace Ext.Net
     }
 
     /// <summary>Plugins are non-visual observables, configured inline in their component's plugins.</summary>
-    public abstract class Plugin : Observable, IScriptable
+    public abstract class Plugin : Observable
     {
-        public virtual string PType => null;
         public override string InstanceOf => "Ext.plugin.Abstract";
-        internal override bool NeedsPlaceholder => false;
-        public string ToScript() => "Ext.create(" + JsonConvert.ToString(InstanceOf) + "," + ToConfig() + ")";
-        internal override IEnumerable<KeyValuePair<string, string>> ExtraConfig() { yield return Cfg.P("id", JsonConvert.ToString(ClientID)); }
     }
 
     public class ComponentLoader : IScriptable

@@ -338,7 +338,8 @@ namespace Ext.Net
             {
                 var v = kv.Value;
                 if (v == null || v is string || v.GetType().IsPrimitive || v is DateTime || v is TimeSpan || v is decimal) { list.Add(kv.Key); list.Add(v); }
-                else if (v is Enum || v is Unit) { list.Add(kv.Key); list.Add(new Pair(v.GetType().AssemblyQualifiedName, TypeDescriptor.GetConverter(v).ConvertToInvariantString(v))); }
+                else if (v is Unit u) { list.Add(kv.Key); list.Add(new Pair("U", u.ToString(CultureInfo.InvariantCulture))); }
+                else if (v is Enum) { list.Add(kv.Key); list.Add(new Pair(v.GetType().FullName + ", " + v.GetType().Assembly.GetName().Name, v.ToString())); }
                 else if (v.GetType().IsSerializable) { list.Add(kv.Key); list.Add(v); }
             }
             return list.Count == 0 ? null : list;
@@ -350,9 +351,9 @@ namespace Ext.Net
             for (int i = 0; i + 1 < list.Count; i += 2)
             {
                 var v = list[i + 1];
-                if (v is Pair p && p.First is string tn && Type.GetType(tn) is Type t)
-                    v = TypeDescriptor.GetConverter(t).ConvertFromInvariantString((string)p.Second);
-                if (!Values.ContainsKey((string)list[i])) Values[(string)list[i]] = v;
+                if (v is Pair p && (string)p.First == "U") v = Unit.Parse((string)p.Second, CultureInfo.InvariantCulture);
+                else if (v is Pair e && e.First is string tn && Type.GetType(tn) is Type t) v = Enum.Parse(t, (string)e.Second);
+                Values[(string)list[i]] = v;
             }
         }
     }

@@ -194,7 +194,7 @@ namespace Ext.Net
         }
     }
 
-    public abstract class StoreBase : Observable, IScriptable
+    public abstract class StoreBase : Observable
     {
         ItemsCollection<Model> model;
         Collection<AbstractProxy> proxy;
@@ -203,8 +203,6 @@ namespace Ext.Net
         object dataSource;
 
         public override string InstanceOf => "Ext.data.Store";
-        internal override bool NeedsPlaceholder => false;
-
         [PersistenceMode(PersistenceMode.InnerProperty)] public ItemsCollection<Model> Model => model ?? (model = new ItemsCollection<Model>(this));
         [PersistenceMode(PersistenceMode.InnerProperty)] public Collection<AbstractProxy> Proxy => proxy ?? (proxy = new Collection<AbstractProxy>());
         /// <summary>Parameters added to each read (Raw ones are evaluated on the client).</summary>
@@ -284,7 +282,7 @@ namespace Ext.Net
 
         internal override IEnumerable<KeyValuePair<string, string>> ExtraConfig() { yield return Cfg.P("storeId", JsonConvert.ToString(ClientID)); }
 
-        public string ToScript() => ToConfig();
+        public override string ToScript() => ToConfig();
     }
 
     public class Store : StoreBase { }
@@ -357,7 +355,6 @@ namespace Ext.Net
         ItemsCollection<Store> store;
         ColumnModel columnModel;
         Collection<SelectionModel> selectionModel;
-        ItemsCollection<Plugin> plugins;
 
         public override string XType => "grid";
         public override string InstanceOf => "Ext.grid.Panel";
@@ -365,7 +362,6 @@ namespace Ext.Net
         [PersistenceMode(PersistenceMode.InnerProperty)] public ItemsCollection<Store> Store => store ?? (store = new ItemsCollection<Store>(this));
         [PersistenceMode(PersistenceMode.InnerProperty)] public ColumnModel ColumnModel => columnModel ?? (columnModel = new ColumnModel { Owner = this });
         [PersistenceMode(PersistenceMode.InnerProperty)] public Collection<SelectionModel> SelectionModel => selectionModel ?? (selectionModel = new Collection<SelectionModel>());
-        [PersistenceMode(PersistenceMode.InnerProperty)] public ItemsCollection<Plugin> Plugins => plugins ?? (plugins = new ItemsCollection<Plugin>(this));
         public string StoreID { get => State.Get("storeId", ""); set => State.Set("storeId", value); }
         public bool ForceFit { get => State.Get("forceFit", false); set => State.Set("forceFit", value); }
         public bool EnableColumnHide { get => State.Get("enableColumnHide", true); set => State.Set("enableColumnHide", value); }
@@ -383,7 +379,6 @@ namespace Ext.Net
                 c.Add("store", null, st != null ? (object)st : string.IsNullOrEmpty(StoreID) ? null : new JRawValue("App." + Tokens.Resolve(StoreID, this)));
                 c.Add("columns", new ConfigOption("columns", new SerializationOptions("columns", typeof(ItemCollectionJsonConverter)), null, columnModel?.Columns));
                 c.Add("selModel", null, selectionModel?.FirstOrDefault());
-                c.Add("plugins", new ConfigOption("plugins", new SerializationOptions("plugins", typeof(ItemCollectionJsonConverter)), null, plugins));
                 c.Add("forceFit", false, ForceFit);
                 c.Add("enableColumnHide", true, EnableColumnHide);
                 c.Add("enableColumnMove", true, EnableColumnMove);

@@ -147,7 +147,7 @@ namespace Ext.Net
         internal static IEnumerable<BaseControl> TopLevel(Control root)
         {
             if (!root.Visible) yield break;
-            if (root is BaseControl b && b.OwnerComponent == null && (b is AbstractComponent || b is StoreBase)) yield return b;
+            if (root is BaseControl b && b.OwnerComponent == null && b is Observable) yield return b;
             if (root.HasControls())
                 foreach (Control c in root.Controls.Cast<Control>().ToList())
                     foreach (var t in TopLevel(c)) yield return t;

@@ -14,7 +14,8 @@ Ext.apply(Ext.net, {
 
     /* Creates a component that is not an item of another (window, viewport, panel into its placeholder). */
     create: function (cls, cfg) {
-        var cmp = Ext.ClassManager.get(cls) ? Ext.create(cls, cfg) : Ext.widget(cfg);
+        var cmp = Ext.ClassManager.get(cls) ? Ext.create(cls, cfg) : cfg.xtype ? Ext.widget(cfg) : null;
+        if (!cmp) { Ext.log.warn('Ext.net: no client class ' + cls); return null; }
         return Ext.net.register(cmp, cfg.id || cfg.storeId);
     },
 
@@ -194,6 +195,15 @@ Ext.define('Ext.net.StoreOverride', {
             if (!meta || !meta.columns) { return; }
             Ext.each(Ext.ComponentQuery.query('tablepanel'), function (g) { if (g.getStore && g.getStore() === store) { g.reconfigure(null, meta.columns); } });
         });
+    }
+});
+
+Ext.define('Ext.net.PluginOverride', {
+    override: 'Ext.plugin.Abstract',
+    constructor: function (config) {
+        this.callParent(arguments);
+        if (config && config.id) { App[config.id] = this; }
+        if (this.directEvents && this.on) { this.on(this.directEvents); }
     }
 });
 
