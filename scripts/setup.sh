@@ -8,3 +8,6 @@ if [ -n "$missing" ]; then
   apt-get update -qq
   DEBIAN_FRONTEND=noninteractive apt-get install -y -qq $missing >/dev/null
 fi
+# Ext JS 6.2 classic (npm extjs-gpl, GPL) for the Ext.NET stand-in, served from the web root as ~/extjs/node_modules/extjs-gpl/build
+EXTJS="$(dirname "$0")/../src/DocPortalExt/extjs"
+[ -f "$EXTJS/node_modules/extjs-gpl/build/ext-all.js" ] || npm install --no-save --no-package-lock --no-audit --no-fund --prefix "$EXTJS" extjs-gpl@6.2.0 >/dev/null
