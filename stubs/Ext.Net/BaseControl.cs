@@ -132,7 +132,21 @@ namespace Ext.Net
         public virtual string ToConfig() => "{}";
 
         /// <summary>The script that creates a component that is not an item of another.</summary>
-        internal virtual string CreateScript() => "Ext.net.create(" + JsonConvert.ToString(InstanceOf) + "," + Tokens.Replace(ToConfig(), this) + ");";
+        internal virtual string CreateScript()
+        {
+            var host = ContentHost();
+            return "Ext.net.create(" + JsonConvert.ToString(InstanceOf) + "," + Tokens.Replace(ToConfig(), this) +
+                (host == null ? "" : "," + JsonConvert.ToString(host.ClientID) + "," + (Cfg.Layout(host.Layout) == "fit" ? "true" : "false")) + ");";
+        }
+
+        /// <summary>The container whose content (ContentControls) holds this component.</summary>
+        AbstractContainer ContentHost()
+        {
+            for (var c = Parent; c != null; c = c.Parent)
+                if (c is ContentContainer cc) return cc.Parent as AbstractContainer;
+                else if (c is BaseControl) return null;
+            return null;
+        }
 
         internal virtual bool NeedsPlaceholder => true;
 

@@ -233,7 +233,11 @@ namespace Ext.Net
                 case JsonMode.Raw:
                     if (value is string raw) return raw.Length == 0 ? null : raw;
                     if (value is IScriptable) break;
-                    return value is Enum || value is bool ? value.ToString().ToLowerInvariant() : JSON.Serialize(value);
+                    if (value is Enum || value is bool) return value.ToString().ToLowerInvariant();
+                    if (value is IEnumerable || value.GetType().IsPrimitive) return JSON.Serialize(value);
+                    var text = value.ToString();
+                    if (bool.TryParse(text, out var b)) return b ? "true" : "false";
+                    return double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out _) ? text : JsonConvert.ToString(text);
                 case JsonMode.ToLower:
                     if (value is Enum) return JsonConvert.ToString(value.ToString().ToLowerInvariant());
                     break;

@@ -13,10 +13,24 @@ Ext.apply(Ext.net, {
     register: function (cmp, id) { if (id) { App[id] = cmp; } return cmp; },
 
     /* Creates a component that is not an item of another (window, viewport, panel into its placeholder). */
-    create: function (cls, cfg) {
+    create: function (cls, cfg, hostId, fit) {
         var cmp = Ext.ClassManager.get(cls) ? Ext.create(cls, cfg) : cfg.xtype ? Ext.widget(cfg) : null;
         if (!cmp) { Ext.log.warn('Ext.net: no client class ' + cls); return null; }
+        if (hostId && cmp.isComponent) { Ext.net.hostIn(cmp, hostId, fit); }
         return Ext.net.register(cmp, cfg.id || cfg.storeId);
+    },
+
+    /* A component rendered in the content of a container follows its layout: fit fills the body. */
+    hostIn: function (cmp, hostId, fit) {
+        var host = App[hostId] || Ext.getCmp(hostId), f;
+        if (!host) { return; }
+        f = function () {
+            if (cmp.destroyed || !cmp.rendered || !host.rendered || !host.body) { return; }
+            if (fit) { var s = host.body.getViewSize(); cmp.setSize(s.width, s.height); } else { cmp.updateLayout(); }
+        };
+        host.on({ resize: f, afterlayout: f, show: f, expand: f, buffer: 10 });
+        cmp.on('destroy', function () { if (!host.destroyed) { host.un({ resize: f, afterlayout: f, show: f, expand: f }); } });
+        f();
     },
 
     destroy: function (id) {
