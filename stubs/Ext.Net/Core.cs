@@ -382,10 +382,13 @@ namespace Ext.Net
         {
             var sb = new StringBuilder();
             var list = Current;
-            for (int i = 0; i < list.Count; i++) sb.Append(list[i] is Func<string> f ? f() : (string)list[i]).Append('\n');
+            for (int i = 0; i < list.Count; i++) sb.Append(Guard(list[i] is Func<string> f ? f() : (string)list[i]));
             list.Clear();
             return sb.ToString();
         }
+
+        /// <summary>A failing script does not stop the ones after it.</summary>
+        internal static string Guard(string script) => string.IsNullOrEmpty(script) ? "" : "try{" + script + "\n}catch(e){Ext.net.error(e);}\n";
 
         internal static string Args(object[] args) => args == null ? "" : string.Join(",", args.Select(a => a is JFunction f ? f.ToScript() : a is JRawValue r ? r.Value : JSON.Serialize(a)));
     }

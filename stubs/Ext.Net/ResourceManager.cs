@@ -102,6 +102,7 @@ namespace Ext.Net
                 ext + "/classic/theme-classic/theme-classic" + (debug ? "-debug" : "") + ".js",
                 ext + "/classic/locale/locale-" + (lang == "iv" ? "en" : lang) + ".js",
                 ext + "/packages/ux/classic/ux.js",
+                ext + "/packages/charts/classic/charts.js",
                 GetResourceUrl(ClientScript)
             };
             list.AddRange(scripts.Select(s => s.Value));
@@ -112,6 +113,7 @@ namespace Ext.Net
         {
             var sb = new StringBuilder();
             sb.Append("\n    <link rel=\"stylesheet\" type=\"text/css\" href=\"" + Url(ExtJsPath.TrimEnd('/') + "/classic/theme-classic/resources/theme-classic-all.css") + "\" />");
+            sb.Append("\n    <link rel=\"stylesheet\" type=\"text/css\" href=\"" + Url(ExtJsPath.TrimEnd('/') + "/packages/charts/classic/classic/resources/charts-all.css") + "\" />");
             foreach (var s in styles) sb.Append("\n    <link rel=\"stylesheet\" type=\"text/css\" href=\"" + HttpUtility.HtmlAttributeEncode(Url(s.Value)) + "\" />");
             sb.Append("\n    <style type=\"text/css\">" + Icons.Css + "</style>");
             return sb.ToString();
@@ -137,7 +139,7 @@ namespace Ext.Net
             writer.Write(BuildScripts(false));
             writer.Write("\n    <script type=\"text/javascript\">\n//<![CDATA[\nExt.net.init(" + JsonConvert.ToString(UniqueID) + ");\nExt.onReady(function(){\n");
             writer.Write(DirectMethodProxies());
-            foreach (var c in TopLevel(Page)) writer.Write(c.CreateScript() + "\n");
+            foreach (var c in TopLevel(Page)) writer.Write(ScriptQueue.Guard(c.CreateScript()));
             writer.Write(BusScripts(Page));
             writer.Write(ScriptQueue.Flush());
             writer.Write("Ext.net.ready();\n});\n//]]>\n</script>\n");

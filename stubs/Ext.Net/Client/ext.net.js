@@ -123,6 +123,8 @@ Ext.apply(Ext.net, {
 
     run: function (script) { (0, eval)(script); },
 
+    error: function (e) { if (window.console) { console.error('Ext.net', e && e.stack ? e.stack : e); } },
+
     showError: function (err) { Ext.Msg.alert('Error', Ext.String.htmlEncode(err || 'Error')); },
 
     /* A DirectEvent: its extra parameters are evaluated where the listener runs. */
@@ -218,6 +220,26 @@ Ext.define('Ext.net.PluginOverride', {
         this.callParent(arguments);
         if (config && config.id) { App[config.id] = this; }
         if (this.directEvents && this.on) { this.on(this.directEvents); }
+    }
+});
+
+/* Loader modes of the server's ComponentLoader: a frame showing the URL, or a script run before the load event. */
+Ext.define('Ext.net.LoaderOverride', {
+    override: 'Ext.ComponentLoader',
+    load: function (options) {
+        var me = this, target = me.getTarget(), url = (options && options.url) || me.url, frame;
+        if (me.renderer === 'frame') {
+            if (!target.rendered) { target.on('afterrender', function () { me.load(options); }, me, { single: true }); return me; }
+            target.update('<iframe src="' + Ext.String.htmlEncode(url) + '" frameborder="0" style="position:absolute;top:0;left:0;width:100%;height:100%;border:0"></iframe>');
+            frame = target.getEl().down('iframe');
+            if (me.loadMask) { target.setLoading(true); }
+            frame.on('load', function () { if (me.loadMask) { target.setLoading(false); } me.fireEvent('load', me, null, options); });
+            return me;
+        }
+        if (me.renderer === 'script') {
+            me.renderer = function (loader, response) { Ext.net.run(response.responseText); return true; };
+        }
+        return me.callParent(arguments);
     }
 });
 
