@@ -24,6 +24,8 @@ namespace Ext.Net
         public BaseItemCollection() { }
         internal BaseItemCollection(BaseControl owner) { Owner = owner; }
         public void AddRange(IEnumerable<T> items) { foreach (var i in items.ToList()) Add(i); }
+        /// <summary>Adds every item of another collection (collection initialisers pass whole collections).</summary>
+        public void Add(IEnumerable<T> items) { if (items != null) AddRange(items); }
         protected override void InsertItem(int index, T item)
         {
             base.InsertItem(index, item);
@@ -228,7 +230,7 @@ namespace Ext.Net
         }
         public void Add(AbstractComponent component) => Add(component, false);
 
-        public void RemoveAll() { Items.Clear(); Call("removeAll"); }
+        public void RemoveAll() { Items.Clear(); if (X.IsAjaxRequest) Call("removeAll"); }
         public void UpdateLayout() => Call("updateLayout");
     }
 
@@ -720,12 +722,12 @@ namespace Ext.Net
         {
             sprite.Owner = this;
             sprites.Add(sprite);
-            AddScript(ClientRef + ".getSurface().add(" + sprite.ToScript() + ");" + ClientRef + ".renderFrame();");
+            if (X.IsAjaxRequest) AddScript(ClientRef + ".getSurface().add(" + sprite.ToScript() + ");" + ClientRef + ".renderFrame();");
         }
         public void RemoveAll()
         {
             sprites.Clear();
-            AddScript(ClientRef + ".getSurface().removeAll(true);" + ClientRef + ".renderFrame();");
+            if (X.IsAjaxRequest) AddScript(ClientRef + ".getSurface().removeAll(true);" + ClientRef + ".renderFrame();");
         }
     }
 
