@@ -60,6 +60,13 @@ namespace Ext.Net
             if (Page != null && Page.IsPostBack) Page.RegisterRequiresPostBack(this);
         }
 
+        /// <summary>Registered on every request so that the next post back reads the control's values (even when absent, as for unchecked boxes).</summary>
+        protected override void OnPreRender(EventArgs e)
+        {
+            base.OnPreRender(e);
+            Page?.RegisterRequiresPostBack(this);
+        }
+
         protected override void LoadViewState(object savedState)
         {
             if (savedState is Pair p) { base.LoadViewState(p.First); State.Load(p.Second); }

@@ -417,6 +417,15 @@ namespace Ext.Net
         public override string XType => "propertygrid";
         public override string InstanceOf => "Ext.grid.property.Grid";
         [PersistenceMode(PersistenceMode.InnerProperty)] public PropertyGridParameterCollection Source => source ?? (source = new PropertyGridParameterCollection());
+
+        /// <summary>The editors of the source are items of the grid (post back, events).</summary>
+        protected override void OnInit(EventArgs e)
+        {
+            base.OnInit(e);
+            if (source != null)
+                foreach (var p in source)
+                    if (p.EditorField != null && p.EditorField.Parent == null) { p.EditorField.OwnerComponent = this; Controls.Add(p.EditorField); }
+        }
         [PersistenceMode(PersistenceMode.InnerProperty)] public GridPanelListeners Listeners => listeners ?? (listeners = new GridPanelListeners());
         [PersistenceMode(PersistenceMode.InnerProperty)] public GridPanelDirectEvents DirectEvents => directEvents ?? (directEvents = new GridPanelDirectEvents(this));
         public override ConfigOptionsCollection ConfigOptions
@@ -426,7 +435,6 @@ namespace Ext.Net
                 var c = base.ConfigOptions;
                 if (source != null)
                 {
-                    foreach (var p in source) if (p.EditorField != null && p.EditorField.Parent == null) Controls.Add(p.EditorField);
                     c.Add("source", null, new JRawValue("{" + string.Join(",", source.Select(p => JsonConvert.ToString(p.Name) + ":" + (p.Mode == ParameterMode.Raw ? p.Value : JsonConvert.ToString(p.Value ?? "")))) + "}"));
                     c.Add("sourceConfig", null, new JRawValue("{" + string.Join(",", source.Select(p =>
                         JsonConvert.ToString(p.Name) + ":{" + string.Join(",", new[] {

@@ -293,8 +293,9 @@ namespace Ext.Net
             {
                 var v = Value;
                 if (v is DateTime d) return d;
-                var f = Format;
-                return DateTime.TryParse(Convert.ToString(v), CultureInfo.CurrentCulture, DateTimeStyles.None, out d) ? d : DateTime.MinValue;
+                var text = Convert.ToString(v, CultureInfo.InvariantCulture);
+                return DateTime.TryParseExact(text, "yyyy-MM-dd'T'HH:mm:ss", CultureInfo.InvariantCulture, DateTimeStyles.None, out d) ||
+                    DateTime.TryParse(text, CultureInfo.CurrentCulture, DateTimeStyles.None, out d) ? d : DateTime.MinValue;
             }
         }
 
@@ -313,6 +314,7 @@ namespace Ext.Net
             {
                 var c = base.ConfigOptions;
                 c.Add("format", "", DateFormats.ToExt(Format));
+                c.Add("submitFormat", null, "Y-m-d\\TH:i:s");
                 c.Add("minValue", null, MinDate == DateTime.MinValue ? null : new JRawValue(DateFormats.Date(MinDate)));
                 c.Add("maxValue", null, MaxDate == DateTime.MaxValue ? null : new JRawValue(DateFormats.Date(MaxDate)));
                 return c;
@@ -345,6 +347,7 @@ namespace Ext.Net
                 c.Add("minValue", null, MinTime <= TimeSpan.Zero ? null : T(MinTime, Format));
                 c.Add("maxValue", null, T(MaxTime, Format));
                 c.Add("increment", 15, Increment);
+                c.Add("submitFormat", null, "H:i");
                 return c;
             }
         }
@@ -352,7 +355,7 @@ namespace Ext.Net
         protected override void SetPosted(string value)
         {
             State.Set("text", value);
-            if (DateTime.TryParse(value, CultureInfo.CurrentCulture, DateTimeStyles.NoCurrentDateDefault, out var d)) State.Set("time", d.TimeOfDay);
+            if (TimeSpan.TryParse(value, CultureInfo.InvariantCulture, out var t)) State.Set("time", t);
         }
     }
 

@@ -69,7 +69,7 @@ Ext.apply(Ext.net, {
                 p[el.name] = el.value;
             }
         }
-        fields = Ext.ComponentQuery.query('field');
+        fields = Ext.ComponentQuery.query('[isFormField]');
         for (i = 0; i < fields.length; i++) {
             if (fields[i].isFileUpload && fields[i].isFileUpload()) { continue; }
             data = fields[i].getSubmitData ? fields[i].getSubmitData() : null;
