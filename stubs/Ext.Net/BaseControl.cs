@@ -39,7 +39,24 @@ namespace Ext.Net
         public virtual string InstanceOf => "Ext.Component";
 
         [Browsable(false), JsonIgnore]
-        public string BaseClientID => base.ClientID;
+        public string BaseClientID => ClientID;
+
+        /// <summary>The client id without the generated id of the master pages (content_pnlCenter, as ASP.NET 4 predictable ids are).</summary>
+        public override string ClientID
+        {
+            get
+            {
+                var id = base.ClientID;
+                if (id == null || ClientIDMode == ClientIDMode.Static || Page == null) return id;
+                for (bool again = true; again;)
+                {
+                    again = false;
+                    for (var m = Page.Master; m != null; m = m.Master)
+                        if (m.ID != null && m.ID.StartsWith("ctl") && id.StartsWith(m.ID + "_")) { id = id.Substring(m.ID.Length + 1); again = true; }
+                }
+                return id;
+            }
+        }
 
         /// <summary>Set when the control sits in an items collection of another component (its config goes inline there).</summary>
         [Browsable(false), JsonIgnore]
