@@ -68,7 +68,10 @@ namespace Ext.Net
         [Browsable(false), JsonIgnore]
         public ResourceManager ResourceManager => ResourceManager.GetInstance();
 
-        internal string ClientRef => "App." + ClientID;
+        /// <summary>A proxy of X.GetCmp: the client component is looked up by its ID.</summary>
+        internal bool IsProxy;
+
+        internal string ClientRef => IsProxy ? "Ext.net.get(" + JsonConvert.ToString(ID) + ")" : "App." + ClientID;
 
         /// <summary>Ext components need not be in a form: page script gathers their values.</summary>
         protected override void OnInit(EventArgs e)

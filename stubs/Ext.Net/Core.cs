@@ -390,7 +390,7 @@ namespace Ext.Net
         /// <summary>A failing script does not stop the ones after it.</summary>
         internal static string Guard(string script) => string.IsNullOrEmpty(script) ? "" : "try{" + script + "\n}catch(e){Ext.net.error(e);}\n";
 
-        internal static string Args(object[] args) => args == null ? "" : string.Join(",", args.Select(a => a is JFunction f ? f.ToScript() : a is JRawValue r ? r.Value : JSON.Serialize(a)));
+        internal static string Args(object[] args) => args == null ? "" : string.Join(",", args.Select(a => a is JFunction f ? f.ToScript() : a is JRawValue r ? r.Value : a is BaseControl c ? c.ClientRef : JSON.Serialize(a)));
     }
 
     public static class JSON

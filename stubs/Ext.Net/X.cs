@@ -37,9 +37,7 @@ namespace Ext.Net
             var page = HttpContext.Current?.Handler as Page;
             var existing = page == null ? null : Tokens.FindControl(page, id) as T;
             if (existing != null) return existing;
-            var t = new T { ID = id };
-            t.ClientIDMode = ClientIDMode.Static;
-            return t;
+            return new T { ID = id, IsProxy = true };
         }
     }
 

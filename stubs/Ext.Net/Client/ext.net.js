@@ -33,6 +33,13 @@ Ext.apply(Ext.net, {
         f();
     },
 
+    /* The component of a server ID: App.<id>, else the one whose client id ends with _<id>. */
+    get: function (id) {
+        if (App[id]) { return App[id]; }
+        for (var k in App) { if (App[k] && App[k].isComponent && Ext.String.endsWith(k, '_' + id)) { return App[k]; } }
+        return Ext.getCmp(id);
+    },
+
     destroy: function (id) {
         var c = App[id] || Ext.getCmp(id);
         if (c && c.destroy) { c.destroy(); }
@@ -96,7 +103,11 @@ Ext.apply(Ext.net, {
                 var result = null, err = null;
                 if (mask) { Ext.net.Mask.hide(); }
                 if (ok) {
-                    try { result = Ext.decode(response.responseText); } catch (e) { err = 'The server answered with no valid response.'; }
+                    try { result = Ext.decode(response.responseText); } catch (e) {
+                        /* a page instead of an answer: the request was sent elsewhere (sign-in): follow it */
+                        if (/^\s*</.test(response.responseText || '')) { window.location.reload(); return; }
+                        err = 'The server answered with no valid response.';
+                    }
                 } else {
                     err = response.statusText || ('HTTP ' + response.status);
                 }
