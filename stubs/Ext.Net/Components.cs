@@ -607,16 +607,14 @@ namespace Ext.Net
         public override ConfigOptionsCollection ConfigOptions { get { var c = base.ConfigOptions; Cfg.Ev(c, Listeners, DirectEvents); return c; } }
     }
 
-    /// <summary>A template: its Html is the markup of an Ext.XTemplate shown by a component.</summary>
-    public class XTemplate : ComponentBase
+    /// <summary>A template (Ext.XTemplate) of client scripts, reachable as App.&lt;ID&gt;.</summary>
+    public class XTemplate : Observable
     {
-        public override string XType => "component";
-        public override ConfigOptionsCollection ConfigOptions
-        {
-            get { var c = base.ConfigOptions; c.Add("html", "", ""); c.Add("tpl", "", Html); c.Add("data", null, Data); return c; }
-        }
-        public object Data { get; set; }
-        public void Overwrite(string target, object data) => X.AddScript("new Ext.XTemplate(" + JsonConvert.ToString(Html) + ").overwrite(" + JsonConvert.ToString(target) + "," + JSON.Serialize(data) + ");");
+        public override string InstanceOf => "Ext.XTemplate";
+        public string Html { get => State.Get("html", ""); set => State.Set("html", value); }
+        public override string ToScript() => "new Ext.XTemplate(" + JsonConvert.ToString(Html ?? "") + ")";
+        internal override string CreateScript() => "Ext.net.register(" + ToScript() + "," + JsonConvert.ToString(ClientID) + ");";
+        public void Overwrite(string target, object data) => AddScript(ClientRef + ".overwrite(" + JsonConvert.ToString(target) + "," + JSON.Serialize(data) + ");");
     }
 
     /// <summary>Plugins are non-visual observables, configured inline in their component's plugins.</summary>

@@ -105,10 +105,8 @@ namespace Ext.Net.Utilities
     public static class StringUtils
     {
         public static string Join(IEnumerable items, string separator) => string.Join(separator, items.Cast<object>());
-        public static string Join(IEnumerable items) => Join(items, ",");
         public static string FormatWith(this string format, params object[] args) => string.Format(format, args);
         public static bool IsNotEmpty(this string text) => !string.IsNullOrEmpty(text);
-        public static bool IsEmpty(this string text) => string.IsNullOrEmpty(text);
     }
 }
 
