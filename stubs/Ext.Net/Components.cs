@@ -94,7 +94,8 @@ namespace Ext.Net
         public bool Frame { get => State.Get("frame", false); set => State.Set("frame", value); }
         public string Overlay { get; set; }
 
-        public ComponentLoader Loader { get => loader; set { loader = value; } }
+        [PersistenceMode(PersistenceMode.InnerProperty)]
+        public ComponentLoader Loader { get => loader ?? (loader = new ComponentLoader()); set { loader = value; } }
 
         [PersistenceMode(PersistenceMode.InnerProperty)] public ItemsCollection<Plugin> Plugins => plugins ?? (plugins = new ItemsCollection<Plugin>(this));
 
@@ -139,7 +140,7 @@ namespace Ext.Net
                 c.Add("itemId", "", ItemID);
                 c.Add("split", false, Split);
                 c.Add("frame", false, Frame);
-                c.Add("loader", null, Loader);
+                c.Add("loader", null, loader);
                 c.Add("plugins", new ConfigOption("plugins", new SerializationOptions("plugins", typeof(ItemCollectionJsonConverter)), null, plugins));
                 return c;
             }
@@ -639,7 +640,8 @@ namespace Ext.Net
 
         public string ToScript()
         {
-            var url = Url != null && Url.StartsWith("~") ? System.Web.VirtualPathUtility.ToAbsolute(Url) : Url;
+            if (string.IsNullOrEmpty(Url)) return null;
+            var url = Url.StartsWith("~") ? System.Web.VirtualPathUtility.ToAbsolute(Url) : Url;
             var p = new List<string> { "url:" + JsonConvert.ToString(url), "autoLoad:" + (AutoLoad ? "true" : "false"), "renderer:" + JsonConvert.ToString(Mode.ToString().ToLowerInvariant()) };
             if (Mode == LoadMode.Script || Scripts) p.Add("scripts:true");
             if (DisableCaching) p.Add("disableCaching:true");

@@ -252,7 +252,7 @@ namespace Ext.Net
                     break;
             }
             var r = Value(value);
-            return r == "{}" && (value is IScriptable) ? null : r;
+            return (r == "{}" || r == "null") && value is IScriptable ? null : r;
         }
 
         /// <summary>A value as a JavaScript expression.</summary>

@@ -145,9 +145,9 @@ namespace Ext.Net
 
     public abstract class AbstractProxy : IScriptable
     {
-        JsonReader reader;
+        Collection<JsonReader> reader;
         ParameterCollection extraParams;
-        [PersistenceMode(PersistenceMode.InnerProperty)] public JsonReader Reader => reader ?? (reader = new JsonReader());
+        [PersistenceMode(PersistenceMode.InnerProperty)] public Collection<JsonReader> Reader => reader ?? (reader = new Collection<JsonReader>());
         [PersistenceMode(PersistenceMode.InnerProperty)] public ParameterCollection ExtraParams => extraParams ?? (extraParams = new ParameterCollection());
         internal abstract string Type { get; }
         internal virtual IEnumerable<string> Parts() { yield break; }
@@ -155,7 +155,7 @@ namespace Ext.Net
         {
             var p = new List<string> { "type:" + JsonConvert.ToString(Type) };
             p.AddRange(Parts());
-            if (reader != null) p.Add("reader:" + reader.ToScript());
+            if (reader != null && reader.Count > 0) p.Add("reader:" + reader[0].ToScript());
             if (extraParams != null && extraParams.Count > 0) p.Add("extraParams:" + extraParams.ToJson());
             return "{" + string.Join(",", p) + "}";
         }
@@ -174,7 +174,13 @@ namespace Ext.Net
         }
     }
 
-    public class PageProxy : AbstractProxy { internal override string Type => "netpage"; }
+    /// <summary>Reads through the page: the store's ReadData handler answers.</summary>
+    public class PageProxy : AbstractProxy
+    {
+        internal string Control;
+        internal override string Type => "netpage";
+        internal override IEnumerable<string> Parts() { yield return "control:" + JsonConvert.ToString(Control); }
+    }
 
     public class JsonReader : IScriptable
     {
@@ -272,6 +278,7 @@ namespace Ext.Net
                 c.Add("remoteFilter", false, RemoteFilter || ReadData != null);
                 c.Add("autoLoad", false, ReadData != null || proxy?.Count > 0 ? AutoLoad : false);
                 var px = proxy?.FirstOrDefault();
+                if (px is PageProxy pp) pp.Control = UniqueID;
                 c.Add("proxy", null, px != null ? (object)px : ReadData != null ? new JRawValue("{type:\"netpage\",control:" + JsonConvert.ToString(UniqueID) + "}") : null);
                 c.Add("data", null, px == null && ReadData == null && Data != null ? new JRawValue(Rows(Data)) : null);
                 c.Add("netParams", null, parameters != null && parameters.Count > 0 ? new JRawValue("function(){return " + parameters.ToJson() + ";}") : null);
