@@ -163,7 +163,7 @@ namespace Ext.Net
                         foreach (var p in tt.GetProperties(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                         {
                             var a = p.GetCustomAttribute<ConfigOptionAttribute>(true);
-                            if (a != null && p.GetIndexParameters().Length == 0 && p.GetGetMethod(true) != null && seen.Add(p.Name))
+                            if (a != null && p.GetIndexParameters().Length == 0 && p.GetGetMethod(true) != null && p.GetCustomAttribute<JsonIgnoreAttribute>(true) == null && seen.Add(p.Name))
                                 list.Add(Tuple.Create(p, a));
                         }
                     attributed[t] = list;

@@ -207,14 +207,16 @@ namespace Ext.Net
                 string ns = "App.direct";
                 if (target.Value is Control ctl && !(target.Value is Page))
                 {
+                    var cid = ctl.ClientID;
+                    var id = ctl.ID ?? cid;
                     var attr = target.Value.GetType().GetCustomAttribute<DirectMethodProxyIDAttribute>(true);
                     switch (attr?.IDMode ?? DirectMethodProxyIDMode.Ignore)
                     {
                         case DirectMethodProxyIDMode.None: break;
-                        case DirectMethodProxyIDMode.ClearIDPath: ns += "." + ctl.ID; break;
+                        case DirectMethodProxyIDMode.ClearIDPath: ns += "." + id; break;
                         case DirectMethodProxyIDMode.Explicit:
-                        case DirectMethodProxyIDMode.Alias: ns += "." + (attr.Alias ?? ctl.ID); break;
-                        default: ns += "." + ctl.ClientID; break;
+                        case DirectMethodProxyIDMode.Alias: ns += "." + (attr.Alias ?? id); break;
+                        default: ns += "." + id; break;
                     }
                 }
                 foreach (var m in methods)
