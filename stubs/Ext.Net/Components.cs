@@ -226,7 +226,7 @@ namespace Ext.Net
             {
                 var me = this;
                 component.RenderRequested = true;
-                ScriptQueue.Current.Add(new Func<string>(() => component.HtmlScript() + me.ClientRef + ".add(" + Tokens.Replace(component.ToConfig(), component) + ");" + ResourceManager.NestedScripts(component)));
+                ScriptQueue.Current.Add(new Func<string>(() => "Ext.net.destroy(" + JsonConvert.ToString(component.ClientID) + ");" + component.HtmlScript() + me.ClientRef + ".add(" + Tokens.Replace(component.ToConfig(), component) + ");" + ResourceManager.NestedScripts(component)));
             }
         }
         public void Add(AbstractComponent component) => Add(component, false);
