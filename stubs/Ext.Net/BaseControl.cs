@@ -73,7 +73,7 @@ namespace Ext.Net
 
         internal string ClientRef => IsProxy ? "Ext.net.get(" + JsonConvert.ToString(ID) + ")" : "App." + ClientID;
 
-        /// <summary>Ext components need not be in a form: page script gathers their values.</summary>
+        /// <summary>On a post back the control reads its posted values (fields, LoadPostData overrides).</summary>
         protected override void OnInit(EventArgs e)
         {
             base.OnInit(e);
