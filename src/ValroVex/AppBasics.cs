@@ -1,7 +1,5 @@
 using System;
 using ValroVex.OS;
-using ValroVex.Plugins;
-using ValroVex.Utility.Serialization;
 using System.Runtime.InteropServices;
 
 namespace ValroVex

@@ -22,7 +22,9 @@ namespace ValroVex
     /// <summary>
     /// Throw
     /// </summary>
-    Throw = 4
+    Throw = 4,
+    Ignore = None,
+    Exception = Throw
   }
 
   [ComVisible(true)]
@@ -56,7 +58,8 @@ namespace ValroVex
     /// <summary>
     /// Shared
     /// </summary>
-    Shared
+    Shared,
+    DirectoryFile
   }
 
   internal enum EnumFlag

@@ -1,5 +1,4 @@
 using System;
-using ValroVex.Threading;
 #pragma warning disable 1591
 
 namespace ValroVex

@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.Management;
-using Ext.Net;
 
 namespace ValroVex
 {

@@ -9,17 +9,8 @@ using System.Web.UI.WebControls;
 using System.Xml;
 using System.Xml.Schema;
 using System.Xml.Serialization;
-using DocPortalExt;
-using Ext.Net;
-using Ext.Net.Utilities;
 using ValroVex;
-using ValroVex.Data;
-using ValroVex.EDM;
-using ValroVex.EDM.Report;
 using ValroVex.OS;
-using ValroVex.Security;
-using ValroVex.Security.Digital;
-using ValroVex.Web;
 
 namespace ValroVex.OS
 {
