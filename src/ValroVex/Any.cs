@@ -9,7 +9,7 @@ namespace ValroVex
   /// di formattazione da usare nelle conversioni.
   /// </summary>
   [Serializable]
-  public struct Any : IComparable, IEquatable<Any>
+  public partial struct Any : IComparable, IEquatable<Any>
   {
     private readonly object m_value;
     private readonly IFormatProvider m_provider;
@@ -133,6 +133,8 @@ namespace ValroVex
     public static implicit operator Any(byte[] value) => new Any(value);
     public static implicit operator Any(Enum value) => new Any(value);
 
+    public static implicit operator Any(OS.PathItem value) => new Any(value.IsSet ? value.String : null);
+
     public static implicit operator string(Any value) => value.IsNull ? null : (value.m_value as string ?? value.ToString());
     public static explicit operator bool(Any value) => value.Cast<bool>();
     public static explicit operator char(Any value) => value.Cast<char>();
@@ -149,6 +151,7 @@ namespace ValroVex
     public static explicit operator TimeSpan(Any value) => value.Cast<TimeSpan>();
     public static explicit operator Guid(Any value) => value.Cast<Guid>();
     public static explicit operator byte[](Any value) => value.m_value as byte[];
+    public static explicit operator OS.PathItem(Any value) => new OS.PathItem((string)value);
 
     private T Cast<T>()
     {
