@@ -49,8 +49,6 @@ namespace ValroVex
     /// <summary>Cartella dell'assembly principale.</summary>
     public static PathItem MainPath => new PathItem(System.IO.Path.GetDirectoryName(new Uri(MainInfo.Assembly.CodeBase).LocalPath));
 
-    public static bool SetMainPath(string path) => false;
-
     public static string Title
     {
       get => s_title ?? MainInfo.Title;
@@ -123,15 +121,6 @@ namespace ValroVex
     }
 
     #endregion
-
-    public static bool LogEvent(string message, AppLogType type = AppLogType.Info, int id = 0)
-    {
-      System.Diagnostics.Trace.WriteLine(message, type.ToString());
-      Fault.DebugWrite("{0}: {1}", type, message);
-      return true;
-    }
-
-    public static void PreloadNetwork() { }
 
     public static void Clear()
     {

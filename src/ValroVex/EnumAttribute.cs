@@ -36,12 +36,6 @@ namespace ValroVex
     public object Value { get; private set; }
 
     public object Id { get; set; }
-
-    public static Any ValueOf<T>(T item, object id) where T : struct, IConvertible
-    {
-      var attr = EnumAttribute<EnumValueAttribute>.FirstOf(item, _attr => Equals(_attr.Id, id));
-      return (attr == null) ? Any.Null : new Any(attr.Value);
-    }
   }
 
   /// <summary>Il tipo resta pubblico (non offuscato).</summary>
