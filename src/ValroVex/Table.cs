@@ -33,5 +33,6 @@ namespace ValroVex
     Default,
     CAPICOM,
     None,
+    Rijndael,
   }
 }

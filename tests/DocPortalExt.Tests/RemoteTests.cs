@@ -1,0 +1,103 @@
+using System;
+using System.Collections.Specialized;
+using System.IO;
+using System.Linq;
+using ValroVex;
+using ValroVex.OS;
+using ValroVex.Remote;
+using ValroVex.Security;
+using ValroVex.Web;
+using Xunit;
+
+namespace DocPortalExt.Tests
+{
+    public class RemoteTests : IDisposable
+    {
+        private readonly string m_root = Path.Combine(Path.GetTempPath(), "vrfs-" + Guid.NewGuid().ToString("N"));
+        private readonly RemoteService m_service = new RemoteService(new RijndaelEncryptor("remoto"));
+
+        public RemoteTests()
+        {
+            Directory.CreateDirectory(Path.Combine(m_root, "sub"));
+            File.WriteAllText(Path.Combine(m_root, "a.txt"), "A");
+            File.WriteAllText(Path.Combine(m_root, "sub", "b.txt"), "B");
+        }
+
+        public void Dispose() { Directory.Delete(m_root, true); }
+
+        // Il lato server di una chiamata VRFS, senza server web: intestazioni e corpo in memoria
+        private sealed class LocalMethod : IRemoteServiceMethod
+        {
+            private readonly string m_root;
+            public readonly MemoryStream Body = new MemoryStream();
+
+            public LocalMethod(RemoteManager manager, string args, string root)
+            {
+                Manager = manager;
+                m_root = root;
+                RequestHeaders[RemoteManager.ArgsKey] = args;
+            }
+
+            public RemoteManager Manager { get; }
+            public string Name => "VRFSPath";
+            public NameValueCollection RequestHeaders { get; } = new NameValueCollection();
+            public NameValueCollection ResponseHeaders { get; } = new NameValueCollection();
+            public T DeserializeArgs<T>(IEncryptor encryptor, Type[] extraTypes = null) => Manager.Deserialize<T>(RequestHeaders[RemoteManager.ArgsKey], encryptor, extraTypes);
+            public T DeserializeArgs<T>(Type[] extraTypes = null) => Manager.Deserialize<T>(RequestHeaders[RemoteManager.ArgsKey], extraTypes);
+            public void SerializeResult<T>(T result, IEncryptor encryptor, Type[] extraTypes = null) => ResponseHeaders[RemoteManager.ResultKey] = Manager.Serialize(result, encryptor, extraTypes);
+            public void SerializeResult<T>(T result, Type[] extraTypes = null) => ResponseHeaders[RemoteManager.ResultKey] = Manager.Serialize(result, extraTypes);
+            public bool ReadRequestStream<T>(ref T destination, PathOverwrite overwrite = PathOverwrite.None) => throw new NotSupportedException();
+            public bool WriteResponseStream<T>(T source, RemoteContentType contentType = RemoteContentType.Stream, RemoteStreamMode mode = RemoteStreamMode.Managed) =>
+                Manager.WriteStream(source, _length => Body, false, ResponseHeaders, mode);
+            public bool WriteResponseStream<T>(T source, RemoteStreamMode mode) => WriteResponseStream(source, RemoteContentType.Stream, mode);
+
+            public void ValidatePath(PathItem path)
+            {
+                if (!Path.GetFullPath(path).StartsWith(m_root + Path.DirectorySeparatorChar))
+                    throw new UnauthorizedAccessException("Accesso al percorso non consentito");
+            }
+        }
+
+        private LocalMethod Run(VRFSPath command)
+        {
+            var method = new LocalMethod(m_service, m_service.Serialize<VRFSPath>(command), m_root);
+            using (Fault.ActionThrow())
+                VRFSPath.Handler(method);
+            return method;
+        }
+
+        private T Result<T>(LocalMethod method) => m_service.Deserialize<T>(method.ResponseHeaders[RemoteManager.ResultKey]);
+
+        [Fact]
+        public void ExistsChecksKindsInsideAuthorizedPaths()
+        {
+            string file = Path.Combine(m_root, "a.txt");
+            Assert.True(Result<bool>(Run(new VRFSExists { Path = file, Kinds = PathKinds.Files })));
+            Assert.False(Result<bool>(Run(new VRFSExists { Path = file, Kinds = PathKinds.Directories })));
+            Assert.True(Result<bool>(Run(new VRFSExists { Path = Path.Combine(m_root, "sub"), Kinds = PathKinds.Both })));
+            Assert.Throws<UnauthorizedAccessException>(() => Run(new VRFSExists { Path = Path.GetTempPath() }));
+        }
+
+        [Fact]
+        public void SearchResultTravelsEncryptedInTheBody()
+        {
+            var method = Run(new VRFSSearch { Path = m_root, Patterns = "*.txt", Kinds = PathKinds.Files, Recursive = true });
+            method.Body.Position = 0;
+            PathItem[] found = null;
+            Assert.True(m_service.ReadStream(method.Body, ref found, method.ResponseHeaders));
+            Assert.Equal(new[] { "a.txt", "b.txt" }, found.Select(_p => _p.Name(true)).OrderBy(_n => _n).ToArray());
+        }
+
+        [Fact]
+        public void LockAndDelete()
+        {
+            string lockPath = Path.Combine(m_root, "copia.lck");
+            Assert.True(Result<bool>(Run(new VRFSLockFile { Path = lockPath, Operation = VRFSLockOperation.Lock, Content = "PC1" })));
+            Assert.True(Result<bool>(Run(new VRFSLockFile { Path = lockPath, Operation = VRFSLockOperation.IsLocked })));
+            Run(new VRFSLockFile { Path = lockPath, Operation = VRFSLockOperation.Unlock });
+            Assert.False(File.Exists(lockPath));
+            Assert.True(Result<bool>(Run(new VRFSDelete { Path = Path.Combine(m_root, "sub"), Forced = true })));
+            Assert.False(Directory.Exists(Path.Combine(m_root, "sub")));
+        }
+    }
+}
