@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Net;
 using System.Threading;
 using ValroVex.OS;
@@ -161,18 +160,6 @@ namespace ValroVex.Remote
             KeepAlive(false);
             if (IsActive) EndSession();
             if (ReferenceEquals(DefaultClient, this)) DefaultClient = null;
-        }
-    }
-
-    internal static class HttpWebRequestExtensions
-    {
-        /// <summary>
-        /// Stream della richiesta per invii lunghi (timeout in millisecondi; 0 = nessun limite).
-        /// </summary>
-        public static Stream GetLongRequestStream(this HttpWebRequest request, int timeout)
-        {
-            request.Timeout = request.ReadWriteTimeout = (timeout > 0) ? timeout : Timeout.Infinite;
-            return request.GetRequestStream();
         }
     }
 }
