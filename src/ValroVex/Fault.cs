@@ -98,6 +98,8 @@ namespace ValroVex
       DebugWrite("{0}", FormatException(ex, ExceptionFormat.Debug));
     }
 
+    public static void CatchAndDebug(FaultSeverity severity, Exception ex) => CatchAndDebug(ex);
+
     /// <summary>Registra l'eccezione nel registro eventi, senza rilanciarla.</summary>
     public static void CatchAndEventLog(FaultSeverity severity, Exception ex)
     {

@@ -27,7 +27,7 @@ namespace ValroVex.Remote
             if (Type != VRFSCopyFileType.Upload)
                 method.ValidatePath(Path);
             if (Type != VRFSCopyFileType.Download)
-                method.ValidatePath(Destination);
+                method.ValidatePath(Destination = Destination.ToLocal());
         }
         //----------------------------------------------------------------------------
         protected override void OnExecute(IRemoteServiceMethod method)
@@ -215,7 +215,10 @@ namespace ValroVex.Remote
         //----------------------------------------------------------------------------
         protected override void OnExecute(IRemoteServiceMethod method)
         {
-            method.WriteResponseStream(PathHelper.SearchInfoInWith(Path, Patterns, Kinds, Recursive).Cast<PathItemInfo>().ToArray());
+            PathItemInfo[] result = Array.ConvertAll(PathHelper.SearchInWith(Path, Patterns, Kinds, Recursive), _path => PathHelper.GetInfoOf(_path));
+            foreach (PathItemInfo info in result)
+                info.Path = PathHelper.Remote(info.Path);
+            method.WriteResponseStream(result);
         }
         //----------------------------------------------------------------------------
         protected override void OnBeforeInvoke(RemoteMethod method)

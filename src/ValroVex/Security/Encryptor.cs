@@ -37,16 +37,12 @@ namespace ValroVex.Security
 namespace ValroVex
 {
     /// <summary>
-    /// Cifratura e decifratura dei testi e dei valori (la decifratura lascia invariati i valori non cifrati).
+    /// Cifratura e decifratura dei testi (la decifratura lascia invariati i valori non cifrati).
     /// </summary>
     public static class EncryptExtensions
     {
         public static string Encrypt(this string value, DataEncrypt encryption = DataEncrypt.Default) => Encryptor.Encrypt(value, encryption);
 
         public static string Decrypt(this string value) => Encryptor.Decrypt(value);
-
-        public static Any Encrypt(this Any value, DataEncrypt encryption) => value.IsNull ? value : new Any(Encryptor.Encrypt((string)value, encryption));
-
-        public static Any Decrypt(this Any value) => value.IsString ? new Any(Encryptor.Decrypt((string)value)) : value;
     }
 }
