@@ -53,7 +53,8 @@ namespace DocPortalExt.Tests
 
             public void ValidatePath(PathItem path)
             {
-                if (!Path.GetFullPath(path).StartsWith(m_root + Path.DirectorySeparatorChar))
+                string full = Path.GetFullPath(path);
+                if (full != m_root && !full.StartsWith(m_root + Path.DirectorySeparatorChar))
                     throw new UnauthorizedAccessException("Accesso al percorso non consentito");
             }
         }
@@ -75,6 +76,8 @@ namespace DocPortalExt.Tests
             Assert.True(Result<bool>(Run(new VRFSExists { Path = file, Kinds = PathKinds.Files })));
             Assert.False(Result<bool>(Run(new VRFSExists { Path = file, Kinds = PathKinds.Directories })));
             Assert.True(Result<bool>(Run(new VRFSExists { Path = Path.Combine(m_root, "sub"), Kinds = PathKinds.Both })));
+            // I percorsi remoti (come li ricevono i client) valgono per il loro percorso locale
+            Assert.True(Result<bool>(Run(new VRFSExists { Path = ((PathItem)file).ToRemote(), Kinds = PathKinds.Files })));
             Assert.Throws<UnauthorizedAccessException>(() => Run(new VRFSExists { Path = Path.GetTempPath() }));
         }
 
