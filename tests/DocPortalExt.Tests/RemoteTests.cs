@@ -2,6 +2,8 @@ using System;
 using System.Collections.Specialized;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Threading;
 using ValroVex;
 using ValroVex.OS;
 using ValroVex.Remote;
@@ -101,6 +103,51 @@ namespace DocPortalExt.Tests
             Assert.False(File.Exists(lockPath));
             Assert.True(Result<bool>(Run(new VRFSDelete { Path = Path.Combine(m_root, "sub"), Forced = true })));
             Assert.False(Directory.Exists(Path.Combine(m_root, "sub")));
+        }
+
+        [Fact]
+        public void ClientKeepsSessionAndRaisesServerErrors()
+        {
+            var listener = new HttpListener();
+            int port = new Random().Next(20000, 40000);
+            string url = "http://127.0.0.1:" + port;
+            listener.Prefixes.Add(url + "/");
+            listener.Start();
+            string seenArgs = null, name = null;
+            var server = new Thread(() =>
+            {
+                while (name != "EndSession")
+                {
+                    var context = listener.GetContext();
+                    name = RemoteManager.NameFromUrl(context.Request.Url.AbsolutePath);
+                    if (name == "BeginSession")
+                    {
+                        seenArgs = m_service.Deserialize<string>(context.Request.Headers[RemoteManager.ArgsKey]);
+                        context.Response.Headers[RemoteManager.ResultKey] = m_service.Serialize("benvenuto");
+                        context.Response.SetCookie(new Cookie(RemoteManager.SessionIdCookieKey, "abc123", "/"));
+                    }
+                    else if (name == "Guasto")
+                        context.Response.Headers[RemoteManager.ExceptionKey] = m_service.Serialize(new InvalidOperationException("rotto").GetData());
+                    context.Response.Close();
+                }
+            });
+            server.Start();
+            using (var client = new RemoteClient(url, new RijndaelEncryptor("remoto")))
+            {
+                var begin = client.CreateCommand(RemoteCommand.BeginSession);
+                begin.SerializeArgs("utente");
+                Assert.True(begin.Invoke());
+                Assert.Equal("utente", seenArgs);
+                Assert.Equal("benvenuto", begin.DeserializeResult<string>());
+                Assert.True(client.IsActive);
+                Assert.Equal("abc123", client.SessionId);
+                Assert.False(RemoteMethod.Create("Guasto", client).Invoke());
+                using (Fault.ActionThrow())
+                    Assert.Equal("rotto", Assert.Throws<RemoteException>(() => RemoteMethod.Create("Guasto", client).Invoke()).Message);
+            }
+            // Chiudere il client chiude la sessione aperta
+            Assert.True(server.Join(5000));
+            listener.Stop();
         }
     }
 }
