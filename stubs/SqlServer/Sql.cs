@@ -289,6 +289,7 @@ namespace SqlServerStandIn
               if ((call && (u == "GETDATE" || u == "SYSDATETIME")) || u == "CURRENT_TIMESTAMP")
               { sb.Append(Now); if (call) i = Close(t, i + 1); break; }
               if (call && u == "COUNT_BIG") { sb.Append("count"); break; }
+              if (call && u == "ISNULL") { sb.Append("ifnull"); break; }
               if ((u == "SELECT" || u == "DISTINCT" || u == "ALL") && i + 1 < to && t[i + 1].Is("TOP"))
               { sb.Append(x.Text); i += 2; string lim;
                 if (t[i].Is("(")) { int c = Close(t, i); lim = Sub(t, s, i + 1, c, r); i = c; }

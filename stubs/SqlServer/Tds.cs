@@ -55,7 +55,7 @@ namespace SqlServerStandIn
         switch (Type)
         {
           case "int": case "bigint": case "smallint": case "tinyint": case "bit": return "INTEGER";
-          case "float": case "real": case "money": case "smallmoney": case "decimal": return "REAL";
+          case "float": case "real": case "money": case "smallmoney": case "decimal": return "DOUBLE"; // Mono.Data.Sqlite reads REAL as Single
           case "varbinary": return "BLOB";
           case "datetime": case "smalldatetime": case "date": return "TEXT COLLATE DT";
           default: return "TEXT COLLATE NOCASE";
