@@ -22,7 +22,7 @@ namespace SqlServerStandIn
     static SqliteConnection s_master;
 
     const string SideTables = "CREATE TABLE IF NOT EXISTS __objs(id INTEGER PRIMARY KEY, name TEXT COLLATE NOCASE, type TEXT, tbl TEXT COLLATE NOCASE, def TEXT);" +
-      "CREATE TABLE IF NOT EXISTS __cols(tbl TEXT COLLATE NOCASE, col TEXT COLLATE NOCASE, ord INTEGER, type TEXT, len INTEGER, prec INTEGER, scale INTEGER, nullable INTEGER, ident INTEGER, seed INTEGER, incr INTEGER, def TEXT);" +
+      "CREATE TABLE IF NOT EXISTS __cols(tbl TEXT COLLATE NOCASE, col TEXT COLLATE NOCASE, ord INTEGER, type TEXT, len INTEGER, prec INTEGER, scale INTEGER, nullable INTEGER, ident INTEGER, seed INTEGER, incr INTEGER, def TEXT, dsql TEXT);" +
       "CREATE TABLE IF NOT EXISTS __fks(name TEXT COLLATE NOCASE, tbl TEXT COLLATE NOCASE, cols TEXT, reftbl TEXT COLLATE NOCASE, refcols TEXT, ondel INTEGER, onupd INTEGER);";
 
     public static void Init(string dir)
@@ -148,7 +148,7 @@ namespace SqlServerStandIn
     }
     public ObjInfo Obj(long id) { return Objs.FirstOrDefault(o => o.Id == id); }
 
-    static List<object[]> Query(SqliteConnection c, string sql)
+    public static List<object[]> Query(SqliteConnection c, string sql)
     {
       var r = new List<object[]>();
       using (var cmd = c.CreateCommand())
@@ -186,11 +186,11 @@ namespace SqlServerStandIn
         var o = obj(name, type == "view" ? "V" : "U", null);
         cat.Tables[name] = new TableInfo { Name = name, Id = o.Id, View = type == "view", Def = o.Def };
       }
-      foreach (var r in Query(c, "SELECT tbl, col, type, len, prec, scale, nullable, ident, seed, incr, def FROM __cols ORDER BY tbl, ord"))
+      foreach (var r in Query(c, "SELECT tbl, col, type, len, prec, scale, nullable, ident, seed, incr, def, dsql FROM __cols ORDER BY tbl, ord"))
       {
         var t = cat.Find((string)r[0]); if (t == null) continue;
         var col = Col.Of((string)r[2], I(r[3]), I(r[4]), I(r[5]));
-        col.Name = (string)r[1]; col.Null = I(r[6]) != 0; col.Ident = I(r[7]) != 0; col.Seed = I(r[8]); col.Incr = I(r[9]); col.Default = r[10] as string;
+        col.Name = (string)r[1]; col.Null = I(r[6]) != 0; col.Ident = I(r[7]) != 0; col.Seed = I(r[8]); col.Incr = I(r[9]); col.Default = r[10] as string; col.DefaultSql = r[11] as string;
         t.Cols.Add(col);
       }
       foreach (var t in cat.Tables.Values.Where(x => x.Cols.Count == 0))

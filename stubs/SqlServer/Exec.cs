@@ -65,7 +65,15 @@ namespace SqlServerStandIn
           case "BEGIN": BeginTran(); Done(0, 0, false); break;
           case "COMMIT": EndTran(true); Done(0, 0, false); break;
           case "ROLLBACK": EndTran(false); Done(0, 0, false); break;
-          case "SAVE": case "GRANT": case "DENY": break;
+          case "SAVE": case "GRANT": case "DENY": case "CHECKPOINT": break;
+          case "DBCC":
+            { if (!t[1].Is("CHECKIDENT")) break;
+              int i = 3; var ti = Table(Catalog.ObjNamed(t[i].Kind == K.Str ? t[i].Val : t[i].Name)); i++;
+              if (ti.Identity == null) throw new SqlError(7997, "'" + ti.Name + "' does not contain an identity column.");
+              if (i + 3 < t.Count && t[i + 1].Is("RESEED"))
+              { var v = Convert.ToInt64(Eval(t, i + 3, Translator.Close(t, 2)));
+                Exec(Conn(), "DELETE FROM sqlite_sequence WHERE name = " + Translator.Lit(ti.Name) + "; INSERT INTO sqlite_sequence(name, seq) VALUES (" + Translator.Lit(ti.Name) + ", " + v + ")"); }
+              break; }
           case "PRINT": w.Message(false, 0, Convert.ToString(Eval(t, 1, t.Count), CultureInfo.InvariantCulture), 0); break;
           case "RAISERROR":
             { int c = Translator.Close(t, 1); int a = Translator.TopComma(t, 2, c); var msg = Convert.ToString(Eval(t, 2, a < 0 ? c : a), CultureInfo.InvariantCulture);
@@ -198,6 +206,8 @@ namespace SqlServerStandIn
 
     void Select(List<Tok> t)
     {
+      if (t.Count > 2 && t[t.Count - 2].Is("FOR") && t[t.Count - 1].Is("BROWSE"))
+      { var b = Browse; Browse = true; try { Select(t.GetRange(0, t.Count - 2)); } finally { Browse = b; } return; }
       var items = Items(t);
       if (items.Count > 0 && t[items[0].A].Kind == K.Var && items[0].E - items[0].A > 2 && t[items[0].A + 1].Is("=")) { AssignSelect(t, items); return; }
       var rw = Translator.Run(t, this);
@@ -543,7 +553,8 @@ namespace SqlServerStandIn
         if (x.Value.Value == null) throw new SqlError(201, "Procedure or function '" + name + "' expects parameter '" + x.Key + "', which was not supplied.");
         sc.Vars[x.Key] = new Var { Type = x.Value.Type, Value = x.Value.Type.ToClr(x.Value.Value) };
       }
-      try { Batch(body, sc, name, 0); } catch (ReturnSignal) { }
+      var nocount = NoCount;
+      try { Batch(body, sc, name, 0); } catch (ReturnSignal) { } finally { NoCount = nocount; }
     }
 
     // ---- DDL
@@ -554,6 +565,45 @@ namespace SqlServerStandIn
       public List<KeyValuePair<string, bool>> Pk;
       public List<KeyValuePair<string, List<KeyValuePair<string, bool>>>> Uniques = new List<KeyValuePair<string, List<KeyValuePair<string, bool>>>>();
       public List<FkInfo> Fks = new List<FkInfo>();
+      public List<Col> Defaults = new List<Col>();
+    }
+
+    static string ColDdl(Col x)
+    {
+      return Q(x.Name) + " " + (x.Ident ? "INTEGER PRIMARY KEY AUTOINCREMENT" : x.Affinity + (x.Null ? "" : " NOT NULL") + (x.DefaultSql != null ? " DEFAULT " + x.DefaultSql : ""));
+    }
+
+    void InsertCols(string table, IEnumerable<Col> cols)
+    {
+      int ord = 1;
+      using (var cmd = Conn().CreateCommand())
+      {
+        cmd.CommandText = "INSERT INTO __cols VALUES (@t, @c, @o, @ty, @l, @p, @s, @n, @i, @se, @in, @d, @q)";
+        foreach (var x in cols)
+        { cmd.Parameters.Clear();
+          object[] vals = { table, x.Name, ord++, x.Decl, x.Len, x.Prec, x.Scale, x.Null ? 1 : 0, x.Ident ? 1 : 0, x.Seed, x.Incr, (object)x.Default ?? DBNull.Value, (object)x.DefaultSql ?? DBNull.Value };
+          string[] ns = { "@t", "@c", "@o", "@ty", "@l", "@p", "@s", "@n", "@i", "@se", "@in", "@d", "@q" };
+          for (int k = 0; k < ns.Length; k++) cmd.Parameters.Add(new SqliteParameter(ns[k], vals[k]));
+          cmd.ExecuteNonQuery(); }
+      }
+    }
+
+    /// <summary>Rebuilds a table with new column definitions (SQLite cannot alter columns), keeping rows, indexes and the identity counter.</summary>
+    void Rebuild(TableInfo ti, List<Col> cols)
+    {
+      var c = Conn(); var l = Translator.Lit(ti.Name);
+      var idx = Catalog.Query(c, "SELECT sql FROM sqlite_master WHERE type = 'index' AND tbl_name = " + l + " AND sql IS NOT NULL").Select(r => (string)r[0]).ToList();
+      var seq = ti.Identity == null ? null : Catalog.Query(c, "SELECT seq FROM sqlite_sequence WHERE name = " + l).Select(r => r[0]).FirstOrDefault();
+      var keep = string.Join(", ", cols.Where(x => ti.Find(x.Name) != null).Select(x => Q(x.Name)));
+      Exec(c, "CREATE TABLE `__rebuild` (" + string.Join(", ", cols.Select(ColDdl)) + ")");
+      Exec(c, "INSERT INTO `__rebuild` (" + keep + ") SELECT " + keep + " FROM " + Q(ti.Name));
+      Exec(c, "DROP TABLE " + Q(ti.Name));
+      Exec(c, "ALTER TABLE `__rebuild` RENAME TO " + Q(ti.Name));
+      foreach (var x in idx) Exec(c, x);
+      if (seq != null) Exec(c, "INSERT INTO sqlite_sequence(name, seq) VALUES (" + l + ", " + Convert.ToInt64(seq) + ")");
+      Exec(c, "DELETE FROM __cols WHERE tbl = " + l);
+      InsertCols(ti.Name, cols);
+      Engine.Changed(Db);
     }
 
     static readonly Random s_rnd = new Random();
@@ -591,6 +641,16 @@ namespace SqlServerStandIn
       d.Fks.Add(fk); return i;
     }
 
+    int ParseDefault(List<Tok> it, int i, Col col)
+    {
+      int e = it[i].Is("(") ? Translator.Close(it, i) + 1 : i + 1 < it.Count && it[i + 1].Is("(") ? Translator.Close(it, i + 1) + 1 : it[i].Is("-") || it[i].Is("+") ? i + 2 : i + 1;
+      var text = m_text.Substring(it[i].Pos, it[e - 1].End - it[i].Pos).Trim();
+      while (text.StartsWith("(") && text.EndsWith(")") && Translator.Close(Lexer.Scan(text), 0) == Lexer.Scan(text).Count - 1) text = text.Substring(1, text.Length - 2).Trim();
+      col.Default = Regex.IsMatch(text, @"^[-+]?[\d.]+$") ? "((" + text + "))" : "(" + text + ")";
+      col.DefaultSql = "(" + Translator.Run(it, this, i, e) + ")";
+      return e;
+    }
+
     void ParseItem(List<Tok> it, TableDef d)
     {
       int k = 0; string cname = null;
@@ -601,6 +661,10 @@ namespace SqlServerStandIn
         AddKey(d, pk, cname, KeyCols(it, ref k)); return; }
       if (it[k].Is("FOREIGN")) { k += 2; var cols = KeyCols(it, ref k).Select(x => x.Key).ToArray(); Fk(it, k, cname, cols, d); return; }
       if (it[k].Is("CHECK")) return;
+      if (it[k].Is("DEFAULT"))
+      { var dc = new Col(); int f = ParseDefault(it, k + 1, dc);
+        if (f + 1 >= it.Count || !it[f].Is("FOR")) throw new SqlError(102, "Incorrect syntax near 'DEFAULT'.");
+        dc.Name = it[f + 1].Name; d.Defaults.Add(dc); return; }
       int i = 1; var name = it[0].Name;
       if (it[i].Is("AS")) throw new SqlError(40000, "Computed columns are not supported by the SQL Server stand-in.");
       var col = ParseType(it, ref i); col.Name = name; cname = null;
@@ -619,13 +683,7 @@ namespace SqlServerStandIn
         { bool pk = x.Is("PRIMARY"); i += pk ? 2 : 1;
           while (i < it.Count && (it[i].Is("CLUSTERED") || it[i].Is("NONCLUSTERED"))) i++;
           AddKey(d, pk, cname, new List<KeyValuePair<string, bool>> { new KeyValuePair<string, bool>(name, false) }); cname = null; }
-        else if (x.Is("DEFAULT"))
-        { i++; int e = it[i].Is("(") ? Translator.Close(it, i) + 1 : i + 1 < it.Count && it[i + 1].Is("(") ? Translator.Close(it, i + 1) + 1 : it[i].Is("-") || it[i].Is("+") ? i + 2 : i + 1;
-          var text = m_text.Substring(it[i].Pos, it[e - 1].End - it[i].Pos).Trim();
-          while (text.StartsWith("(") && text.EndsWith(")") && Translator.Close(Lexer.Scan(text), 0) == Lexer.Scan(text).Count - 1) text = text.Substring(1, text.Length - 2).Trim();
-          col.Default = Regex.IsMatch(text, @"^[-+]?[\d.]+$") ? "((" + text + "))" : "(" + text + ")";
-          col.DefaultSql = "(" + Translator.Run(it, this, i, e) + ")";
-          i = e; cname = null; }
+        else if (x.Is("DEFAULT")) { i = ParseDefault(it, i + 1, col); cname = null; }
         else if (x.Is("REFERENCES")) i = Fk(it, i, cname, new[] { name }, d);
         else if (x.Is("CHECK")) i = Translator.Close(it, i + 1) + 1;
         else if (x.Is("COLLATE")) i += 2;
@@ -643,28 +701,20 @@ namespace SqlServerStandIn
       foreach (var k in (d.Pk ?? new List<KeyValuePair<string, bool>>()).Concat(d.Uniques.SelectMany(u => u.Value)))
         if (!all.Any(x => Eq(x.Name, k.Key))) throw new SqlError(1911, "Column name '" + k.Key + "' does not exist in the target table or view.");
       if (d.Pk != null) foreach (var x in all.Where(x => d.Pk.Any(k => Eq(k.Key, x.Name)))) x.Null = false;
-      if (create)
-        Exec(c, "CREATE TABLE " + Q(d.Name) + " (" + string.Join(", ", d.Cols.Select(x => Q(x.Name) + " " +
-          (x.Ident ? "INTEGER PRIMARY KEY AUTOINCREMENT" : x.Affinity + (x.Null ? "" : " NOT NULL") + (x.DefaultSql != null ? " DEFAULT " + x.DefaultSql : "")))) + ")");
+      if (create) { Exec(c, "CREATE TABLE " + Q(d.Name) + " (" + string.Join(", ", d.Cols.Select(ColDdl)) + ")"); InsertCols(d.Name, d.Cols); }
       else
+      { var ti = Table(d.Name);
         foreach (var x in d.Cols)
-        { if (x.Ident || (!x.Null && x.DefaultSql == null)) throw new SqlError(4901, "ALTER TABLE only allows columns to be added that can contain nulls, or have a DEFAULT definition specified.");
-          Exec(c, "ALTER TABLE " + Q(d.Name) + " ADD COLUMN " + Q(x.Name) + " " + x.Affinity + (x.Null ? "" : " NOT NULL") + (x.DefaultSql != null ? " DEFAULT " + x.DefaultSql : "")); }
-      int ord = create ? 1 : Table(d.Name).Cols.Count + 1;
-      using (var cmd = c.CreateCommand())
-      {
-        cmd.CommandText = "INSERT INTO __cols VALUES (@t, @c, @o, @ty, @l, @p, @s, @n, @i, @se, @in, @d)";
-        foreach (var x in d.Cols)
-        { cmd.Parameters.Clear();
-          object[] vals = { d.Name, x.Name, ord++, x.Decl, x.Len, x.Prec, x.Scale, x.Null ? 1 : 0, x.Ident ? 1 : 0, x.Seed, x.Incr, (object)x.Default ?? DBNull.Value };
-          string[] ns = { "@t", "@c", "@o", "@ty", "@l", "@p", "@s", "@n", "@i", "@se", "@in", "@d" };
-          for (int k = 0; k < ns.Length; k++) cmd.Parameters.Add(new SqliteParameter(ns[k], vals[k]));
-          cmd.ExecuteNonQuery(); }
-        if (d.Pk != null && !create) Exec(c, "UPDATE __cols SET nullable = 0 WHERE tbl = " + Translator.Lit(d.Name) + " AND col IN (" + string.Join(",", d.Pk.Select(k => Translator.Lit(k.Key))) + ")");
-      }
+          if (x.Ident || (!x.Null && x.DefaultSql == null)) throw new SqlError(4901, "ALTER TABLE only allows columns to be added that can contain nulls, or have a DEFAULT definition specified.");
+        var cols = ti.Cols.Select(x => x.Clone()).Concat(d.Cols).ToList();
+        foreach (var df in d.Defaults)
+        { var x = cols.FirstOrDefault(k => Eq(k.Name, df.Name)) ?? throw new SqlError(1911, "Column name '" + df.Name + "' does not exist in the target table or view.");
+          x.Default = df.Default; x.DefaultSql = df.DefaultSql; }
+        if (d.Pk != null) foreach (var x in cols.Where(x => d.Pk.Any(k => Eq(k.Key, x.Name)))) x.Null = false;
+        if (d.Cols.Count > 0 || d.Defaults.Count > 0 || d.Pk != null) Rebuild(ti, cols); }
       var id = d.Cols.FirstOrDefault(x => x.Ident);
       if (create) Obj(d.Name, "U", null, null);
-      if (id != null && id.Seed != 1) Exec(c, "INSERT INTO sqlite_sequence(name, seq) VALUES (" + Translator.Lit(d.Name) + ", " + (id.Seed - 1) + ")");
+      if (create && id != null && id.Seed != 1) Exec(c, "INSERT INTO sqlite_sequence(name, seq) VALUES (" + Translator.Lit(d.Name) + ", " + (id.Seed - 1) + ")");
       var keys = d.Uniques.Select(u => new { u.Key, u.Value, Pk = false }).ToList();
       if (d.Pk != null) keys.Insert(0, new { Key = d.PkName, Value = d.Pk, Pk = true });
       foreach (var k in keys)
@@ -792,16 +842,16 @@ namespace SqlServerStandIn
         { cmd.CommandText = "UPDATE __objs SET def = @d WHERE type = 'P' AND name = @n";
           cmd.Parameters.Add(new SqliteParameter("@d", "CREATE" + m_text.Substring(t[0].End).TrimEnd())); cmd.Parameters.Add(new SqliteParameter("@n", name)); cmd.ExecuteNonQuery(); }
         Engine.Changed(Db); Done(0, 0, false); return; }
+      if (what == "DATABASE") { Done(0, 0, false); return; }
       if (what != "TABLE") throw new SqlError(40000, "ALTER " + (t.Count > 1 ? t[1].Text : "") + " is not supported by the SQL Server stand-in.");
       int j = 2; var ti = Table(Translator.ObjectName(t, ref j, out _));
       var d = new TableDef { Name = ti.Name };
+      if (t[j].Is("WITH")) j += 2;
       if (t[j].Is("ADD"))
       { j++;
         var items = new List<List<Tok>>(); int a = j;
         while (a < t.Count) { int c = Translator.TopComma(t, a, t.Count); if (c < 0) c = t.Count; items.Add(t.GetRange(a, c - a)); a = c + 1; }
-        foreach (var it in items)
-        { if (it[0].Is("CONSTRAINT") || it[0].Is("PRIMARY") || it[0].Is("UNIQUE") || it[0].Is("FOREIGN") || it[0].Is("CHECK")) { ParseItem(it, d); continue; }
-          ParseItem(it, d); }
+        foreach (var it in items) ParseItem(it, d);
         if (d.Pk != null && ti.Idx.Any(x => x.Primary)) throw new SqlError(1779, "Table '" + ti.Name + "' already has a primary key defined on it.");
         Define(d, false);
       }
@@ -816,6 +866,13 @@ namespace SqlServerStandIn
       { var cn = t[j + 2].Name; if (ti.Find(cn) == null) throw new SqlError(4924, "ALTER TABLE DROP COLUMN failed because column '" + cn + "' does not exist in table '" + ti.Name + "'.");
         Exec(Conn(), "ALTER TABLE " + Q(ti.Name) + " DROP COLUMN " + Q(cn) + "; DELETE FROM __cols WHERE tbl = " + Translator.Lit(ti.Name) + " AND col = " + Translator.Lit(cn));
         Engine.Changed(Db); }
+      else if (t[j].Is("CHECK") || t[j].Is("NOCHECK")) { }
+      else if (t[j].Is("ALTER") && t[j + 1].Is("COLUMN"))
+      { j += 2; var cn = t[j].Name; j++;
+        var old = ti.Find(cn) ?? throw new SqlError(4924, "ALTER TABLE ALTER COLUMN failed because column '" + cn + "' does not exist in table '" + ti.Name + "'.");
+        var nc = ParseType(t, ref j); nc.Name = old.Name; nc.Default = old.Default; nc.DefaultSql = old.DefaultSql; nc.Ident = old.Ident; nc.Seed = old.Seed; nc.Incr = old.Incr;
+        nc.Null = !(j + 1 < t.Count && t[j].Is("NOT") && t[j + 1].Is("NULL"));
+        Rebuild(ti, ti.Cols.Select(x => Eq(x.Name, cn) ? nc : x.Clone()).ToList()); }
       else throw new SqlError(40000, "This ALTER TABLE form is not supported by the SQL Server stand-in.");
       Done(0, 0, false);
     }

@@ -85,7 +85,7 @@ namespace SqlServerStandIn
   static class Splitter
   {
     static readonly HashSet<string> Starts = new HashSet<string> { "SELECT", "INSERT", "UPDATE", "DELETE", "SET", "DECLARE", "EXEC", "EXECUTE", "CREATE", "DROP",
-      "ALTER", "USE", "BEGIN", "COMMIT", "ROLLBACK", "IF", "ELSE", "END", "PRINT", "RETURN", "TRUNCATE", "WHILE", "SAVE", "GRANT", "RAISERROR", "DENY", "BREAK", "CONTINUE" };
+      "ALTER", "USE", "BEGIN", "COMMIT", "ROLLBACK", "IF", "ELSE", "END", "PRINT", "RETURN", "TRUNCATE", "WHILE", "SAVE", "GRANT", "RAISERROR", "DENY", "BREAK", "CONTINUE", "DBCC", "CHECKPOINT" };
 
     public static List<List<Tok>> Split(List<Tok> toks)
     {
@@ -122,7 +122,7 @@ namespace SqlServerStandIn
         case "SET":
           if (head == "UPDATE" && !cur.Any(x => x.Is("SET"))) return false;
           return head != "ALTER" && !prev.Is("DELETE") && !prev.Is("UPDATE");
-        case "DROP": return head != "ALTER";
+        case "DROP": case "ALTER": return head != "ALTER";
         case "EXEC": case "EXECUTE": return head != "INSERT";
         case "ELSE": case "END": return cases == 0;
         default: return true;
