@@ -414,63 +414,6 @@ namespace SqlServerStandIn
     static object Db(object o) { return o ?? DBNull.Value; }
     static object B(bool b) { return b ? 1L : 0L; }
 
-    static DateTime? Date(object o) { return Nul(o) ? null : o is DateTime d ? d : ParseDate(Str(o)); }
-
-    static object DatePart(string part, DateTime d)
-    {
-      switch (part)
-      {
-        case "year": case "yy": case "yyyy": return (long)d.Year;
-        case "quarter": case "qq": case "q": return (long)((d.Month + 2) / 3);
-        case "month": case "mm": case "m": return (long)d.Month;
-        case "dayofyear": case "dy": case "y": return (long)d.DayOfYear;
-        case "day": case "dd": case "d": return (long)d.Day;
-        case "week": case "wk": case "ww": return (long)CultureInfo.InvariantCulture.Calendar.GetWeekOfYear(d, CalendarWeekRule.FirstDay, DayOfWeek.Sunday);
-        case "weekday": case "dw": return (long)d.DayOfWeek + 1;
-        case "hour": case "hh": return (long)d.Hour;
-        case "minute": case "mi": case "n": return (long)d.Minute;
-        case "second": case "ss": case "s": return (long)d.Second;
-        case "millisecond": case "ms": return (long)d.Millisecond;
-        default: throw new SqlError(155, "'" + part + "' is not a recognized datepart option.");
-      }
-    }
-
-    static DateTime DateAdd(string part, long n, DateTime d)
-    {
-      switch (part)
-      {
-        case "year": case "yy": case "yyyy": return d.AddYears((int)n);
-        case "quarter": case "qq": case "q": return d.AddMonths((int)n * 3);
-        case "month": case "mm": case "m": return d.AddMonths((int)n);
-        case "day": case "dd": case "d": case "dayofyear": case "dy": case "y": case "weekday": case "dw": return d.AddDays(n);
-        case "week": case "wk": case "ww": return d.AddDays(7 * n);
-        case "hour": case "hh": return d.AddHours(n);
-        case "minute": case "mi": case "n": return d.AddMinutes(n);
-        case "second": case "ss": case "s": return d.AddSeconds(n);
-        case "millisecond": case "ms": return d.AddMilliseconds(n);
-        default: throw new SqlError(155, "'" + part + "' is not a recognized dateadd option.");
-      }
-    }
-
-    static long DateDiff(string part, DateTime a, DateTime b)
-    {
-      switch (part)
-      {
-        case "year": case "yy": case "yyyy": return b.Year - a.Year;
-        case "quarter": case "qq": case "q": return (b.Year - a.Year) * 4 + (b.Month - 1) / 3 - (a.Month - 1) / 3;
-        case "month": case "mm": case "m": return (b.Year - a.Year) * 12 + b.Month - a.Month;
-        case "day": case "dd": case "d": case "dayofyear": case "dy": case "y": return (long)(b.Date - a.Date).TotalDays;
-        case "week": case "wk": case "ww": return (long)((b.Date.AddDays(-(int)b.DayOfWeek) - a.Date.AddDays(-(int)a.DayOfWeek)).TotalDays / 7);
-        case "hour": case "hh": return (long)(Trunc(b, TimeSpan.TicksPerHour) - Trunc(a, TimeSpan.TicksPerHour)) / TimeSpan.TicksPerHour;
-        case "minute": case "mi": case "n": return (long)(Trunc(b, TimeSpan.TicksPerMinute) - Trunc(a, TimeSpan.TicksPerMinute)) / TimeSpan.TicksPerMinute;
-        case "second": case "ss": case "s": return (long)(Trunc(b, TimeSpan.TicksPerSecond) - Trunc(a, TimeSpan.TicksPerSecond)) / TimeSpan.TicksPerSecond;
-        case "millisecond": case "ms": return (long)(b - a).TotalMilliseconds;
-        default: throw new SqlError(155, "'" + part + "' is not a recognized datediff option.");
-      }
-    }
-
-    static long Trunc(DateTime d, long unit) { return d.Ticks - d.Ticks % unit; }
-
     /// <summary>One T-SQL function by name.</summary>
     static object Call(string name, object[] a)
     {
@@ -491,19 +434,10 @@ namespace SqlServerStandIn
         case "substring":
           { if (Nul(a[0])) return DBNull.Value; var s = Str(a[0]); long st = Lng(a[1]) - 1, n = Lng(a[2]);
             if (st < 0) { n += st; st = 0; } if (st >= s.Length || n <= 0) return ""; return s.Substring((int)st, (int)Math.Min(n, s.Length - st)); }
-        case "space": return new string(' ', (int)Lng(a[0]));
-        case "replicate": return Nul(a[0]) ? DBNull.Value : (object)string.Concat(Enumerable.Repeat(Str(a[0]), (int)Math.Max(0, Lng(a[1]))));
         case "isnull": return Nul(a[0]) ? a[1] : a[0];
         case "getdate": return FormatDate(DateTime.Now);
         case "getutcdate": return FormatDate(DateTime.UtcNow);
         case "newid": return Guid.NewGuid().ToString("D").ToUpperInvariant();
-        case "year": case "month": case "day":
-          { var d = Date(a[0]); return d == null ? DBNull.Value : DatePart(name, d.Value); }
-        case "datepart": { var d = Date(a[1]); return d == null ? DBNull.Value : DatePart(Str(a[0]), d.Value); }
-        case "dateadd": { var d = Date(a[2]); return d == null || Nul(a[1]) ? DBNull.Value : (object)FormatDate(DateAdd(Str(a[0]), Lng(a[1]), d.Value)); }
-        case "datediff": { var x = Date(a[1]); var y = Date(a[2]); return x == null || y == null ? DBNull.Value : (object)DateDiff(Str(a[0]), x.Value, y.Value); }
-        case "ceiling": return Nul(a[0]) ? DBNull.Value : (object)Math.Ceiling(Convert.ToDouble(a[0], CultureInfo.InvariantCulture));
-        case "floor": return Nul(a[0]) ? DBNull.Value : (object)Math.Floor(Convert.ToDouble(a[0], CultureInfo.InvariantCulture));
         case "scope_identity": return S.LastIdentity ?? DBNull.Value;
         case "ident_current": return Db(Cat.IdentCurrent(Cat.Named(Str(a[0]))));
         case "ident_seed": return Db(Cat.Named(Str(a[0]))?.Identity?.Seed);
@@ -565,20 +499,10 @@ namespace SqlServerStandIn
     [SqliteFunction(Name = "left", Arguments = 2, FuncType = FunctionType.Scalar)] sealed class FLeft : F { }
     [SqliteFunction(Name = "right", Arguments = 2, FuncType = FunctionType.Scalar)] sealed class FRight : F { }
     [SqliteFunction(Name = "substring", Arguments = 3, FuncType = FunctionType.Scalar)] sealed class FSubstring : F { }
-    [SqliteFunction(Name = "space", Arguments = 1, FuncType = FunctionType.Scalar)] sealed class FSpace : F { }
-    [SqliteFunction(Name = "replicate", Arguments = 2, FuncType = FunctionType.Scalar)] sealed class FReplicate : F { }
     [SqliteFunction(Name = "isnull", Arguments = 2, FuncType = FunctionType.Scalar)] sealed class FIsNull : F { }
     [SqliteFunction(Name = "getdate", Arguments = 0, FuncType = FunctionType.Scalar)] sealed class FGetDate : F { }
     [SqliteFunction(Name = "getutcdate", Arguments = 0, FuncType = FunctionType.Scalar)] sealed class FGetUtcDate : F { }
     [SqliteFunction(Name = "newid", Arguments = 0, FuncType = FunctionType.Scalar)] sealed class FNewId : F { }
-    [SqliteFunction(Name = "year", Arguments = 1, FuncType = FunctionType.Scalar)] sealed class FYear : F { }
-    [SqliteFunction(Name = "month", Arguments = 1, FuncType = FunctionType.Scalar)] sealed class FMonth : F { }
-    [SqliteFunction(Name = "day", Arguments = 1, FuncType = FunctionType.Scalar)] sealed class FDay : F { }
-    [SqliteFunction(Name = "datepart", Arguments = 2, FuncType = FunctionType.Scalar)] sealed class FDatePart : F { }
-    [SqliteFunction(Name = "dateadd", Arguments = 3, FuncType = FunctionType.Scalar)] sealed class FDateAdd : F { }
-    [SqliteFunction(Name = "datediff", Arguments = 3, FuncType = FunctionType.Scalar)] sealed class FDateDiff : F { }
-    [SqliteFunction(Name = "ceiling", Arguments = 1, FuncType = FunctionType.Scalar)] sealed class FCeiling : F { }
-    [SqliteFunction(Name = "floor", Arguments = 1, FuncType = FunctionType.Scalar)] sealed class FFloor : F { }
     [SqliteFunction(Name = "scope_identity", Arguments = 0, FuncType = FunctionType.Scalar)] sealed class FScopeIdentity : F { }
     [SqliteFunction(Name = "ident_current", Arguments = 1, FuncType = FunctionType.Scalar)] sealed class FIdentCurrent : F { }
     [SqliteFunction(Name = "ident_seed", Arguments = 1, FuncType = FunctionType.Scalar)] sealed class FIdentSeed : F { }

@@ -19,13 +19,16 @@ namespace SqlServerStandIn
     public void Batch(string sql, Scope sc, string proc, int top)
     {
       var prev = Sc; var prevText = m_text; Sc = sc; m_text = sql;
+      var opts = new object[] { NoCount, FmtOnly, Browse, IdentityInsert }; // SET options end with their procedure (or sp_executesql) scope
       try
       {
         var tree = Splitter.Tree(Splitter.Split(Lexer.Scan(sql)));
         try { foreach (var n in tree.Items) Run(n); }
         catch (ReturnSignal) { if (sc.InProc) throw; }
       }
-      finally { Sc = prev; m_text = prevText; }
+      finally
+      { Sc = prev; m_text = prevText;
+        if (sc.InProc) { NoCount = (bool)opts[0]; FmtOnly = (bool)opts[1]; Browse = (bool)opts[2]; IdentityInsert = (string)opts[3]; } }
       if (top == 1) w.Done(0xFD, 0, 0, 0);
     }
 
@@ -277,8 +280,8 @@ namespace SqlServerStandIn
           case "COUNT": return Col.Of("int");
           case "COUNT_BIG": return Col.Of("bigint");
           case "SCOPE_IDENTITY": case "IDENT_CURRENT": case "IDENT_SEED": case "IDENT_INCR": return Col.Of("numeric", 0, 38, 0);
-          case "GETDATE": case "SYSDATETIME": case "GETUTCDATE": case "DATEADD": return Col.Of("datetime");
-          case "DATEDIFF": case "DATEPART": case "YEAR": case "MONTH": case "DAY": case "LEN": case "CHARINDEX": case "OBJECT_ID": case "COLUMNPROPERTY":
+          case "GETDATE": case "SYSDATETIME": case "GETUTCDATE": return Col.Of("datetime");
+          case "LEN": case "CHARINDEX": case "OBJECT_ID": case "COLUMNPROPERTY":
           case "OBJECTPROPERTY": case "DB_ID": case "DATALENGTH": return Col.Of("int");
           case "OBJECT_NAME": case "COL_NAME": case "DB_NAME": case "SUSER_SNAME": case "USER_NAME": case "SERVERPROPERTY": return Col.Of("nvarchar", 128);
           case "NEWID": return Col.Of("uniqueidentifier");
@@ -553,8 +556,7 @@ namespace SqlServerStandIn
         if (x.Value.Value == null) throw new SqlError(201, "Procedure or function '" + name + "' expects parameter '" + x.Key + "', which was not supplied.");
         sc.Vars[x.Key] = new Var { Type = x.Value.Type, Value = x.Value.Type.ToClr(x.Value.Value) };
       }
-      var nocount = NoCount;
-      try { Batch(body, sc, name, 0); } catch (ReturnSignal) { } finally { NoCount = nocount; }
+      try { Batch(body, sc, name, 0); } catch (ReturnSignal) { }
     }
 
     // ---- DDL

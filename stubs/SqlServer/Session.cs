@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -76,7 +77,7 @@ namespace SqlServerStandIn
           var msg = Read(out type, out status);
           if (msg == null) break;
           w = new TdsWriter();
-          if (Log) Console.WriteLine("[{0}] type {1:X2} status {2:X2}: {3}", Spid, type, status, type == 1 || type == 3 ? Encoding.Unicode.GetString(msg, 0, msg.Length).Replace("\0", "") : "");
+          if (Log) Console.WriteLine("[{0}] type {1:X2} status {2:X2}: {3}", Spid, type, status, type == 1 || type == 3 ? new string(Encoding.Unicode.GetString(msg, 0, msg.Length & ~1).Where(ch => ch >= ' ' && ch < 0x7F).ToArray()) : "");
           if ((status & 0x18) != 0) Reset();
           bool close = false;
           try

@@ -284,8 +284,6 @@ namespace SqlServerStandIn
                 sb.Append("CAST(");
                 var inner = Run(t, s, a, b, new Rewrite()); sb.Append(inner.Sb); foreach (var v in inner.Vars) r.Vars.Add(v); foreach (var v in inner.Virtuals) r.Virtuals.Add(v);
                 sb.Append(" AS ").Append(type).Append(')'); i = close; break; }
-              if (call && (u == "DATEADD" || u == "DATEDIFF" || u == "DATEPART" || u == "DATENAME") && i + 2 < to)
-              { sb.Append(u.ToLowerInvariant()).Append("(").Append(Lit(t[i + 2].Text.ToLowerInvariant())); i += 2; depth++; break; }
               if ((call && (u == "GETDATE" || u == "SYSDATETIME")) || u == "CURRENT_TIMESTAMP")
               { sb.Append(Now); if (call) i = Close(t, i + 1); break; }
               if (call && u == "COUNT_BIG") { sb.Append("count"); break; }
