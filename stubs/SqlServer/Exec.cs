@@ -524,7 +524,7 @@ namespace SqlServerStandIn
 
     public void CallProc(string name, List<KeyValuePair<string, Var>> args, Scope sc)
     {
-      Cat = Engine.Catalog(this);
+      Cat = Engine.Catalog(this); name = Catalog.ObjNamed(name);
       if (FmtOnly) return;
       var p = Cat.Obj(name, "P") ?? throw new SqlError(2812, "Could not find stored procedure '" + name + "'.");
       var t = Lexer.Scan(p.Def);

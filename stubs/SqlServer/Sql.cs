@@ -118,7 +118,7 @@ namespace SqlServerStandIn
           if (prev.Is("UNION") || prev.Is("ALL") || prev.Is("EXCEPT") || prev.Is("INTERSECT")) return false;
           if (head == "INSERT" && !cur.Any(x => x.Is("VALUES") || x.Is("SELECT"))) return false;
           return true;
-        case "UPDATE": case "DELETE": return !prev.Is("ON");
+        case "UPDATE": case "DELETE": return !(prev.Is("ON") && (head == "CREATE" || head == "ALTER"));
         case "SET":
           if (head == "UPDATE" && !cur.Any(x => x.Is("SET"))) return false;
           return head != "ALTER" && !prev.Is("DELETE") && !prev.Is("UPDATE");
