@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 
-using ValroVex.Core;
 using ValroVex.Data;
 
 using Q = ValroVex.Data.Query;
@@ -20,12 +19,12 @@ namespace ValroVex.DB
 
     private bool IsV2005
     {
-      get { return ((DatabaseSql)m_db).ServerVersion.Version >= SqlServerVersion.V2005; }
+      get { return ((DatabaseSql)m_db).ServerVersion.Version >= SqlVersion.SQL2005; }
     }
 
     private bool IsV2008
     {
-      get { return ((DatabaseSql)m_db).ServerVersion.Version >= SqlServerVersion.V2008; }
+      get { return ((DatabaseSql)m_db).ServerVersion.Version >= SqlVersion.SQL2008; }
     }
 
     private static string Literal(string value)
@@ -276,7 +275,7 @@ namespace ValroVex.DB
               var key_name = keysh[last_id] as string;
               key = key_name == null ? null : rc[key_name];
             }
-            if (key != null) key.Columns.Add((string)row.GetValue("Name"), ((bool)row.GetValue("IsDescending")) ? QueryDirection.Descending : QueryDirection.Ascending);
+            if (key != null) key.Columns.Add((string)row.GetValue("Name"), ((bool)row.GetValue("IsDescending")) ? QueryDirection.Desc : QueryDirection.Asc);
           }
         }
       }

@@ -1,5 +1,4 @@
 using System;
-using ValroVex.Utility.Serialization;
 
 namespace ValroVex.DB
 {

@@ -1,6 +1,4 @@
 using ValroVex.DB;
-using ValroVex.Net;
-using ValroVex.Utility.Serialization;
 
 namespace ValroVex.Data
 {

@@ -1,5 +1,4 @@
 using System;
-using Ext.Net.Utilities;
 
 namespace ValroVex.Data
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Data;
-using Ext.Net.Utilities;
 
 namespace ValroVex.Data
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Data;
-using Ext.Net.Utilities;
 
 namespace ValroVex.Data
 {
@@ -120,7 +119,7 @@ namespace ValroVex.Data
 		
 		public QueryCondition SetColumn(string name, QueryOperator op, Any b = new Any(), Any c = new Any(), Type type = null)
 		{
-			return Set(new QueryParam().SetObjectName(name), op, new QueryParam().Set(IsInOperator(op) ? QueryParamType.DataValueList : QueryParamType.DataValueItem, b), new QueryParam().SetDataValue(c), type);
+			return Set(new QueryParam().SetObjectName(name), op, new QueryParam().Set(IsInOperator(op) ? QueryParamType.Custom : QueryParamType.DataValue, b), new QueryParam().SetDataValue(c), type);
 		}
 		
 		public QueryCondition SetColumn(DataColumn dc, QueryOperator op, Any b = new Any(), Any c = new Any())

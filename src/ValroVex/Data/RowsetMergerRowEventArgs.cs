@@ -1,6 +1,5 @@
 using System;
 
-using Ext.Net;
 
 namespace ValroVex.Data
 {

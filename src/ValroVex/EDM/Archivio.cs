@@ -318,14 +318,14 @@ namespace ValroVex.EDM
           // query depositanti (intermediari)
           if (m_info.SysFiltroInt && u.HasIntermediari) f = QueryExpression.Concat(f,IntermediariFilter(u),QueryJunction.And);
           // query filtri utente
-          if (Config.Engine == Providers.Standard && m_info.SysQuery) f = QueryExpression.Concat(f,ArchivioFilter(u),QueryJunction.And);
+          if (Config.Engine == DatabaseEngine.Sql && m_info.SysQuery) f = QueryExpression.Concat(f,ArchivioFilter(u),QueryJunction.And);
           // inserisce in cache
           if (!tc.Canceled) Config.Cache[k] = f;
         }
         // query filtro specifico
         m_filter = QueryExpression.Concat(f,m_filter,QueryJunction.And);
         // elementi da visualizzare
-        if (Config.Engine == Providers.Standard && !IsOpenRow && PageSize == 0) {
+        if (Config.Engine == DatabaseEngine.Sql && !IsOpenRow && PageSize == 0) {
           using (var ini = Config.Settings) m_pageSize = ini.Utente.Archivio(m_info.SysSeriale).ViewTop;
         }
       }

@@ -59,7 +59,7 @@ namespace ValroVex.EDM {
         internal virtual void InitValues() {
             SysSeriale = m_info.SysSeriale;
             var db = Source.Database;
-            if (db.Engine == DatabaseEngines.SQLServer) {
+            if (db.Engine == DatabaseEngine.Sql) {
                 using(var dbc=new DatabaseConnection(db,DataAccess.Read)) {
                     SysRecord = dbc.ExecuteScalar<Int32>("EXEC GetIdentity '{0}'".With(m_info.SysSeriale.FormatName()), -1);
                 }

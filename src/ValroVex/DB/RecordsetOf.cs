@@ -1,0 +1,59 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Data;
+using ValroVex.Data;
+
+namespace ValroVex.DB
+{
+  /// <summary>
+  /// Recordset tipizzato: ogni riga è esposta come record <typeparamref name="TRecord"/>.
+  /// </summary>
+  public abstract class Recordset<TRecordset, TRecord> : Recordset, IEnumerable<TRecord>
+    where TRecordset : Recordset<TRecordset, TRecord>
+    where TRecord : Record<TRecordset, TRecord>, new()
+  {
+    protected Recordset(Database database, string source = null) : base(database, source)
+    { }
+
+    private TRecord RecordOf(DataRow row)
+    { if (row == null) return null;
+      var record = new TRecord();
+      record.Attach(row, (TRecordset)this);
+      return record;
+    }
+
+    public TRecord this[DataRow row] { get { return RecordOf(row); } }
+    public new TRecord this[int index] { get { return RecordOf(base[index]); } }
+    public new TRecord Row { get { return RecordOf(base.Row); } }
+
+    public TRecord[] Select(string filter, string sort = null, DataViewRowState state = DataViewRowState.CurrentRows)
+    { var list = new List<TRecord>();
+      foreach (var row in Table.Select(filter, sort, state)) list.Add(RecordOf(row));
+      return list.ToArray();
+    }
+
+    public TRecord SelectRow(string filter)
+    { var rows = Table.Select(filter);
+      return rows.Length > 0 ? RecordOf(rows[0]) : null;
+    }
+
+    public TRecord SelectRowById(Any id) => SelectRow(IdIs(QueryOperator.Equal, id));
+
+    public TRecord[] SelectByParentId(Any parent, string sort = null, DataViewRowState state = DataViewRowState.CurrentRows)
+      => Select(ParentIdIs(QueryOperator.Equal, parent), sort, state);
+
+    public TRecord[] ToArray() => Select(null);
+
+    public TRecord AddNewRow(TRecord record)
+    { var row = NewRow();
+      var target = RecordOf(row);
+      if (record != null) record.CopyValuesTo(target);
+      Add(row);
+      return target;
+    }
+
+    public IEnumerator<TRecord> GetEnumerator() => ((IEnumerable<TRecord>)ToArray()).GetEnumerator();
+    IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+  }
+}
