@@ -138,8 +138,8 @@ namespace ValroVex.DB
 
     protected void OnRowUpdated(RowUpdatedEventArgs e)
     { if (e.StatementType == StatementType.Insert && e.Status == UpdateStatus.Continue && m_identity != null && e.Row.Table.Columns.Contains(m_identity))
-      { using (var cmd = m_db.NewDbCommand(IdentityCommand, e.Command.Connection))
-        { cmd.Transaction = e.Command.Transaction;
+      { using (var cmd = m_db.NewDbCommand(IdentityCommand, (DbConnection)e.Command.Connection))
+        { cmd.Transaction = (DbTransaction)e.Command.Transaction;
           var column = e.Row.Table.Columns[m_identity];
           bool ro = column.ReadOnly;
           column.ReadOnly = false;

@@ -101,6 +101,7 @@ namespace ValroVex.DB
 
   public sealed class TableKeyCollection : List<TableKey>
   {
+    [System.Runtime.CompilerServices.IndexerName("Key")]
     public TableKey this[string name] { get { return Item(name); } }
     public TableKey Item(string name) => Find(_k => _k.Name.EqualsNoCase(name));
     public new bool Contains(TableKey key) => key != null && Item(key.Name) != null;

@@ -249,7 +249,7 @@ namespace ValroVex.Data
 
 		private static string FixName(string name, bool format = false, string parent = null)
 		{
-			name = name.ValidTrimmedString();
+			name = name.ValidTrimmedString("");
 			
 			if (name.Length > 0)
 			{
@@ -275,7 +275,7 @@ namespace ValroVex.Data
 
 				if (!is_sys)
 				{
-					parent = format ? parent.ValidTrimmedString().TrimSquareBrackets().Trim() : "";
+					parent = format ? parent.ValidTrimmedString("").TrimSquareBrackets().Trim() : "";
 
 					if (i >= 0)
 					{
@@ -629,7 +629,7 @@ namespace ValroVex.Data
 		
 		public bool Parse(string commandText)
 		{
-			return Parse(_BeginParse(commandText.ValidString().Split(';')[0]));
+			return Parse(_BeginParse(commandText.ValidString("").Split(';')[0]));
 		}
 		
 		//........................................................................

@@ -15,8 +15,8 @@ namespace ValroVex.Data
 
         public static string Concat(string a, string b, QueryJunction junction = QueryJunction.And)
         {
-            a = a.ValidTrimmedString();
-            b = b.ValidTrimmedString();
+            a = a.ValidTrimmedString("");
+            b = b.ValidTrimmedString("");
             bool aOk = (a.Length > 0);
 
             if(aOk && b.Length > 0)
@@ -29,7 +29,7 @@ namespace ValroVex.Data
         public static QueryExpression FromValues(Type type, string name, string values)
         {
             QueryExpression expression = new QueryExpression();
-            name = name.ValidTrimmedString();
+            name = name.ValidTrimmedString("");
             values = values.ValidTrimmedString();
 
             if(name.Length > 0 && !values.IsNullOrEmpty())

@@ -69,7 +69,7 @@ namespace ValroVex.Data
             return index;
         }
         #endregion
-        public QueryParam SetCustom(string custom)
+        public QueryParam SetCustom(string custom = "")
         {
             return this.Set(QueryParamType.Custom, custom);
         }

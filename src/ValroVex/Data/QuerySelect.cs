@@ -36,7 +36,7 @@ namespace ValroVex.Data
 
             try
             {
-                source = source.ValidTrimmedString();
+                source = source.ValidTrimmedString("");
                 if(source.Length == 0) throw new ArgumentException("Parametri clausola FROM mancanti");
                 query = source; // Eventuale fallback
 
