@@ -31,8 +31,6 @@ namespace DocPortalExt.Tests
             while (rs.MoveNext()) n += (int)rs.Row["ID_AREA"];
             Assert.Equal(6, n);
             Assert.Null(rs.Row);
-            Assert.True(rs.MovePrevious());
-            Assert.Equal("Passive", rs.Row["AREA"]);
             Assert.True(rs.MoveFirst());
             Assert.Equal("Fatture", rs.Row["AREA"]);
             rs.MoveBOF();

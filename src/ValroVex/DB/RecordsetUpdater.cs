@@ -33,7 +33,6 @@ namespace ValroVex.DB
     }
 
     public string SelectCommand { get; private set; }
-    public RecordsetUpdaterState State { get; private set; }
 
     public event EventHandler<RowUpdatingEventArgs> RowUpdating;
     public event EventHandler<RowUpdatedEventArgs> RowUpdated;
@@ -46,9 +45,8 @@ namespace ValroVex.DB
 
     protected virtual string IdentityCommand => "SELECT @@IDENTITY";
 
-    private void StateException(RecordsetUpdaterState state)
-    { State = state;
-      if (state != RecordsetUpdaterState.SelfUpdatable) throw new InvalidOperationException(EnumStringAttribute.FirstStringOf(state));
+    private static void StateException(RecordsetUpdaterState state)
+    { throw new InvalidOperationException(EnumStringAttribute.FirstStringOf(state));
     }
 
     public void Open()
@@ -80,7 +78,6 @@ namespace ValroVex.DB
       SetKey(RecordsetUpdaterKey.PrimaryKey);
       m_da = m_dc.NewDbDataAdapter(SelectCommand);
       OnOpen(m_da);
-      State = RecordsetUpdaterState.SelfUpdatable;
     }
 
     /// <summary>
@@ -162,7 +159,6 @@ namespace ValroVex.DB
       if (m_dc != null) m_dc.Dispose();
       m_dc = null;
       m_columns.Clear();
-      State = RecordsetUpdaterState.Closed;
     }
   }
 

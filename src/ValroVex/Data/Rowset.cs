@@ -68,7 +68,6 @@ namespace ValroVex.Data
     }
 
     public bool IsBOF { get { return m_position < 0; } }
-    public bool IsEOF { get { return m_position >= Table.Rows.Count; } }
 
     protected virtual bool OnMove(RowsetMove position)
     { int count = Table.Rows.Count;
@@ -85,10 +84,7 @@ namespace ValroVex.Data
 
     public void MoveBOF() { OnMove(RowsetMove.BOF); }
     public bool MoveFirst() { return OnMove(RowsetMove.First); }
-    public bool MovePrevious() { return OnMove(RowsetMove.Previous); }
     public bool MoveNext() { return OnMove(RowsetMove.Next); }
-    public bool MoveLast() { return OnMove(RowsetMove.Last); }
-    public void MoveEOF() { OnMove(RowsetMove.EOF); }
 
     #endregion
 
