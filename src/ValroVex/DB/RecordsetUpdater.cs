@@ -45,9 +45,11 @@ namespace ValroVex.DB
 
     protected virtual string IdentityCommand => "SELECT @@IDENTITY";
 
-    private static void StateException(RecordsetUpdaterState state)
-    { throw new InvalidOperationException(EnumStringAttribute.FirstStringOf(state));
+    /// <summary>Stato dello schema letto da <see cref="Open"/>: aggiornamenti possibili solo se SelfUpdatable.</summary>
+    public RecordsetUpdaterState State
+    { get { return m_da == null ? RecordsetUpdaterState.Closed : m_schema != RecordsetUpdaterState.SelfUpdatable ? m_schema : m_keys.Length > 0 ? m_schema : RecordsetUpdaterState.MissingKey; }
     }
+    private RecordsetUpdaterState m_schema;
 
     public void Open()
     { Dispose();
@@ -59,10 +61,9 @@ namespace ValroVex.DB
         using (var dr = cmd.ExecuteReader(CommandBehavior.SchemaOnly | CommandBehavior.KeyInfo)) schema = dr.GetSchemaTable();
       }
       finally { m_dc.Close(); }
-      if (schema == null) StateException(RecordsetUpdaterState.IncompleteSchema);
       Func<DataRow, string, object> value = (_row, _name) => schema.Columns.Contains(_name) ? _row[_name] : null;
       var tables = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
-      foreach (DataRow row in schema.Rows)
+      if (schema != null) foreach (DataRow row in schema.Rows)
       { string name = value(row, "ColumnName") as string, bname = value(row, "BaseColumnName") as string, table = value(row, "BaseTableName") as string;
         if (true.Equals(value(row, "IsHidden")) || name.IsNullOrEmpty()) continue;
         if (!table.IsNullOrEmpty()) tables.Add(table);
@@ -72,12 +73,13 @@ namespace ValroVex.DB
           IsUpdatable = !bname.IsNullOrEmpty() && !true.Equals(value(row, "IsReadOnly")) && !true.Equals(value(row, "IsAutoIncrement")) && !true.Equals(value(row, "IsRowVersion"))
         });
       }
-      if (tables.Count != 1) StateException(tables.Count == 0 ? RecordsetUpdaterState.MissingTableName : RecordsetUpdaterState.JoinNotSupported);
-      if (!m_columns.Any(_c => _c.IsUpdatable)) StateException(RecordsetUpdaterState.MissingColumns);
-      m_table = tables.First();
-      SetKey(RecordsetUpdaterKey.PrimaryKey);
+      m_table = tables.FirstOrDefault();
       m_da = m_dc.NewDbDataAdapter(SelectCommand);
       OnOpen(m_da);
+      SetKey(RecordsetUpdaterKey.PrimaryKey);
+      m_schema = schema == null ? RecordsetUpdaterState.IncompleteSchema
+        : tables.Count != 1 ? (tables.Count == 0 ? RecordsetUpdaterState.MissingTableName : RecordsetUpdaterState.JoinNotSupported)
+        : !m_columns.Any(_c => _c.IsUpdatable) ? RecordsetUpdaterState.MissingColumns : RecordsetUpdaterState.SelfUpdatable;
     }
 
     /// <summary>
@@ -94,7 +96,7 @@ namespace ValroVex.DB
         case RecordsetUpdaterKey.Auto: m_identity = names.FirstOrDefault(); break;
       }
       m_keys = names.ToArray();
-      if (m_da != null) m_da.InsertCommand = m_da.UpdateCommand = m_da.DeleteCommand = null;
+      m_da.InsertCommand = m_da.UpdateCommand = m_da.DeleteCommand = null;
     }
 
     // comando con i parametri creati da param(colonna, versione) nell'ordine del testo
@@ -114,6 +116,8 @@ namespace ValroVex.DB
 
     public int Update(DataTable table)
     { if (m_da == null) throw new RecordsetException(RecordsetExceptionCode.UpdaterNotOpen);
+      if (State != RecordsetUpdaterState.SelfUpdatable)
+        throw new RecordsetException(RecordsetExceptionCode.NotSelfUpdatable, new InvalidOperationException(EnumStringAttribute.FirstStringOf(State)));
       if (m_da.InsertCommand == null)
       { var tb = Query.FormatName(m_table);
         Func<Column, string> name = _c => Query.FormatName(_c.Base);
@@ -121,10 +125,8 @@ namespace ValroVex.DB
         var keys = m_keys.Select(_k => m_columns.First(_c => _c.Name.EqualsNoCase(_k))).ToList();
         Func<Func<Column, DataRowVersion, string>, string> where = _p => String.Join(" AND ", keys.Select(_c => name(_c) + " = " + _p(_c, DataRowVersion.Original)));
         m_da.InsertCommand = NewCommand(_p => $"INSERT INTO {tb} ({String.Join(", ", set.Select(name))}) VALUES ({String.Join(", ", set.Select(_c => _p(_c, DataRowVersion.Current)))})");
-        if (keys.Count > 0)
-        { m_da.UpdateCommand = NewCommand(_p => $"UPDATE {tb} SET {String.Join(", ", set.Select(_c => name(_c) + " = " + _p(_c, DataRowVersion.Current)))} WHERE {where(_p)}");
-          m_da.DeleteCommand = NewCommand(_p => $"DELETE FROM {tb} WHERE {where(_p)}");
-        }
+        m_da.UpdateCommand = NewCommand(_p => $"UPDATE {tb} SET {String.Join(", ", set.Select(_c => name(_c) + " = " + _p(_c, DataRowVersion.Current)))} WHERE {where(_p)}");
+        m_da.DeleteCommand = NewCommand(_p => $"DELETE FROM {tb} WHERE {where(_p)}");
       }
       return m_da.Update(table);
     }
