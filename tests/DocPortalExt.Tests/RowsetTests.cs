@@ -119,5 +119,18 @@ namespace DocPortalExt.Tests
                 Assert.Same(rs, rs.Row.Source);
             }
         }
+
+        [Fact]
+        public void SqlDatabaseRoundTripsItsConnectionString()
+        {
+            var db = new DatabaseSql("Data Source=127.0.0.1,1433;Initial Catalog=EDM;User ID=sa;Password=;Connect Timeout=5");
+            Assert.True(db.IsSet);
+            Assert.False(db.IntegratedSecurity);
+            Assert.Equal("Sql: 'EDM' su '127.0.0.1,1433'", db.Description);
+            var copy = new DatabaseSql(db.ToString(DataAccess.Read));
+            Assert.Equal(new[] { "sa", "", "EDM" }, new[] { copy.User, copy.Password, copy.Name });
+            Assert.Equal(5, ((DatabaseSql)copy.Clone()).Timeout);
+            Assert.Equal(SqlVersion.SQL2008R2, new SqlServerVersion("10.50.1600").Version);
+        }
     }
 }

@@ -121,12 +121,12 @@ namespace ValroVex.DB
 
 		public string User {
 			get { return m_user; }
-			set { m_user=value.ValidTrimmedString(); }
+			set { m_user=value.ValidTrimmedString(""); }
 		}
 
 		public string Password {
 			get { return m_pass; }
-			set { m_pass=value.ValidString(); }
+			set { m_pass=value.ValidString(""); }
 		}
 
 		public int Timeout { get; set; }
