@@ -132,5 +132,36 @@ namespace DocPortalExt.Tests
             Assert.Equal(5, ((DatabaseSql)copy.Clone()).Timeout);
             Assert.Equal(SqlVersion.SQL2008R2, new SqlServerVersion("10.50.1600").Version);
         }
+    
+        [Fact]
+        public void LayoutIsSavedLoadedAndReset()
+        {
+            var file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), System.Guid.NewGuid().ToString("N") + "_Layout.xml");
+            try
+            {
+                var rs = NewAree();
+                rs.EnableLayout(new RowsetLayout(rs, file, "AREE"));
+                rs.Layout["AREA"].Width = 120;
+                rs.Layout["AREA"].Position = 0;
+                rs.Layout["ID_PARENT"].IsVisible = false;
+                Assert.True(rs.Layout.Save());
+
+                var other = NewAree();
+                other.EnableLayout(new RowsetLayout(other, file, "AREE"));
+                Assert.True(other.Layout.Load());
+                Assert.Equal(120, other.Layout["AREA"].Width);
+                Assert.True(other.Layout["AREA"].IsManualWidth);
+                Assert.False(other.Layout["ID_PARENT"].IsVisible);
+                Assert.Equal("AREA", other.Layout.Sorted()[0].Column.ColumnName);
+
+                Assert.True(other.Layout.Reset());
+                var reset = NewAree();
+                reset.EnableLayout(new RowsetLayout(reset, file, "AREE"));
+                reset.Layout.Load();
+                Assert.True(reset.Layout["ID_PARENT"].IsVisible);
+                Assert.Equal("ID_AREA", reset.Layout.Sorted()[0].Column.ColumnName);
+            }
+            finally { System.IO.File.Delete(file); }
+        }
     }
 }
