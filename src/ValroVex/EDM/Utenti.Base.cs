@@ -1,22 +1,9 @@
 using System;
 using System.Data;
 using ValroVex.Data;
-using ValroVex.EDM.Serialization;
 
 namespace ValroVex.EDM
 {
-	#region Enums
-
-	public enum UtentiExceptionCode
-	{
-		Undefined,
-		MissingUtente,
-		UtenteNotFound,
-		USIDNotFound,
-	}
-
-	#endregion
-
 	#region Exceptions
 
 	/// <summary>Eccezione di Utenti.</summary>
