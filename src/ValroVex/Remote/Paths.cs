@@ -53,6 +53,8 @@ namespace ValroVex.Remote
             if (args == null)
                 throw (new ArgumentException("Parametri filesystem remoto non specificati"));
 
+            args.Path = args.Path.ToLocal();
+
             args.OnDebug();
 
             args.OnValidatePath(method);
