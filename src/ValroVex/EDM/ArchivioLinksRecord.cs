@@ -2,7 +2,6 @@ using System.Data;
 using System.Data.Common;
 
 using ValroVex.Data;
-using ValroVex.Expressions;
 using ValroVex.Threading;
 
 namespace ValroVex.EDM

@@ -4,7 +4,6 @@ using System.Data;
 using System.Data.Common;
 using System.Linq;
 using ValroVex.Data;
-using ValroVex.Expressions;
 using ValroVex.Threading;
 
 namespace ValroVex.EDM

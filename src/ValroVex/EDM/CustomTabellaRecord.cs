@@ -2,9 +2,6 @@ using System;
 using System.Data;
 using ValroVex.Data;
 using ValroVex.DB;
-using ValroVex.Doc;
-using ValroVex.Serial;
-using ValroVex.Tools;
 
 namespace ValroVex.EDM {
     public abstract class CustomTabellaRecord<TRecordset, TRecord> : EDMRecord<TRecordset, TRecord>

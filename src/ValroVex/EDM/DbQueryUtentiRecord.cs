@@ -1,7 +1,5 @@
-using ValroVex.CoreView;
 using ValroVex.Data;
 using ValroVex.EDM;
-using ValroVex.EDMExt;
 using ValroVex.Web;
 
 namespace ValroVex.EDM

@@ -1,8 +1,6 @@
 using System;
 using System.Data;
-using ValroVex.CoreView;
 using ValroVex.Data;
-using ValroVex.EDMExt;
 using ValroVex.Threading;
 
 namespace ValroVex.EDM

@@ -1,5 +1,4 @@
 using ValroVex.OS;
-using ValroVex.Utility.Serialization;
 
 namespace ValroVex.EDM
 {

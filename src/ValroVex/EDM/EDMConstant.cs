@@ -1,6 +1,5 @@
 using ValroVex.Data;
 using ValroVex.OS;
-using ValroVex.Utility.Serialization;
 using System;
 using System.Data;
 using System.IO;

@@ -3,9 +3,7 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Web;
 
-using Ext.Net;
 using ValroVex;
-using ValroVex.EDM.Console;
 using ValroVex.EDM.Remote;
 using ValroVex.OS;
 using ValroVex.Security;

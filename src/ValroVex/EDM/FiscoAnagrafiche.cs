@@ -1,5 +1,4 @@
 using ValroVex.Data;
-using ValroVex.EDMExt;
 using ValroVex.Threading;
 
 namespace ValroVex.EDM

@@ -1,8 +1,5 @@
 using System;
-using ValroVex.CoreView;
 using ValroVex.Data;
-using ValroVex.EDMExt;
-using ValroVex.Text;
 
 namespace ValroVex.EDM
 {

@@ -4,7 +4,6 @@ using System.Data;
 
 using ValroVex.Data;
 using ValroVex.DB;
-using ValroVex.Diagnostics;
 
 namespace ValroVex.EDM
 {

@@ -1,6 +1,5 @@
 using System;
 
-using ValroVex.Diagnostics;
 
 namespace ValroVex.EDM
 {

@@ -1,4 +1,3 @@
-using ValroVex.EDMExt;
 
 namespace ValroVex.EDM
 {

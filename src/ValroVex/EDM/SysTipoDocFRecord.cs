@@ -1,6 +1,4 @@
-using ValroVex.CoreView;
 using ValroVex.Data;
-using ValroVex.EDMExt;
 
 namespace ValroVex.EDM
 {

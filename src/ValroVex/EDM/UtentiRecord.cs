@@ -1,5 +1,4 @@
 using System;
-using Ext.Net;
 using ValroVex.EDM;
 
 namespace ValroVex.EDM

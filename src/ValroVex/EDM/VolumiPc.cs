@@ -1,4 +1,3 @@
-using ValroVex.CoreView;
 using ValroVex.Data;
 
 namespace ValroVex.EDM

@@ -8,7 +8,7 @@ namespace ValroVex.OS
 	/// Gestore della configurazione di applicazione in un file XML
 	/// (&lt;configuration&gt;&lt;section name=".."&gt;&lt;key name=".."&gt;valore&lt;/key&gt;..)
 	/// </summary>
-	internal class ConfigXml : ConfigXmlSection, IConfig
+	public class ConfigXml : ConfigXmlSection, IConfig
 	{
 		#region Costruttori
 

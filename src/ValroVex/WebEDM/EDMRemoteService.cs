@@ -1,6 +1,5 @@
 using System;
 using ValroVex;
-using ValroVex.IO;
 using ValroVex.OS;
 using ValroVex.EDM.Remote;
 using ValroVex.Security;
