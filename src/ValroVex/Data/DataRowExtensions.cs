@@ -162,7 +162,7 @@ namespace ValroVex.Data
                 val = Rnd.NextString(limit);
                 break;
             } // switch
-            if (val != null) SetValue(row, col, val);
+            if (!val.IsNull) SetValue(row, col, val);
           } // for col
           return true;
         }

@@ -348,7 +348,7 @@ namespace ValroVex.Data
 				case QueryValueType.Boolean:
 				
 					value = value.TryConvertTo(typeof(bool)).ToInvariant();
-					if (!value.IsNull) text = FormatBoolean(value, QueryView.Syntax);
+					if (!value.IsNull) text = FormatBoolean((bool)value, QueryView.Syntax);
 					
 					break;
 				

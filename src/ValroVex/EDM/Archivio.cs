@@ -376,7 +376,7 @@ namespace ValroVex.EDM
               if (!val.IsNull) {
                 ParamCollection ack = ParamCollection.ByPipe.FromString(val);
                 col.Position = ack[0].To<int>(-1);
-                col.Width = ack[1];
+                col.Width = (int)ack[1];
               }
             }
           }
