@@ -50,7 +50,7 @@ namespace Layout
 		/// <summary>The demo folder (holding schema.sql and docs/), above the program's folder.</summary>
 		public static string FindDemo()
 		{
-			for (var dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory); dir != null; dir = dir.Parent)
+			for (var dir = new DirectoryInfo(Path.GetDirectoryName(typeof(Program).Assembly.Location)); dir != null; dir = dir.Parent)
 			{
 				if (File.Exists(Path.Combine(dir.FullName, "schema.sql"))) return dir.FullName;
 				if (File.Exists(Path.Combine(dir.FullName, "demo", "schema.sql"))) return Path.Combine(dir.FullName, "demo");
