@@ -156,7 +156,10 @@ namespace DocPortalExt.Tests
       Assert.Matches("^([0-9A-F]{4}-){4}[0-9A-F]{4}$", recent.ActivationRequest);
       Assert.False(recent.IsActivated);
       using (var settings = EDMCore.Settings)
+      {
+        Assert.Contains(settings.General.GetRecents(false), _r => _r.DbSeriale == "DEMO0001" && _r.SharedPath == m_fx.Shared);
         Assert.DoesNotContain(settings.General.GetRecents(true), _r => _r.DbSeriale == "DEMO0001");
+      }
     }
 
     [Fact]

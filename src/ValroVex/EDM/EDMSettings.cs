@@ -17,7 +17,7 @@ namespace ValroVex.EDM
 		{
 			PathItem file = config.DefaultPath(EDMDefaultPath.Profili).Append(string.Format("{0}_Settings", config.Utente.FileId)).NewExtension("xml");
 			m_xml = new ConfigXml(file);
-			if (file.FileExists()) m_xml.Load();
+			m_xml.Load();
 		}
 
 		public EDMSettingsUtente Utente
@@ -32,9 +32,7 @@ namespace ValroVex.EDM
 
 		public void Dispose()
 		{
-			if (m_xml == null) return;
-			m_xml.FilePath.CreateParentDirectory();
-			m_xml.Save();
+			if (m_xml != null) m_xml.Save();
 			m_xml = null;
 		}
 	}
