@@ -84,6 +84,18 @@ namespace DocPortalExt.Tests
     }
 
     [Fact]
+    public void NewPasswordChecksTheOldOne()
+    {
+      using (var config = m_fx.Login("ADMIN", "ADMIN"))
+      {
+        Assert.False(config.NewPassword("wrong", "x"));
+        Assert.True(config.NewPassword("ADMIN", "ADMIN2"));
+        Assert.True(config.Login("ADMIN", "ADMIN2", true));
+        Assert.True(config.NewPassword("ADMIN2", "ADMIN"));
+      }
+    }
+
+    [Fact]
     public void DbElencoAreeAndPermissions()
     {
       using (var config = m_fx.Login())

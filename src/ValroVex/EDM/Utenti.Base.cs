@@ -243,6 +243,7 @@ namespace ValroVex.EDM
 				{
 					if (utente == null) throw new UtentiException(UtentiExceptionCode.MissingUtente);
 
+					U.Access= DataAccess.Updatable;
 					U.OpenRowByName(utente.Utente);
 					if (U.IsEmpty) throw new UtentiException(UtentiExceptionCode.UtenteNotFound, utente.Utente);
 
