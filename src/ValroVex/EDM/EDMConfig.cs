@@ -223,14 +223,10 @@ namespace ValroVex.EDM
 				throw new InvalidOperationException(string.Format("L'utente '{0}' non detiene il permesso di {1}", NomeUtenteCompleto, Permessi.Description(permesso)));
 		}
 
-		/// <summary>Impostazioni dell'utente collegato (salvate alla chiusura).</summary>
+		/// <summary>Impostazioni dell'utente collegato (salvate alla chiusura); null senza login.</summary>
 		public EDMSettings Settings
 		{
-			get
-			{
-				IsNotLoginException();
-				return new EDMSettings(this);
-			}
+			get { return IsLogin ? new EDMSettings(this) : null; }
 		}
 
 		#endregion
