@@ -28,10 +28,18 @@ namespace DocPortalExt.Tests
       l.Stop();
       string exe = Path.Combine(Path.GetDirectoryName(typeof(EdmFixture).Assembly.Location), "SqlServer.exe");
       m_server = Process.Start(new ProcessStartInfo("mono", string.Format("\"{0}\" --port {1} --data \"{2}\"", exe, port, Path.Combine(Root, "sqldata"))) { UseShellExecute = false });
-      for (int i = 0; i < 100; i++)
-        try { using (new TcpClient("127.0.0.1", port)) break; } catch (SocketException) { System.Threading.Thread.Sleep(100); }
       PathItem settings = Path.Combine(Root, "core.xml");
-      Shared = Layout.Program.Run(Layout.Program.FindDemo(), Root, port, settings);
+      try
+      {
+        for (int i = 0; i < 100; i++)
+          try { using (new TcpClient("127.0.0.1", port)) break; } catch (SocketException) { System.Threading.Thread.Sleep(100); }
+        Shared = Layout.Program.Run(Layout.Program.FindDemo(), Root, port, settings);
+      }
+      catch
+      {
+        Dispose();
+        throw;
+      }
       EDMCore.SettingsKind = EDMSettingsKind.Xml;
       EDMCore.SettingsFile = settings;
       EDMCore.BaseApp = EDMBaseApp.Archivia;
