@@ -70,7 +70,7 @@ namespace ValroVex.EDM
 		[EnumString("Nessun utente corrisponde all'utente di sistema")] USIDNotFound,
 		[EnumString("L'utente non è abilitato all'accesso Web")] NotWebUtente,
 		[EnumString("Password errata")] WrongPassword,
-		[EnumString("L'utente non è abilitato all'accesso Web")] WrongOldPassword,
+		[EnumString("Vecchia password errata")] WrongOldPassword,
 		[EnumString("Errore gestione utenti generico")] Undefined
 	}
 
