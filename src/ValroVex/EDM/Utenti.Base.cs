@@ -1,22 +1,9 @@
 using System;
 using System.Data;
 using ValroVex.Data;
-using ValroVex.EDM.Serialization;
 
 namespace ValroVex.EDM
 {
-	#region Enums
-
-	public enum UtentiExceptionCode
-	{
-		Undefined,
-		MissingUtente,
-		UtenteNotFound,
-		USIDNotFound,
-	}
-
-	#endregion
-
 	#region Exceptions
 
 	/// <summary>Eccezione di Utenti.</summary>
@@ -256,6 +243,7 @@ namespace ValroVex.EDM
 				{
 					if (utente == null) throw new UtentiException(UtentiExceptionCode.MissingUtente);
 
+					U.Access= DataAccess.Updatable;
 					U.OpenRowByName(utente.Utente);
 					if (U.IsEmpty) throw new UtentiException(UtentiExceptionCode.UtenteNotFound, utente.Utente);
 
