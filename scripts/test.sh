@@ -1,7 +1,7 @@
 #!/bin/bash
 # Builds the portal and its tests, runs the tests under mono; last line: "N passed, N failed".
 cd "$(dirname "$0")/.." || exit 1
-dotnet build tests/DocPortalExt.Tests/DocPortalExt.Tests.csproj -v q -nologo || exit 1
+dotnet build tests/DocPortalExt.Tests/DocPortalExt.Tests.csproj -v q -nologo -clp:ErrorsOnly || exit 1
 runner=$(ls ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
 out=tests/DocPortalExt.Tests/bin/Debug/net48
 mono "$runner" "$out/DocPortalExt.Tests.dll" -noappdomain -noshadow -xml "$out/results.xml" "$@"
