@@ -8,7 +8,8 @@ using Xunit;
 namespace DocPortalExt.Tests
 {
   /// <summary>DatabaseSql, DatabaseConnection, Recordset and DatabaseManagerSql on the demo database in the SQL Server stand-in.</summary>
-  public class DbTests : IClassFixture<EdmFixture>
+  [Collection("Demo")]
+  public class DbTests
   {
     readonly Database m_db;
 
@@ -35,6 +36,7 @@ namespace DocPortalExt.Tests
     [Fact]
     public void UpdaterAddsChangesAndDeletesARow()
     {
+      int count = Recordset.GetRecordCount(m_db, "ARC00002");
       using (var rs = new Recordset(m_db, "ARC00002") { Access = DataAccess.Updatable, Filter = "[SYS_RECORD] = 0" })
       {
         Assert.True(rs.Open());
@@ -43,7 +45,7 @@ namespace DocPortalExt.Tests
         rs.Add(row);
         Assert.True(rs.Update());
         int id = (int)row["SYS_RECORD"];
-        Assert.True(id > 4);
+        Assert.True(id > count);
         row["SYS_DESCR"] = "Cambiato";
         Assert.True(rs.Update());
         using (var dc = new DatabaseConnection(m_db))
@@ -51,7 +53,7 @@ namespace DocPortalExt.Tests
         row.Delete();
         Assert.True(rs.Update());
       }
-      Assert.Equal(4, Recordset.GetRecordCount(m_db, "ARC00002"));
+      Assert.Equal(count, Recordset.GetRecordCount(m_db, "ARC00002"));
     }
 
     [Fact]

@@ -61,7 +61,11 @@ namespace DocPortalExt.Tests
     }
   }
 
-  public class EdmTests : IClassFixture<EdmFixture>
+  [CollectionDefinition("Demo")]
+  public class DemoCollection : ICollectionFixture<EdmFixture> { }
+
+  [Collection("Demo")]
+  public class EdmTests
   {
     readonly EdmFixture m_fx;
 
