@@ -50,7 +50,7 @@ namespace DocPortalExt
 					setInterval(function () {
 						/* Nel caso in cui ci siano delle messaggebox attive nascondo la mask di caricamento */
 						var items = Ext.select('.x-message-box').elements;
-						if ((items.length >= 1) && (!Ext.fly(items[0]).hasCls('x-hide-offsets'))) {
+						if ((items.length >= 1) && (!Ext.fly(items[0]).hasCls('x-hidden-offsets'))) {
 							Ext.net.Mask.hide();
 						}
 					}, 200);

@@ -4,7 +4,6 @@ using System.Web.UI.HtmlControls;
 using System.Web.SessionState;
 using Ext.Net;
 
-using mmDigitalSignLib;
 
 
 using ValroVex;
@@ -12,7 +11,6 @@ using ValroVex.OS;
 using ValroVex.DB;
 
 using ValroVex.EDM;
-using ValroVex.Cfg;
 
 using System.Web.UI.WebControls;
 using ValroVex.Teamportal;
@@ -50,7 +48,7 @@ namespace DocPortalExt.MasterPage
 
 			//
 			//				manteniamo la possibilità di poter reperire l'xtemplate da risorsa.
-			tplWindows.Html = DocPortalExt.Resources.ResourceMM.XTemplateWindows;
+			tplWindows.Html = Resources.ResourceMM.XTemplateWindows;
 		}
 		protected override void OnLoad(EventArgs e)
 		{

@@ -4,14 +4,12 @@ using System.Web.UI.HtmlControls;
 using System.Web.SessionState;
 using Ext.Net;
 
-using mmDigitalSignLib;
 
 using ValroVex;
 using ValroVex.OS;
 using ValroVex.DB;
 
 using ValroVex.EDM;
-using ValroVex.Cfg;
 
 using System.Web.UI.WebControls;
 using ValroVex.Teamportal;
