@@ -149,7 +149,7 @@ namespace DocPortalExt
         }
         
         // [CALLBACK] pulsante Salva nuova dimensione font
-        protected void SaveNewFont(int size)
+        protected internal void SaveNewFont(int size)
         {
             if (size > 0)
 				if (Global.IsLogin)
@@ -162,7 +162,7 @@ namespace DocPortalExt
         
 
 		// [CALLBACK] mostra la finestra di scelta del tema
-        protected void ShowThemeWindow()
+        protected internal void ShowThemeWindow()
         {
 			// appena viene chiamo imposto in memoria il flag per caricarla successivamente
             HasThemeWindow = true;

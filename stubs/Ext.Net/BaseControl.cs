@@ -52,7 +52,10 @@ namespace Ext.Net
                 {
                     again = false;
                     for (var m = Page.Master; m != null; m = m.Master)
-                        if (m.ID != null && m.ID.StartsWith("ctl") && id.StartsWith(m.ID + "_")) { id = id.Substring(m.ID.Length + 1); again = true; }
+                    {
+                        var mid = m.ID ?? m.UniqueID; // Mono gives no ID to a generated one
+                        if (mid != null && mid.StartsWith("ctl") && id.StartsWith(mid + "_")) { id = id.Substring(mid.Length + 1); again = true; }
+                    }
                 }
                 return id;
             }
