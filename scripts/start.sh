@@ -1,18 +1,39 @@
 #!/bin/bash
-# Starts the portal on a clean checkout: installs what is missing, builds if needed, lays out the demo
-# installation under run/ if absent, starts the SQL Server stand-in, fastcgi-mono-server4 and nginx on
-# 127.0.0.1, and prints the address. scripts/stop.sh stops them.
+# Starts the portal on a clean checkout: installs what is missing, builds if needed, lays out the demo installation
+# under run/ if absent, starts the SQL Server stand-in, fastcgi-mono-server4 and nginx on 127.0.0.1, and prints the
+# address. scripts/stop.sh stops them.
 cd "$(dirname "$0")/.." || exit 1
-ROOT=$(pwd); RUN=$ROOT/run; WEB=$ROOT/src/DocPortalExt
-PORT=${PORT:-8080}; FCGI_PORT=${FCGI_PORT:-9000}
+ROOT=$(pwd); RUN=$ROOT/run; WEB=$ROOT/src/DocPortalExt; DLL=$WEB/bin/DocPortalExt.dll
+PORT=${PORT:-8080}; FCGI_PORT=${FCGI_PORT:-9000}; SQL_PORT=${SQL_PORT:-14330}
 bash scripts/setup.sh web || exit 1
 mkdir -p "$RUN"
-[ -f "$WEB/bin/DocPortalExt.dll" ] || dotnet build src/DocPortalExt.csproj -v q -nologo || exit 1
 bash scripts/stop.sh >/dev/null 2>&1
+
+# Build if the assembly is missing or older than a source
+newer=$( [ -f "$DLL" ] && find src stubs \( -path '*/bin' -o -path '*/obj' -o -path '*/node_modules' -o -path '*/extjs' \) -prune -o \
+  \( -name '*.cs' -o -name '*.csproj' -o -name '*.props' -o -name '*.js' \) -newer "$DLL" -print -quit )
+if [ ! -f "$DLL" ] || [ -n "$newer" ]; then dotnet build src/DocPortalExt.csproj -v q -nologo || exit 1; fi
+
+# Where ValroVex keeps the shared settings (PathItem.AssemblySharedData): the demo installation's core settings
+export VALROVEX_SHARED_DATA=$RUN/shared
+
+# SQL Server stand-in (stubs/SqlServer): a SQLite file per database under run/sqldata
+SQLEXE=$ROOT/stubs/SqlServer/bin/Debug/net48/SqlServer.exe
+if [ -f stubs/SqlServer/SqlServer.csproj ]; then
+  [ -f "$SQLEXE" ] || dotnet build stubs/SqlServer/SqlServer.csproj -v q -nologo || exit 1
+  nohup mono "$SQLEXE" --port $SQL_PORT --data "$RUN/sqldata" > "$RUN/sqlserver.log" 2>&1 &
+  echo $! > "$RUN/sqlserver.pid"
+  for i in $(seq 50); do (exec 3<>/dev/tcp/127.0.0.1/$SQL_PORT) 2>/dev/null && break; sleep 0.2; done
+fi
+
+# Demo installation (database, shared path, documents, core settings), laid out once
+if [ ! -d "$RUN/shared" ] && [ -f scripts/demo.sh ]; then bash scripts/demo.sh "$RUN" || exit 1; fi
+
 cd "$RUN"
-MONO_IOMAP=all nohup fastcgi-mono-server4 /applications=/:"$WEB" /socket=tcp:127.0.0.1:$FCGI_PORT \
-  > "$RUN/fastcgi.log" 2>&1 &
+nohup fastcgi-mono-server4 --applications=/:"$WEB" --socket=tcp:127.0.0.1:$FCGI_PORT > "$RUN/fastcgi.log" 2>&1 &
 echo $! > "$RUN/fastcgi.pid"
 sed -e "s#@RUN@#$RUN#g; s#@WEB@#$WEB#g; s#@PORT@#$PORT#g; s#@FCGI@#$FCGI_PORT#g" "$ROOT/scripts/nginx.conf" > "$RUN/nginx.conf"
 nginx -c "$RUN/nginx.conf" || exit 1
+# First request: ASP.NET compiles the application
+for i in $(seq 60); do [ "$(curl -s -o /dev/null -w '%{http_code}' http://127.0.0.1:$PORT/Login.aspx)" = 200 ] && break; sleep 1; done
 echo "DocPortalExt: http://127.0.0.1:$PORT/"
