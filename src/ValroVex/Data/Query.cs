@@ -1,5 +1,4 @@
 using System;
-using Ext.Net.Utilities;
 
 namespace ValroVex.Data
 {
@@ -250,7 +249,7 @@ namespace ValroVex.Data
 
 		private static string FixName(string name, bool format = false, string parent = null)
 		{
-			name = name.ValidTrimmedString();
+			name = name.ValidTrimmedString("");
 			
 			if (name.Length > 0)
 			{
@@ -276,7 +275,7 @@ namespace ValroVex.Data
 
 				if (!is_sys)
 				{
-					parent = format ? parent.ValidTrimmedString().TrimSquareBrackets().Trim() : "";
+					parent = format ? parent.ValidTrimmedString("").TrimSquareBrackets().Trim() : "";
 
 					if (i >= 0)
 					{
@@ -349,7 +348,7 @@ namespace ValroVex.Data
 				case QueryValueType.Boolean:
 				
 					value = value.TryConvertTo(typeof(bool)).ToInvariant();
-					if (!value.IsNull) text = FormatBoolean(value, QueryView.Syntax);
+					if (!value.IsNull) text = FormatBoolean((bool)value, QueryView.Syntax);
 					
 					break;
 				
@@ -630,7 +629,7 @@ namespace ValroVex.Data
 		
 		public bool Parse(string commandText)
 		{
-			return Parse(_BeginParse(commandText.ValidString().Split(';')[0]));
+			return Parse(_BeginParse(commandText.ValidString("").Split(';')[0]));
 		}
 		
 		//........................................................................
