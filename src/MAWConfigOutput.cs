@@ -3,8 +3,4 @@ using Microsoft.Win32;
 using ValroVex;
 using ValroVex.OS;
 using ValroVex.Security;
-using ValroVex.Processes;
-using ValroVex.Collections;
-using ValroVex.Printing;
 using ValroVex.DB;
-using ValroVex.Media;

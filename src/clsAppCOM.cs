@@ -1,7 +1,4 @@
 using ADODB;
 using ValroVex;
-using ValroVex.Good.Media;
 using ValroVex.DB;
-using ValroVex.DB.ADO;
 using ValroVex.EDM;
-using ValroVex.Good.Media.Voci;

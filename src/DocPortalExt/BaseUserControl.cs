@@ -11,7 +11,6 @@ using ValroVex.Data;
 using ValroVex.Web;
 using ValroVex.EDM;
 using ValroVex.OS;
-using ValroVex.Attributi;
 
 namespace DocPortalExt
 {

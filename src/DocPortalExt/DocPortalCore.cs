@@ -6,7 +6,6 @@ using ValroVex.OS;
 using ValroVex.Threading;
 using ValroVex.Web;
 using ValroVex.WebEDM;
-using ValroVex.IO;
 using ValroVex.EDM;
 
 namespace DocPortalExt

@@ -9,7 +9,6 @@ using Ext.Net.Utilities;
 using ValroVex;
 using ValroVex.Data;
 using ValroVex.EDM;
-using ValroVex.EDM.Report;
 using ValroVex.OS;
 using ValroVex.Security;
 using ValroVex.Web;

@@ -5,7 +5,6 @@ using System.Web.UI;
 using Ext.Net;
 using ValroVex;
 using ValroVex.EDM;
-using ValroVex.EDM.Report;
 using ValroVex.OS;
 using ValroVex.Security;
 using ValroVex.Data;

@@ -1,0 +1,8 @@
+using System.Web.UI;
+
+/// <summary>
+/// Pagina di gestione, base di DocPortal.aspx.
+/// </summary>
+public class TGestionePage : Page
+{
+}
