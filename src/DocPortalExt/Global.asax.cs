@@ -69,6 +69,13 @@ namespace DocPortalExt
 			}
 		}
 
+		protected override void OnApplicationStart()
+		{
+			base.OnApplicationStart();
+			// Servizi remoti dei client EDM: la coppia di chiavi RSA del login è generata al primo avvio
+			Service = new EDMRemoteService(WebFolder("~/App_Data").Append("RSARemoteKeys.xml"), WebFolder("~/PublicKey").Append("RSARemotePublicKey.xml"));
+		}
+
 		protected override void OnApplicationEnd()
 		{
 			foreach (Job job in new List<Job>(Jobs)) job.Cancel();
