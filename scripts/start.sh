@@ -14,8 +14,8 @@ newer=$( [ -f "$DLL" ] && find src stubs \( -path '*/bin' -o -path '*/obj' -o -p
   \( -name '*.cs' -o -name '*.csproj' -o -name '*.props' -o -name '*.js' \) -newer "$DLL" -print -quit )
 if [ ! -f "$DLL" ] || [ -n "$newer" ]; then dotnet build src/DocPortalExt.csproj -v q -nologo || exit 1; fi
 
-# Where ValroVex keeps the shared settings (PathItem.AssemblySharedData): the demo installation's core settings
-export VALROVEX_SHARED_DATA=$RUN/shared
+# Where ValroVex keeps the shared settings (PathItem.AssemblySharedData): the core settings XML of the demo installation
+export VALROVEX_SHARED_DATA=$RUN/settings
 
 # SQL Server stand-in (stubs/SqlServer): a SQLite file per database under run/sqldata
 SQLEXE=$ROOT/stubs/SqlServer/bin/Debug/net48/SqlServer.exe
@@ -26,8 +26,9 @@ if [ -f stubs/SqlServer/SqlServer.csproj ]; then
   for i in $(seq 50); do (exec 3<>/dev/tcp/127.0.0.1/$SQL_PORT) 2>/dev/null && break; sleep 0.2; done
 fi
 
-# Demo installation (database, shared path, documents, core settings), laid out once
-if [ ! -d "$RUN/shared" ] && [ -f scripts/demo.sh ]; then bash scripts/demo.sh "$RUN" || exit 1; fi
+# Demo installation (database in the stand-in, shared path run/shared, core settings): the lay-out skips what is there
+[ -f demo/Layout/bin/Layout.exe ] && [ demo/Layout/bin/Layout.exe -nt "$DLL" ] || dotnet build demo/Layout/Layout.csproj -v q -nologo || exit 1
+mono demo/Layout/bin/Layout.exe "$RUN" $SQL_PORT > "$RUN/layout.log" 2>&1 || { cat "$RUN/layout.log"; exit 1; }
 
 cd "$RUN"
 nohup fastcgi-mono-server4 --applications=/:"$WEB" --socket=tcp:127.0.0.1:$FCGI_PORT > "$RUN/fastcgi.log" 2>&1 &

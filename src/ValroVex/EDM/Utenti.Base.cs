@@ -39,7 +39,7 @@ namespace ValroVex.EDM
 			{
 				string m= Code.FirstStringOf();
 				string t= ((string)Utente).ValidTrimmedString();
-				if (t.Length > 0) m+= string.Format(" ({0})", t);
+				if (t != null) m+= string.Format(" ({0})", t);
 				return m;
 			}
 		}
