@@ -41,7 +41,7 @@
                     <Items>
                         <ext:Panel ID="pnlImageProgram" runat="server" Border="false" Height="70" BodyCls="mm-login-header" Layout="hbox">
                             <Items>
-                                <ext:Image ID="imgLogoHeader" runat="server" ImageUrl="~/images/Title/TitleDocPortalWhite.png" AlternateText="DocPortal" Height="50" Margin="10 0 0 15" />
+                                <ext:Image ID="imgLogoHeader" runat="server" ImageUrl="~/images/Title/TitleDocPortalWhite.png" AlternateText="DocPortal" Width="260" Height="50" Margin="10 0 0 15" />
                             </Items>
                         </ext:Panel>
                         <ext:Panel ID="pnlContent" runat="server" Border="false" Layout="anchor" BodyPadding="15" DefaultAnchor="100%">

@@ -19,7 +19,7 @@
             <Items>
                 <ext:Panel ID="pnlCenter" runat="server" Width="420" Layout="vbox" Border="false" Cls="mm-login" Frame="true" BodyPadding="15">
                     <Items>
-                        <ext:Image ID="imgLogoHeader" runat="server" ImageUrl="~/images/Title/TitleDocPortalWhite.png" AlternateText="DocPortal" Height="50" Margin="0 0 15 0" />
+                        <ext:Image ID="imgLogoHeader" runat="server" ImageUrl="~/images/Title/TitleDocPortalBlack.png" AlternateText="DocPortal" Width="260" Height="50" Margin="0 0 15 0" />
                         <ext:Label ID="lblExecuted" runat="server" Cls="mm-logout-text" Margin="0 0 10 0" />
                         <ext:HyperLink ID="lnkLogin" runat="server" NavigateUrl="~/Login.aspx" Cls="mm-logout-link" />
                     </Items>

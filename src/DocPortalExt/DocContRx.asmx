@@ -1,0 +1,1 @@
+<%@ WebService Language="C#" CodeBehind="DocContRx.cs" Class="DocPortalExt.DocContRx" %>

@@ -1,0 +1,1 @@
+<%@ WebService Language="C#" CodeBehind="DocFinderWebService.asmx.cs" Class="DocPortalExt.DocFinderWebService" %>

@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" CodeBehind="ArchivioHandler.cs" Class="DocPortalExt.Handlers.ArchivioHandler" %>

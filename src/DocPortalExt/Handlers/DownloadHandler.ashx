@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" CodeBehind="DownloadHandler.cs" Class="DocPortalExt.Handlers.DownloadHandler" %>

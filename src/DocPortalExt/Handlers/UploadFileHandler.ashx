@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" CodeBehind="UploadFileHandler.cs" Class="DocPortalExt.Handlers.UploadFileHandler" %>

@@ -1,0 +1,1 @@
+<%@ WebService Language="C#" CodeBehind="PublicWebMethods.cs" Class="DocPortalExt.PublicWebMethods" %>
