@@ -12,7 +12,7 @@ bash scripts/stop.sh >/dev/null 2>&1
 # Build if the assembly is missing or older than a source
 newer=$( [ -f "$DLL" ] && find src stubs \( -path '*/bin' -o -path '*/obj' -o -path '*/node_modules' -o -path '*/extjs' \) -prune -o \
   \( -name '*.cs' -o -name '*.csproj' -o -name '*.props' -o -name '*.js' \) -newer "$DLL" -print -quit )
-if [ ! -f "$DLL" ] || [ -n "$newer" ]; then dotnet build src/DocPortalExt.csproj -v q -nologo || exit 1; fi
+if [ ! -f "$DLL" ] || [ -n "$newer" ]; then dotnet build src/DocPortalExt.csproj -v q -nologo -clp:ErrorsOnly || exit 1; fi
 
 # Where ValroVex keeps the shared settings (PathItem.AssemblySharedData): the core settings XML of the demo installation
 export VALROVEX_SHARED_DATA=$RUN/settings
@@ -20,14 +20,14 @@ export VALROVEX_SHARED_DATA=$RUN/settings
 # SQL Server stand-in (stubs/SqlServer): a SQLite file per database under run/sqldata
 SQLEXE=$ROOT/stubs/SqlServer/bin/Debug/net48/SqlServer.exe
 if [ -f stubs/SqlServer/SqlServer.csproj ]; then
-  [ -f "$SQLEXE" ] || dotnet build stubs/SqlServer/SqlServer.csproj -v q -nologo || exit 1
+  [ -f "$SQLEXE" ] || dotnet build stubs/SqlServer/SqlServer.csproj -v q -nologo -clp:ErrorsOnly || exit 1
   nohup mono "$SQLEXE" --port $SQL_PORT --data "$RUN/sqldata" > "$RUN/sqlserver.log" 2>&1 &
   echo $! > "$RUN/sqlserver.pid"
   for i in $(seq 50); do (exec 3<>/dev/tcp/127.0.0.1/$SQL_PORT) 2>/dev/null && break; sleep 0.2; done
 fi
 
 # Demo installation (database in the stand-in, shared path run/shared, core settings): the lay-out skips what is there
-[ -f demo/Layout/bin/Layout.exe ] && [ demo/Layout/bin/Layout.exe -nt "$DLL" ] || dotnet build demo/Layout/Layout.csproj -v q -nologo || exit 1
+[ -f demo/Layout/bin/Layout.exe ] && [ demo/Layout/bin/Layout.exe -nt "$DLL" ] || dotnet build demo/Layout/Layout.csproj -v q -nologo -clp:ErrorsOnly || exit 1
 mono demo/Layout/bin/Layout.exe "$RUN" $SQL_PORT > "$RUN/layout.log" 2>&1 || { cat "$RUN/layout.log"; exit 1; }
 
 cd "$RUN"
