@@ -3,6 +3,9 @@ using ValroVex;
 using ValroVex.EDM;
 using Xunit;
 
+// EDMCore keeps its settings file in static state: the classes using EdmFixture run one after the other
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace DocPortalExt.Tests
 {
   /// <summary>Sign-in through the membership provider (web admin, then a database user once Global.SetEDMConfig opened the database).</summary>
