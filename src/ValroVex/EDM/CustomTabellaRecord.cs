@@ -2,9 +2,6 @@ using System;
 using System.Data;
 using ValroVex.Data;
 using ValroVex.DB;
-using ValroVex.Doc;
-using ValroVex.Serial;
-using ValroVex.Tools;
 
 namespace ValroVex.EDM {
     public abstract class CustomTabellaRecord<TRecordset, TRecord> : EDMRecord<TRecordset, TRecord>
@@ -59,7 +56,7 @@ namespace ValroVex.EDM {
         internal virtual void InitValues() {
             SysSeriale = m_info.SysSeriale;
             var db = Source.Database;
-            if (db.Engine == DatabaseEngines.SQLServer) {
+            if (db.Engine == DatabaseEngine.Sql) {
                 using(var dbc=new DatabaseConnection(db,DataAccess.Read)) {
                     SysRecord = dbc.ExecuteScalar<Int32>("EXEC GetIdentity '{0}'".With(m_info.SysSeriale.FormatName()), -1);
                 }
