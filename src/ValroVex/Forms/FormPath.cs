@@ -1,7 +1,5 @@
-using ValroVex.Diagnostics;
 using ValroVex.OS;
 using ValroVex.Resources;
-using ValroVex.Utility;
 using EnumStringValue = ValroVex.Resources.EnumStringValue;
 using PathL10N = ValroVex.Forms.Localization.PathControl;
 

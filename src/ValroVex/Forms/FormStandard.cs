@@ -1,10 +1,7 @@
 using System;
 using System.Data;
 
-using ValroVex.Diagnostics;
-using ValroVex.Drawing;
 using ValroVex.OS;
-using ValroVex.Utility;
 
 namespace ValroVex.Forms
 {
