@@ -1,7 +1,7 @@
 #!/bin/bash
 # Installs what a clean machine lacks (Debian packages); "web" adds the web host and Ext JS.
 set -e
-PKGS="mono-devel libmono-system-web4.0-cil libmono-system-windows-forms4.0-cil libmono-sqlite4.0-cil"
+PKGS="mono-devel libmono-system-web4.0-cil libmono-system-windows-forms4.0-cil libmono-sqlite4.0-cil xvfb"
 [ "$1" = web ] && PKGS="$PKGS nginx-light mono-fastcgi-server4"
 missing=""
 for p in $PKGS; do dpkg -s "$p" >/dev/null 2>&1 || missing="$missing $p"; done

@@ -5,6 +5,8 @@
 cd "$(dirname "$0")/../.." || exit 1
 ROOT=$(pwd); RUN=$ROOT/run; SQLPORT=${SQLPORT:-14330}; SCREEN=${SCREEN:-:91}; WAIT=${WAIT:-15}
 mkdir -p "$RUN"
+bash scripts/setup.sh || exit 1
+command -v import >/dev/null || DEBIAN_FRONTEND=noninteractive apt-get install -y -qq imagemagick >/dev/null
 for p in stubs/SqlServer/SqlServer.csproj demo/Layout/Layout.csproj examples/FormsDemo/FormsDemo.csproj; do
   dotnet build "$p" -v q -nologo >/dev/null || { echo "build failed: $p"; exit 1; }
 done

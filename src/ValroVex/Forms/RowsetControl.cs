@@ -123,7 +123,15 @@ namespace ValroVex.Forms {
 			}
 		}
 
-		public int RowIndexOf(DataRow row) { return HasRowset && row != null ? m_rowsMap.IndexOf(row) : -1; }
+		public int RowIndexOf(DataRow row) { return HasRowset && row != null ? RowsMap.IndexOf(row) : -1; }
+
+		// Mono adds the bound rows without RowsAdded: the map is rebuilt when it lost count of the rows
+		private List<DataRow> RowsMap {
+			get {
+				if(m_rowsMap.Count != Rows.Count) { m_rowsMap.Clear(); foreach(DataGridViewRow r in Rows) m_rowsMap.Add(r.GetDataRow()); }
+				return m_rowsMap;
+			}
+		}
 
 		public void InvalidateRow(DataRow row) {
 			var index = RowIndexOf(row);
@@ -598,7 +606,7 @@ namespace ValroVex.Forms {
 		}
 
 		protected override void OnRowsRemoved(DataGridViewRowsRemovedEventArgs e) {
-			if(e.RowCount > 0 && m_rowsMap.Count > 0) m_rowsMap.RemoveRange(e.RowIndex, e.RowCount);
+			if(e.RowCount > 0 && e.RowIndex + e.RowCount <= m_rowsMap.Count) m_rowsMap.RemoveRange(e.RowIndex, e.RowCount);
 			base.OnRowsRemoved(e);
 		}
 
