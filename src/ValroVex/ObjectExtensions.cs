@@ -111,6 +111,8 @@ namespace ValroVex
         /// Il metodo è multiProvider.
         /// </remarks>
         /// <seealso cref="ConvertByType"/>
+        public static string To(this object value) => value.To<string>(null);
+
         public static T To<T>(this object value, T defValue = default(T))
         {
             return (T)(value.TryConvertByType(typeof(T)) ?? defValue);

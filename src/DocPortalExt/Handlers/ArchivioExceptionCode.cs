@@ -2,8 +2,6 @@ using System.Web;
 
 using Ext.Net;
 using ValroVex;
-using ValroVex.PolicyAccess;
-using ValroVex.FileSystem;
 
  namespace DocPortalExt.Handlers
 {
@@ -12,7 +10,11 @@ using ValroVex.FileSystem;
         [EnumString("CannotDeleteRecord")]
         CannotDeleteRecord,
         [EnumString("NotAllDeleted")]
-        NotAllDeleted
+        NotAllDeleted,
+        [EnumString("Archivio non disponibile")]
+        CannotOpenArchive,
+        [EnumString("Dizionario non trovato")]
+        MissingDizionario
 
     }
     

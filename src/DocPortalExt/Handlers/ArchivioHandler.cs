@@ -56,7 +56,7 @@ namespace DocPortalExt.Handlers
                                     if (dataType == typeof(bool))
                                     {
                                         query.And(new QueryCondition()
-                                            .SetColumn(property, QueryOperator.Equal, value, null, dataType)
+                                            .SetColumn(property, QueryOperator.Equal, value, Any.Null, dataType)
                                         );
                                     }
                                     else if (dataType == typeof(string))
@@ -72,10 +72,10 @@ namespace DocPortalExt.Handlers
                                             if (value.Contains(MACRO_FILTER_NULL))
                                             {
                                                 queryNull.Or(new QueryCondition()
-                                                    .SetColumn(property, QueryOperator.Equal, string.Empty, null, dataType)
+                                                    .SetColumn(property, QueryOperator.Equal, string.Empty, Any.Null, dataType)
                                                 );
                                                 queryNull.Or(new QueryCondition()
-                                                    .SetColumn(property, QueryOperator.IsNull, null, null, dataType)
+                                                    .SetColumn(property, QueryOperator.IsNull, Any.Null, Any.Null, dataType)
                                                 );
                                             }
                                             query.And(queryNull);
@@ -142,11 +142,11 @@ namespace DocPortalExt.Handlers
                                         if (word.Contains(MACRO_FILTER_NULL))
                                         {
                                             queryNull.Or(new QueryCondition()
-                                                .SetColumn(columnName, QueryOperator.Equal, string.Empty, null,
+                                                .SetColumn(columnName, QueryOperator.Equal, string.Empty, Any.Null,
                                                     dataType)
                                             );
                                             queryNull.Or(new QueryCondition()
-                                                .SetColumn(columnName, QueryOperator.IsNull, null, null, dataType)
+                                                .SetColumn(columnName, QueryOperator.IsNull, Any.Null, Any.Null, dataType)
                                             );
                                         }
                                         query.Or(queryNull);

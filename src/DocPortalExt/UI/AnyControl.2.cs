@@ -1,7 +1,6 @@
 using Ext.Net;
 
 using ValroVex;
-using ValroVex.UI;
 using ValroVex.RestManager;
 
 namespace DocPortalExt.UI

@@ -10,6 +10,7 @@ using System.Web.UI.WebControls;
 using System.Collections.Specialized;
 
 using Ext.Net;
+using ListItemCollection = Ext.Net.ListItemCollection;
 
 using Resources = System.Resources;
 using ValroVex;
@@ -311,6 +312,18 @@ namespace DocPortalExt.UI
 			{
 				this.State.Set("LabelWidth", value);
 			}
+		}
+
+		[PersistenceMode(PersistenceMode.InnerProperty)]
+		public ItemsCollection<ButtonBase> FieldRightButtons
+		{
+			get { return m_fldRightButtons ?? (m_fldRightButtons = new ItemsCollection<ButtonBase>()); }
+		}
+
+		[PersistenceMode(PersistenceMode.InnerProperty)]
+		public ItemsCollection<ButtonBase> FieldLeftButtons
+		{
+			get { return m_fldLeftButtons ?? (m_fldLeftButtons = new ItemsCollection<ButtonBase>()); }
 		}
 
 		[Category("ComboBox")]

@@ -1,7 +1,6 @@
 using Ext.Net;
 
 using ValroVex;
-using ValroVex.Printing;
 
 namespace DocPortalExt.UI
 {

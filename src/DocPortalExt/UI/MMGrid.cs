@@ -1,5 +1,4 @@
 using Ext.Net;
-using ValroVex.Ext;
 using System;
 using System.ComponentModel;
 using System.Web.UI;

@@ -4,7 +4,6 @@ using System.Web;
 using System.Web.UI;
 using System.Web.Services;
 using System.Xml.Serialization;
-using System.Windows.Forms;
 using System.Drawing.Design;
 
 using Ext.Net;

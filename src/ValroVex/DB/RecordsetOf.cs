@@ -45,8 +45,11 @@ namespace ValroVex.DB
 
     public TRecord[] ToArray() => Select(null);
 
+    public new TRecord NewRow() => RecordOf(base.NewRow());
+    public void Add(TRecord record) => Add(record.Row);
+
     public TRecord AddNewRow(TRecord record)
-    { var row = NewRow();
+    { var row = base.NewRow();
       var target = RecordOf(row);
       if (record != null) record.CopyValuesTo(target);
       Add(row);
