@@ -15,7 +15,7 @@ namespace DocPortalExt.Handlers
     /// <summary>
     /// Dati dei dizionari di un archivio (liste di scelta della scheda) e base di ArchivioHandler:
     /// ?action=GetData&amp;serial=&amp;field= le voci del dizionario del campo,
-    /// ?action=TempData&amp;serial=&amp;field=&amp;value=&amp;values= i valori della scheda dopo l'applicazione della voce scelta
+    /// ?action=TempData&amp;serial=&amp;sysRecord=&amp;field=&amp;value=&amp;values= i valori della scheda dopo l'applicazione della voce scelta
     /// </summary>
     public class DizionarioDataHandler : IHttpHandler, IRequiresSessionState
     {
@@ -24,6 +24,7 @@ namespace DocPortalExt.Handlers
         {
             context.Response.ContentType = "text/json";
             m_serial = context.Request["serial"].To();
+            m_sysRecord = context.Request["sysRecord"].To(-1);
             string field = context.Request["field"].To();
             string values = context.Request["values"].To();
             if (!values.IsNullOrEmpty())
@@ -34,7 +35,7 @@ namespace DocPortalExt.Handlers
             {
                 using (Fault.ActionThrow(FaultSeverity.Warning))
                 {
-                    if (!OpenArchive(true))
+                    if (!OpenArchive())
                         throw new ArchivioException(ArchivioExceptionCode.CannotOpenArchive);
                     ColumnDizionario cd = m_archivio.GetColumnDizionario(field);
                     if (cd == null || cd.Params == null)
@@ -47,9 +48,10 @@ namespace DocPortalExt.Handlers
                         switch (action)
                         {
                             case DizAction.TempData:
-                                ArchivioRecord record = m_archivio.NewRow();
+                                ArchivioRecord record = m_sysRecord < 0 ? m_archivio.NewRow() : m_archivio[0];
                                 FillSchedaTempConfig(ref record);
-                                m_archivio.Add(record);
+                                if (m_sysRecord < 0)
+                                    m_archivio.Add(record);
                                 var entry = diz.SelectEntryByColumn(cd.Link.FieldToFind, context.Request["value"].To());
                                 if (entry == null || !record.ApplyDizionario(field, entry))
                                     throw new ArchivioException(ArchivioExceptionCode.MissingDizionario);
@@ -91,12 +93,12 @@ namespace DocPortalExt.Handlers
 
         #region Methods: Archive
         /// <summary>Apre l'archivio m_serial (solo il record m_sysRecord se indicato)</summary>
-        protected bool OpenArchive(bool skipLoad = false)
+        protected bool OpenArchive()
         {
             EDMConfig config = EDMCore.Config;
             if (config == null || !config.IsLogin || m_serial.IsNullOrEmpty())
                 return false;
-            m_archivio = new Archivio(m_serial) { Access = DataAccess.Updatable, SkipLoad = skipLoad || m_sysRecord < 0 };
+            m_archivio = new Archivio(m_serial) { Access = DataAccess.Updatable, SkipLoad = m_sysRecord < 0 };
             if (m_sysRecord >= 0)
                 m_archivio.Filter = new QueryCondition().SetColumn("SYS_RECORD", QueryOperator.Equal, m_sysRecord);
             return m_archivio.Open();
