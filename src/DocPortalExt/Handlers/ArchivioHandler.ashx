@@ -1,1 +1,5 @@
+<<<<<<< HEAD
 <%@ WebHandler Language="C#" Class="DocPortalExt.Handlers.ArchivioHandler" %>
+=======
+<%@ WebHandler Language="C#" CodeBehind="ArchivioHandler.cs" Class="DocPortalExt.Handlers.ArchivioHandler" %>
+>>>>>>> web
