@@ -7,7 +7,6 @@ using ValroVex.Teamportal;
 using System;
 using System.Web;
 using System.Web.UI;
-using System.Web.UI.WebControls;
 
 namespace DocPortalExt.UI
 {

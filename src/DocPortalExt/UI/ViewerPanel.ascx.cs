@@ -5,8 +5,6 @@ using Ext.Net;
 using ValroVex;
 using ValroVex.OS;
 using ValroVex.Threading;
-using ValroVex.ViewState;
-using ValroVex.Web.Mime;
 using static ValroVex.Fault;
 using Image = System.Drawing.Image;
 using Icon = Ext.Net.Icon;
