@@ -1,1 +1,1 @@
-<%@ WebHandler Language="C#" Class="DocPortalExt.Handlers.DizionarioDataHandler" %>
+<%@ WebHandler Language="C#" CodeBehind="DizionarioDataHandler.cs" Class="DocPortalExt.Handlers.DizionarioDataHandler" %>
