@@ -36,3 +36,353 @@ Ext.onReady(function () {
     Ext.net.Bus.subscribe('Window.Close', list.onClose, list);
     Ext.getBody().on('click', list.onClick, list, { delegate: '.mm-window-item' });
 });
+
+/* ===== Archive window (issue 11): ArchivioCtl and the widgets it uses (MMAbstractWindow, MMAbstractGrid, PageSizeChanger,
+   ArchivioIdx, ArchivioSort, Scheda, SchedaPanel, AnyControl, WindowDizionario), fed by Handlers/ArchivioHandler.ashx and
+   Handlers/DizionarioDataHandler.ashx; grid preferences through PublicWebMethods.asmx (HttpPost). ===== */
+DocPortal.ws = function (method, params, fn) {
+    Ext.Ajax.request({ url: '/PublicWebMethods.asmx/' + method, method: 'POST', params: params || {},
+        callback: function (o, ok, r) { var v = null; try { v = Ext.decode(r.responseText, true); } catch (e) { } if (fn) { fn(ok, v); } } });
+};
+DocPortal.res = function (key, def) { return (window.DocPortalLocale && DocPortalLocale[key]) || def; };
+
+/* A window that can move its content to another page (tool "open in a new location": openNewLocationClick). */
+Ext.define('MMAbstractWindow', {
+    extend: 'Ext.window.Window',
+    alias: 'widget.mmabstractwindow',
+    showOpenInNewLocation: false,
+    locationNewUrl: '',
+    closeAfterOpenInNewLocation: true,
+    initComponent: function () {
+        var me = this;
+        if (me.showOpenInNewLocation) {
+            me.tools = (me.tools || []).concat([{ type: 'right', itemId: 'toolNewLocation', tooltip: DocPortal.res('OpenNewLocation', 'Apri in una nuova pagina'),
+                handler: function () { if (me.fireEvent('openNewLocationClick', me) !== false && me.locationNewUrl) { me.openNewLocation(); } } }]);
+        }
+        me.callParent(arguments);
+    },
+    newLocationParams: function () { return {}; },
+    openNewLocation: function () {
+        var me = this, p = Ext.apply({ winName: 'w' + Ext.id().replace(/\W/g, '') }, me.newLocationParams()),
+            w = window.open(me.locationNewUrl + (me.locationNewUrl.indexOf('?') < 0 ? '?' : '&') + Ext.Object.toQueryString(p), p.winName);
+        if (w && me.closeAfterOpenInNewLocation) { me.close(); }
+        return w;
+    }
+});
+Ext.define('MMWindow', { extend: 'MMAbstractWindow', alias: 'widget.mmwindow' });
+
+/* Grid with the helpers the server calls (autoResizeColumn(s), selectRowByIndex, hideView/showView). */
+Ext.define('MMAbstractGrid', {
+    extend: 'Ext.grid.Panel',
+    alias: 'widget.mmabstractgrid',
+    autoResizeColumn: function (col) { if (col && col.autoSize) { col.autoSize(); } },
+    autoResizeColumnByIndex: function (i) { this.autoResizeColumn(this.getColumns()[i]); },
+    autoResizeColumns: function () { Ext.each(this.getColumns(), this.autoResizeColumn, this); },
+    selectRowByIndex: function (i) { if (this.getStore().getCount() > i) { this.getSelectionModel().select(i); } },
+    hideView: function () { this.getView().hide(); },
+    showView: function () { this.getView().show(); }
+});
+
+/* Records per page of the paging toolbar it plugs into: afterRender(item), afterChange(item, e); stateful: kept per user. */
+Ext.define('PageSizeChanger', {
+    extend: 'Ext.plugin.Abstract',
+    alias: 'plugin.pagesizechanger',
+    pageSizes: [10, 20, 25, 40, 50, 100],
+    defaultValue: 10,
+    stateful: false,
+    init: function (bar) {
+        var me = this;
+        me.bar = bar;
+        me.combo = Ext.widget('combo', { width: 70, editable: false, queryMode: 'local', value: me.defaultValue, store: me.pageSizes,
+            listeners: { select: function (c) { me.change(c.getValue(), true); } } });
+        bar.add(['-', DocPortal.res('RecordPerPage', 'Record per pagina'), me.combo]);
+        bar.on('afterrender', function () {
+            if (me.stateful) { DocPortal.ws('GetRecordPerPage', {}, function (ok, v) { if (ok && v && v.value) { me.setComboValue(v.value); me.change(v.value, false); } }); }
+            me.fireEvent('afterRender', me);
+        }, me, { single: true });
+    },
+    setComboValue: function (v) { this.combo.setValue(v); },
+    change: function (v, save) {
+        var me = this, store = me.bar.getStore();
+        if (save && me.stateful) { DocPortal.ws('SetRecordPerPage', { recordPerPage: v }); }
+        if (store && store.getPageSize() !== v) { store.setPageSize(v); if (store.isLoaded() || save) { store.loadPage(1); } }
+        me.fireEvent('afterChange', me, v);
+    }
+});
+
+/* Choice of the archive's start index: confirmIndex(item, index, name), cancelIndex(item). */
+Ext.define('ArchivioIdx', {
+    extend: 'MMAbstractWindow',
+    alias: 'widget.archivioidx',
+    indexesList: '[]', index: -1, closeOnCancel: true, closeOnConfirm: true,
+    width: 320, height: 280, modal: true, layout: 'fit',
+    initComponent: function () {
+        var me = this, list = Ext.isString(me.indexesList) ? Ext.decode(me.indexesList, true) || [] : me.indexesList;
+        me.title = me.title || DocPortal.res('IndexTitle', 'Indice');
+        me.items = [{ xtype: 'grid', hideHeaders: true, store: { fields: ['Index', 'Name'], data: list }, columns: [{ dataIndex: 'Name', flex: 1 }],
+            listeners: { viewready: function (g) { var r = g.getStore().findRecord('Index', me.index, 0, false, true, true); if (r) { g.getSelectionModel().select(r); } },
+                itemdblclick: function () { me.confirm(); } } }];
+        me.buttons = [{ text: DocPortal.res('Cancel', 'Annulla'), handler: function () { me.fireEvent('cancelIndex', me); if (me.closeOnCancel) { me.close(); } } },
+            { text: DocPortal.res('Confirm', 'Conferma'), handler: function () { me.confirm(); } }];
+        me.callParent(arguments);
+    },
+    confirm: function () {
+        var r = this.down('grid').getSelectionModel().getSelection()[0];
+        if (!r) { return; }
+        this.fireEvent('confirmIndex', this, r.get('Index'), r.get('Name'));
+        if (this.closeOnConfirm) { this.close(); }
+    }
+});
+
+/* Sort condition ("[Field] DESC, [Other]") edited as rows of field and direction: confirmSort(item, condition), clearSort(item), cancelSort(item). */
+Ext.define('ArchivioSort', {
+    extend: 'MMAbstractWindow',
+    alias: 'widget.archiviosort',
+    serial: '', fieldsName: '[]', sortCondition: '', commitAfterEdit: true,
+    width: 420, height: 300, modal: true, layout: 'fit',
+    statics: {
+        parse: function (cond) {
+            return Ext.Array.map(Ext.Array.filter((cond || '').split(','), function (s) { return Ext.String.trim(s).length > 0; }), function (s) {
+                var m = /^\s*\[?([^\]]+?)\]?\s*(ASC|DESC)?\s*$/i.exec(s);
+                return { property: m[1], direction: (m[2] || 'ASC').toUpperCase() };
+            });
+        },
+        format: function (sorters) { return Ext.Array.map(sorters, function (s) { return '[' + s.property + '] ' + s.direction; }).join(', '); }
+    },
+    initComponent: function () {
+        var me = this, fields = Ext.isString(me.fieldsName) ? Ext.decode(me.fieldsName, true) || [] : me.fieldsName;
+        me.title = me.title || DocPortal.res('SortTitle', 'Ordinamento');
+        me.items = [{ xtype: 'grid', plugins: { ptype: 'cellediting', clicksToEdit: 1 },
+            store: { fields: ['property', 'direction'], data: ArchivioSort.parse(me.sortCondition) },
+            columns: [{ text: DocPortal.res('Field', 'Campo'), dataIndex: 'property', flex: 1, editor: { xtype: 'combo', store: fields, editable: false, queryMode: 'local' } },
+                { text: DocPortal.res('Direction', 'Verso'), dataIndex: 'direction', width: 110, editor: { xtype: 'combo', store: ['ASC', 'DESC'], editable: false } },
+                { xtype: 'actioncolumn', width: 30, items: [{ iconCls: 'x-fa fa-times', handler: function (v, r) { v.getStore().removeAt(r); } }] }],
+            tbar: [{ text: DocPortal.res('Add', 'Aggiungi'), handler: function () { me.down('grid').getStore().add({ property: fields[0], direction: 'ASC' }); } }] }];
+        me.buttons = [{ text: DocPortal.res('Clear', 'Pulisci'), handler: function () { me.down('grid').getStore().removeAll(); me.fireEvent('clearSort', me); me.close(); } },
+            { text: DocPortal.res('Cancel', 'Annulla'), handler: function () { me.fireEvent('cancelSort', me); me.close(); } },
+            { text: DocPortal.res('Confirm', 'Conferma'), handler: function () { me.fireEvent('confirmSort', me, me.getCondition()); me.close(); } }];
+        me.callParent(arguments);
+    },
+    getCondition: function () {
+        var s = [];
+        this.down('grid').getStore().each(function (r) { if (r.get('property')) { s.push({ property: r.get('property'), direction: r.get('direction') || 'ASC' }); } });
+        return ArchivioSort.format(s);
+    }
+});
+
+/* Dictionary pick-list of a field (DizionarioDataHandler GetData): confirmChoice(item, field, value), value of the column fieldToFind. */
+Ext.define('WindowDizionario', {
+    extend: 'MMAbstractWindow',
+    alias: 'widget.windowdizionario',
+    serial: '', field: '', fieldToFind: '', json: '[]', valuePreset: '',
+    width: 600, height: 300, modal: true, layout: 'fit',
+    initComponent: function () {
+        var me = this;
+        me.title = me.title || me.field;
+        me.items = [{ xtype: 'grid', store: { fields: [], proxy: { type: 'ajax', url: '/Handlers/DizionarioDataHandler.ashx', extraParams: { serial: me.serial, field: me.field },
+            reader: { type: 'json', rootProperty: 'Items', totalProperty: 'Total' } }, autoLoad: true, listeners: { load: me.onLoad, scope: me } },
+            columns: [], listeners: { itemdblclick: function () { me.confirm(); } } }];
+        me.buttons = [{ text: DocPortal.res('Cancel', 'Annulla'), handler: function () { me.close(); } },
+            { text: DocPortal.res('Confirm', 'Conferma'), handler: function () { me.confirm(); } }];
+        me.callParent(arguments);
+    },
+    onLoad: function (store, recs, ok) {
+        var me = this, raw = store.getProxy().getReader().rawData || {}, g = me.down('grid'), first = (raw.Items || [])[0], cols = [];
+        if (raw.Result === false) { Ext.Msg.alert(me.title, raw.Message); me.close(); return; }
+        me.fieldToFind = raw.FieldToFind || me.fieldToFind;
+        if (raw.Description) { me.setTitle(raw.Description); }
+        Ext.Object.each(first || {}, function (k) { cols.push({ text: k, dataIndex: k, flex: k === me.fieldToFind ? 0 : 1, width: 120 }); });
+        g.reconfigure(null, cols);
+        if (me.valuePreset) { var r = store.findRecord(me.fieldToFind, me.valuePreset, 0, false, false, true); if (r) { g.getSelectionModel().select(r); } }
+    },
+    confirm: function () {
+        var r = this.down('grid').getSelectionModel().getSelection()[0];
+        if (!r) { return; }
+        this.fireEvent('confirmChoice', this, this.field, String(r.get(this.fieldToFind)));
+        this.close();
+    }
+});
+
+/* A field of a scheda form: the server builds its inner field; clear() empties it. */
+Ext.define('AnyControl', {
+    extend: 'Ext.panel.Panel',
+    alias: 'widget.anycontrol',
+    border: false,
+    clear: function () { Ext.each(this.query('[isFormField]'), function (f) { f.reset(); }); },
+    getValue: function () { var f = this.down('[isFormField]'); return f ? f.getValue() : null; }
+});
+
+/* The fields of an archive as rows (name, value) with dictionary pick-lists: the filter of ArchivioCtl.
+   json: [{Field, Value}]; events beforeAddItem(item, field, name), changeItemValue(item, field, name, value);
+   the values are posted in the hidden field <id>Values. */
+Ext.define('Scheda', {
+    extend: 'Ext.grid.Panel',
+    alias: 'widget.scheda',
+    serial: '', json: '[]', enableDictionary: true, controlLabelWidth: 150, widthDictionary: 600, heightDictionary: 300, recordPerPage: 10,
+    hideHeaders: true,
+    initComponent: function () {
+        var me = this;
+        me.store = { fields: ['Field', 'Value', 'Kind'], data: Ext.isString(me.json) ? Ext.decode(me.json, true) || [] : me.json };
+        me.plugins = [{ ptype: 'cellediting', clicksToEdit: 1, listeners: { edit: function (ed, c) { me.fireEvent('changeItemValue', me, c.record, c.record.get('Field'), c.value); me.syncValues(); } } }];
+        me.columns = [{ dataIndex: 'Field', width: me.controlLabelWidth, tdCls: 'mm-scheda-label' },
+            { dataIndex: 'Value', flex: 1, editor: { xtype: 'textfield' } }];
+        if (me.enableDictionary && me.serial) {
+            me.columns.push({ xtype: 'actioncolumn', width: 26, items: [{ iconCls: 'x-fa fa-list', tooltip: DocPortal.res('Dictionary', 'Dizionario'),
+                handler: function (v, ri, ci, it, e, r) { me.openDictionary(r); } }] });
+        }
+        me.callParent(arguments);
+        me.on('afterrender', me.syncValues, me);
+    },
+    setFields: function (fields) {
+        var me = this, rows = [];
+        Ext.each(fields, function (f) { if (me.fireEvent('beforeAddItem', me, f, f.Name) !== false) { rows.push({ Field: f.Name, Value: '', Kind: f.Kind }); } });
+        me.getStore().loadData(rows);
+        me.syncValues();
+    },
+    openDictionary: function (r) {
+        var me = this;
+        Ext.create('WindowDizionario', { serial: me.serial, field: r.get('Field'), valuePreset: r.get('Value'), width: me.widthDictionary, height: me.heightDictionary,
+            listeners: { confirmChoice: function (w, field, value) { r.set('Value', value); r.commit(); me.fireEvent('changeItemValue', me, r, field, value); me.syncValues(); } } }).show();
+    },
+    getValues: function (compiledOnly) {
+        var v = [];
+        this.getStore().each(function (r) { if (!compiledOnly || (r.get('Value') !== '' && r.get('Value') !== null)) { v.push({ Field: r.get('Field'), Value: r.get('Value') }); } });
+        return v;
+    },
+    clearValues: function () { this.getStore().each(function (r) { r.set('Value', ''); r.commit(); }); this.syncValues(); },
+    syncValues: function () {
+        var form = document.forms[0], name = (this.initialConfig.id || this.id) + 'Values', el;
+        if (!form) { return; }
+        el = form.elements[name];
+        if (!el) { el = document.createElement('input'); el.type = 'hidden'; el.name = el.id = name; form.appendChild(el); }
+        el.value = Ext.encode(this.getValues());
+    }
+});
+
+/* The scheda of one record of an archive (serial, sysRecord): reloadData(), setSysRecord(n), setSerial(s). */
+Ext.define('SchedaPanel', {
+    extend: 'Ext.panel.Panel',
+    alias: 'widget.schedapanel',
+    serial: '', sysRecord: -1, layout: 'fit', border: false,
+    initComponent: function () {
+        this.items = [{ xtype: 'scheda', enableDictionary: false, serial: this.serial }];
+        this.callParent(arguments);
+        this.on('afterrender', this.reloadData, this);
+    },
+    setSysRecord: function (n) { this.sysRecord = n; this.reloadData(); },
+    setSerial: function (s) { this.serial = s; this.down('scheda').serial = s; this.reloadData(); },
+    reloadData: function () {
+        var me = this;
+        if (!me.serial || me.sysRecord < 0) { me.down('scheda').getStore().removeAll(); return; }
+        Ext.Ajax.request({ url: '/Handlers/ArchivioHandler.ashx', params: { serial: me.serial, sysRecord: me.sysRecord, page: 1, limit: 1 }, success: function (r) {
+            var d = Ext.decode(r.responseText, true) || {}, rec = Ext.Array.findBy(d.Items || [], function (i) { return i.SYS_RECORD == me.sysRecord; }), rows = [];
+            Ext.Object.each(rec || {}, function (k, v) { rows.push({ Field: k, Value: v }); });
+            me.down('scheda').getStore().loadData(rows);
+        } });
+    }
+});
+
+/* The archive window: the records of an archive for a page (ArchivioHandler), filter (Scheda), word search, sort (ArchivioSort),
+   start index (ArchivioIdx), records per page (PageSizeChanger), columns kept per user (GETFIELD, PublicWebMethods). */
+Ext.define('ArchivioCtl', {
+    extend: 'MMAbstractWindow',
+    alias: 'widget.archivioctl',
+    serial: '', sysRecord: -1, isReadOnly: false, fileSize: 0,
+    layout: 'border',
+    initComponent: function () {
+        var me = this;
+        me.store = Ext.create('Ext.data.Store', { fields: [], remoteSort: true, remoteFilter: true, pageSize: 10, autoLoad: false,
+            proxy: { type: 'ajax', url: '/Handlers/ArchivioHandler.ashx', extraParams: { serial: me.serial }, reader: { type: 'json', rootProperty: 'Items', totalProperty: 'Total' } },
+            listeners: { load: me.onLoad, scope: me } });
+        me.scheda = Ext.create('Scheda', { id: me.id + '_scheda', region: 'west', width: 320, split: true, collapsible: true, collapsed: true,
+            title: DocPortal.res('Filter', 'Filtro'), serial: me.serial, enableDictionary: true,
+            bbar: ['->', { text: DocPortal.res('Clear', 'Pulisci'), itemId: 'cmdClearFilter', handler: function () { me.scheda.clearValues(); me.applyFilter(); } },
+                { text: DocPortal.res('Search', 'Cerca'), itemId: 'cmdConfirmFilter', handler: function () { me.applyFilter(); } }] });
+        me.grid = Ext.create('MMAbstractGrid', { region: 'center', store: me.store, columns: [], enableColumnMove: true, columnLines: true,
+            tbar: [{ text: DocPortal.res('Filter', 'Filtro'), itemId: 'cmdFilter', iconCls: 'x-fa fa-filter', handler: function () { me.scheda.toggleCollapse(); } },
+                { xtype: 'textfield', itemId: 'txtWord', emptyText: DocPortal.res('SearchWord', 'Cerca parola'), width: 180,
+                    listeners: { specialkey: function (f, e) { if (e.getKey() === e.ENTER) { me.search(f.getValue()); } } } },
+                { iconCls: 'x-fa fa-search', itemId: 'cmdWord', handler: function () { me.search(me.grid.down('#txtWord').getValue()); } },
+                '-', { text: DocPortal.res('Sort', 'Ordina'), itemId: 'cmdSort', iconCls: 'x-fa fa-sort', handler: me.showSort, scope: me },
+                { text: DocPortal.res('Index', 'Indice'), itemId: 'cmdIndex', iconCls: 'x-fa fa-list-ol', handler: me.showIndex, scope: me },
+                '->', { text: DocPortal.res('ResetLayout', 'Ripristina colonne'), itemId: 'cmdResetLayout', iconCls: 'x-fa fa-undo', handler: me.resetLayout, scope: me }],
+            bbar: { xtype: 'pagingtoolbar', store: me.store, displayInfo: true, plugins: [Ext.create('PageSizeChanger', { stateful: true })] },
+            listeners: { columnresize: me.onColumnResize, columnhide: me.onColumnHide, columnshow: me.onColumnShow, columnmove: me.onColumnMove, scope: me } });
+        me.items = [me.scheda, me.grid];
+        me.callParent(arguments);
+        me.on('afterrender', me.loadFields, me, { single: true });
+    },
+    newLocationParams: function () { return { serial: this.serial, name: this.title || this.serial }; },
+    loadFields: function (then) {
+        var me = this;
+        Ext.Ajax.request({ url: '/Handlers/ArchivioHandler.ashx', params: { actionArchivio: 'GETFIELD', serial: me.serial }, success: function (r) {
+            var fields = Ext.decode(r.responseText, true) || [], al = { '-1': 'left', '0': 'center', '1': 'right' };
+            me.fields = fields;
+            me.layoutEvents = false;
+            me.grid.reconfigure(null, Ext.Array.map(fields, function (f) {
+                var date = f.Type === 'System.DateTime';
+                return { text: f.Name, dataIndex: f.Name, width: f.Width > 0 ? f.Width : 100, hidden: !f.IsVisible, align: al[f.Alignment] || 'left',
+                    renderer: date ? function (v) { return v ? Ext.Date.format(Ext.Date.parse(v, 'Y-m-d\\TH:i:s'), 'd/m/Y') : ''; } : (f.Type === 'System.Boolean' ? function (v) { return v === true ? '&#10004;' : ''; } : Ext.util.Format.htmlEncode) };
+            }));
+            me.layoutEvents = true;
+            me.scheda.setFields(Ext.Array.filter(fields, function (f) { return f.IsVisible; }));
+            if (then !== false) { me.refreshGrid(me.sysRecord); }
+        } });
+    },
+    onLoad: function (store, recs, ok) {
+        var me = this, raw = store.getProxy().getReader().rawData || {};
+        me.indexes = raw.Indexes || [];
+        me.startIndex = raw.StartIndex;
+        if (raw.Description && !me.title) { me.setTitle(raw.Description); }
+        if (me.sysRecord > -1) { var i = store.findExact('SYS_RECORD', me.sysRecord); if (i >= 0) { me.grid.getSelectionModel().select(i); } me.sysRecord = -1; store.getProxy().setExtraParam('sysRecord', -1); }
+    },
+    refreshGrid: function (sysRecord) {
+        this.sysRecord = sysRecord === undefined ? -1 : sysRecord;
+        this.store.getProxy().setExtraParam('sysRecord', this.sysRecord);
+        this.store.loadPage(1);
+    },
+    setFileSize: function (v) { this.fileSize = v; },
+    applyFilter: function () {
+        var me = this, f = Ext.Array.map(me.scheda.getValues(true), function (v) { return { property: v.Field, value: v.Value }; });
+        me.grid.down('#txtWord').setValue('');
+        me.store.getProxy().setExtraParam('word', '');
+        me.store.clearFilter(true);
+        if (f.length) { me.store.addFilter(f, true); }
+        me.store.loadPage(1);
+    },
+    search: function (word) {
+        this.store.getProxy().setExtraParam('word', word || '');
+        this.store.loadPage(1);
+    },
+    showSort: function () {
+        var me = this;
+        Ext.create('ArchivioSort', { serial: me.serial, fieldsName: Ext.Array.map(me.fields || [], function (f) { return f.Name; }),
+            sortCondition: ArchivioSort.format(Ext.Array.map(me.store.getSorters().getRange(), function (s) { return { property: s.getProperty(), direction: s.getDirection() }; })),
+            listeners: { confirmSort: function (w, cond) { me.sortBy(ArchivioSort.parse(cond)); }, clearSort: function () { me.sortBy([]); } } }).show();
+    },
+    sortBy: function (sorters) {
+        this.store.getSorters().clear();
+        if (sorters.length) { this.store.sort(sorters); } else { this.store.loadPage(1); }
+    },
+    showIndex: function () {
+        var me = this;
+        Ext.create('ArchivioIdx', { indexesList: me.indexes || [], index: me.startIndex,
+            listeners: { confirmIndex: function (w, index, name) {
+                DocPortal.ws('SaveArchivioIndex', { serial: me.serial, name: name }, function () { me.sortBy([]); });
+            } } }).show();
+    },
+    resetLayout: function () {
+        var me = this;
+        DocPortal.ws('ResetLayout', { serial: me.serial }, function () { me.loadFields(false); });
+    },
+    onColumnResize: function (ct, col, width) {
+        if (this.layoutEvents && col.dataIndex) { DocPortal.ws('SaveColumnWidth', { serial: this.serial, name: col.dataIndex, width: width }); }
+    },
+    onColumnHide: function (ct, col) { if (this.layoutEvents && col.dataIndex) { DocPortal.ws('SaveColumnVisibility', { serial: this.serial, name: col.dataIndex, visibility: false }); } },
+    onColumnShow: function (ct, col) { if (this.layoutEvents && col.dataIndex) { DocPortal.ws('SaveColumnVisibility', { serial: this.serial, name: col.dataIndex, visibility: true }); } },
+    onColumnMove: function (ct, col, from, to) {
+        /* the server places the column before the 1-based index it had in the old order */
+        if (this.layoutEvents && col.dataIndex) { DocPortal.ws('SwapColumnPosition', { serial: this.serial, name: col.dataIndex, toIdx: (to > from ? to + 1 : to) + 1 }); }
+    }
+});
+/* ===== end of the archive window ===== */
