@@ -36,3 +36,60 @@ Ext.onReady(function () {
     Ext.net.Bus.subscribe('Window.Close', list.onClose, list);
     Ext.getBody().on('click', list.onClick, list, { delegate: '.mm-window-item' });
 });
+
+/* The archive list page (Secure/DbBrowse.aspx): the area tree (UI.DbElencoTreeControlWeb) loads the content of an area
+   and saves its open/closed state through the page's DirectMethods NodeLoad, NodeExpand and NodeCollapse; the server
+   selects archives in the tree and in the list (UI.DbElencoControlWeb). */
+Ext.define('DocPortal.data.DbElencoProxy', {
+    extend: 'Ext.data.proxy.Server',
+    alias: 'proxy.dbelenco',
+    reader: { type: 'json', rootProperty: 'children' },
+    doRequest: function (operation) {
+        var me = this, request = me.buildRequest(operation), node = request.getParams().node,
+            done = function (ok, text) { me.processResponse(ok, operation, request, { status: ok ? 200 : 500, responseText: '{"children":' + (text || '[]') + '}' }); };
+        App.direct.NodeLoad(node, { success: function (r) { done(true, r); }, failure: function (e) { Ext.net.showError(e); done(false); } });
+        return request;
+    }
+});
+
+DocPortal.DbElenco = {
+    init: function (tree) { tree.getStore().setProxy({ type: 'dbelenco' }); },
+    onExpand: function (node) { if (!node.isRoot()) { App.direct.NodeExpand(node.getId()); } },
+    onCollapse: function (node) { if (!node.isRoot()) { App.direct.NodeCollapse(node.getId()); } },
+
+    /* Opens the areas of the path one after another, then selects the last node. */
+    select: function (treeId, path) {
+        var tree = Ext.net.get(treeId), store = tree && tree.getStore(), i = 0,
+            next = function () {
+                var node = store.getNodeById(path[i]);
+                if (!node) { return; }
+                if (i === path.length - 1) { tree.getSelectionModel().select(node); tree.ensureVisible && tree.ensureVisible(node); return; }
+                i++;
+                node.expand(false, next);
+            };
+        if (store) { next(); }
+    },
+
+    selectRow: function (gridId, serial, focus) {
+        var grid = Ext.net.get(gridId), rec = grid && grid.getStore().getById(serial);
+        if (!rec) { return; }
+        grid.getSelectionModel().select(rec);
+        if (focus) { grid.getView().focusRow(rec); }
+    }
+};
+
+/* Windows of the archives and of the viewers in the page (DbBrowse, ShowArchivio). */
+function resizeAllWindowArchive() {
+    Ext.each(Ext.ComponentQuery.query('window[maximized=true]'), function (w) { w.fireEvent('resize', w); });
+}
+
+function onShow(item) { if (item.maximized) { item.fireEvent('maximize', item); } }
+
+function closeAllViewer(render) {
+    Ext.each(Ext.ComponentQuery.query('window[id^=viewer_]'), function (w) { w.close(); });
+}
+
+function openPdfNewWindow(url) {
+    var w = window.open(url, '_blank');
+    return !!w;
+}
