@@ -107,7 +107,10 @@ Ext.define('PageSizeChanger', {
     change: function (v, save) {
         var me = this, store = me.bar.getStore();
         if (save && me.stateful) { DocPortal.ws('SetRecordPerPage', { recordPerPage: v }); }
-        if (store && store.getPageSize() !== v) { store.setPageSize(v); if (store.isLoaded() || save) { store.loadPage(1); } }
+        if (store && store.getPageSize() !== v) {
+            store.setPageSize(v);
+            if (store.isLoading()) { store.on('load', function () { store.loadPage(1); }, null, { single: true }); } else if (store.isLoaded() || save) { store.loadPage(1); }
+        }
         me.fireEvent('afterChange', me, v);
     }
 });
@@ -158,7 +161,8 @@ Ext.define('ArchivioSort', {
             store: { fields: ['property', 'direction'], data: ArchivioSort.parse(me.sortCondition) },
             columns: [{ text: DocPortal.res('Field', 'Campo'), dataIndex: 'property', flex: 1, editor: { xtype: 'combo', store: fields, editable: false, queryMode: 'local' } },
                 { text: DocPortal.res('Direction', 'Verso'), dataIndex: 'direction', width: 110, editor: { xtype: 'combo', store: ['ASC', 'DESC'], editable: false } },
-                { xtype: 'actioncolumn', width: 30, items: [{ iconCls: 'x-fa fa-times', handler: function (v, r) { v.getStore().removeAt(r); } }] }],
+                { itemId: 'colRemove', width: 30, renderer: function () { return '<span style="cursor:pointer">&#10006;</span>'; } }],
+            listeners: { cellclick: function (v, td, ci, r) { if (v.getHeaderCt().getHeaderAtIndex(ci).itemId === 'colRemove') { v.getStore().remove(r); } } },
             tbar: [{ text: DocPortal.res('Add', 'Aggiungi'), handler: function () { me.down('grid').getStore().add({ property: fields[0], direction: 'ASC' }); } }] }];
         me.buttons = [{ text: DocPortal.res('Clear', 'Pulisci'), handler: function () { me.down('grid').getStore().removeAll(); me.fireEvent('clearSort', me); me.close(); } },
             { text: DocPortal.res('Cancel', 'Annulla'), handler: function () { me.fireEvent('cancelSort', me); me.close(); } },
@@ -182,7 +186,7 @@ Ext.define('WindowDizionario', {
         var me = this;
         me.title = me.title || me.field;
         me.items = [{ xtype: 'grid', store: { fields: [], proxy: { type: 'ajax', url: '/Handlers/DizionarioDataHandler.ashx', extraParams: { serial: me.serial, field: me.field },
-            reader: { type: 'json', rootProperty: 'Items', totalProperty: 'Total' } }, autoLoad: true, listeners: { load: me.onLoad, scope: me } },
+            reader: { type: 'json', rootProperty: 'Items', totalProperty: 'Total', keepRawData: true } }, autoLoad: true, listeners: { load: me.onLoad, scope: me } },
             columns: [], listeners: { itemdblclick: function () { me.confirm(); } } }];
         me.buttons = [{ text: DocPortal.res('Cancel', 'Annulla'), handler: function () { me.close(); } },
             { text: DocPortal.res('Confirm', 'Conferma'), handler: function () { me.confirm(); } }];
@@ -193,7 +197,7 @@ Ext.define('WindowDizionario', {
         if (raw.Result === false) { Ext.Msg.alert(me.title, raw.Message); me.close(); return; }
         me.fieldToFind = raw.FieldToFind || me.fieldToFind;
         if (raw.Description) { me.setTitle(raw.Description); }
-        Ext.Object.each(first || {}, function (k) { cols.push({ text: k, dataIndex: k, flex: k === me.fieldToFind ? 0 : 1, width: 120 }); });
+        Ext.Object.each(first || {}, function (k) { if (k !== 'id') cols.push({ text: k, dataIndex: k, flex: k === me.fieldToFind ? 0 : 1, width: 120 }); });
         g.reconfigure(null, cols);
         if (me.valuePreset) { var r = store.findRecord(me.fieldToFind, me.valuePreset, 0, false, false, true); if (r) { g.getSelectionModel().select(r); } }
     },
@@ -229,8 +233,9 @@ Ext.define('Scheda', {
         me.columns = [{ dataIndex: 'Field', width: me.controlLabelWidth, tdCls: 'mm-scheda-label' },
             { dataIndex: 'Value', flex: 1, editor: { xtype: 'textfield' } }];
         if (me.enableDictionary && me.serial) {
-            me.columns.push({ xtype: 'actioncolumn', width: 26, items: [{ iconCls: 'x-fa fa-list', tooltip: DocPortal.res('Dictionary', 'Dizionario'),
-                handler: function (v, ri, ci, it, e, r) { me.openDictionary(r); } }] });
+            me.columns.push({ itemId: 'colDiz', width: 26, tooltip: DocPortal.res('Dictionary', 'Dizionario'),
+                renderer: function () { return '<span class="mm-scheda-diz" style="cursor:pointer">&#9776;</span>'; } });
+            me.on('cellclick', function (v, td, ci, r) { if (v.getHeaderCt().getHeaderAtIndex(ci).itemId === 'colDiz') { me.openDictionary(r); } });
         }
         me.callParent(arguments);
         me.on('afterrender', me.syncValues, me);
@@ -294,7 +299,7 @@ Ext.define('ArchivioCtl', {
     initComponent: function () {
         var me = this;
         me.store = Ext.create('Ext.data.Store', { fields: [], remoteSort: true, remoteFilter: true, pageSize: 10, autoLoad: false,
-            proxy: { type: 'ajax', url: '/Handlers/ArchivioHandler.ashx', extraParams: { serial: me.serial }, reader: { type: 'json', rootProperty: 'Items', totalProperty: 'Total' } },
+            proxy: { type: 'ajax', url: '/Handlers/ArchivioHandler.ashx', extraParams: { serial: me.serial }, reader: { type: 'json', rootProperty: 'Items', totalProperty: 'Total', keepRawData: true } },
             listeners: { load: me.onLoad, scope: me } });
         me.scheda = Ext.create('Scheda', { id: me.id + '_scheda', region: 'west', width: 320, split: true, collapsible: true, collapsed: true,
             title: DocPortal.res('Filter', 'Filtro'), serial: me.serial, enableDictionary: true,
@@ -319,7 +324,7 @@ Ext.define('ArchivioCtl', {
     loadFields: function (then) {
         var me = this;
         Ext.Ajax.request({ url: '/Handlers/ArchivioHandler.ashx', params: { actionArchivio: 'GETFIELD', serial: me.serial }, success: function (r) {
-            var fields = Ext.decode(r.responseText, true) || [], al = { '-1': 'left', '0': 'center', '1': 'right' };
+            var fields = Ext.decode(r.responseText, true) || [], al = { '-1': 'center', '0': 'right', '1': 'left' };
             me.fields = fields;
             me.layoutEvents = false;
             me.grid.reconfigure(null, Ext.Array.map(fields, function (f) {
