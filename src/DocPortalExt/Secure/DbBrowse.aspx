@@ -28,13 +28,13 @@
                                     </Select>
                                 </DirectEvents>
                                 <Listeners>
-                                    <SpecialKey Handler="if (e.getKey() == e.ENTER) { App.cmdSearchArchive.fireEvent('click', App.cmdSearchArchive); }" />
+                                    <SpecialKey Handler="if (e.getKey() == e.ENTER) { #{cmdSearchArchive}.fireEvent('click', #{cmdSearchArchive}); }" />
                                 </Listeners>
                             </ext:ComboBox>
                             <ext:Button ID="cmdSearchArchive" runat="server" Icon="Magnifier">
                                 <DirectEvents>
                                     <Click OnEvent="OnSearchArchiveClick">
-                                        <ExtraParams><ext:Parameter Name="Prefix" Value="App.cmbSearch.getRawValue()" Mode="Raw" /></ExtraParams>
+                                        <ExtraParams><ext:Parameter Name="Prefix" Value="#{cmbSearch}.getRawValue()" Mode="Raw" /></ExtraParams>
                                     </Click>
                                 </DirectEvents>
                             </ext:Button>
