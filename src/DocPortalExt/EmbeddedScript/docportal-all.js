@@ -50,6 +50,7 @@ DocPortal.res = function (key, def) { return (window.DocPortalLocale && DocPorta
 Ext.define('MMAbstractWindow', {
     extend: 'Ext.window.Window',
     alias: 'widget.mmabstractwindow',
+    hideMode: 'offsets', /* the content hosted in a hidden window (admin check before showing) still lays out */
     showOpenInNewLocation: false,
     locationNewUrl: '',
     closeAfterOpenInNewLocation: true,
@@ -450,26 +451,3 @@ function openPdfNewWindow(url) {
     var w = window.open(url, '_blank');
     return !!w;
 }
-
-/* The portal's windows (UI.MMAbstractWindow, UI.MMWindow): a tool opens the content in a new location
-   (the openNewLocationClick listener, or the page at locationNewUrl). */
-Ext.define('MMAbstractWindow', {
-    extend: 'Ext.window.Window',
-    xtype: 'mmabstractwindow',
-    hideMode: 'offsets', /* the content hosted in a hidden window (admin check before showing) still lays out */
-    closeAfterOpenInNewLocation: true,
-    showOpenInNewLocation: false,
-    locationNewUrl: '',
-    initComponent: function () {
-        var me = this;
-        if (me.showOpenInNewLocation) {
-            me.tools = [{ type: 'plus', tooltip: 'Apri in una nuova finestra', callback: function () { me.openNewLocation(); } }].concat(me.tools || []);
-        }
-        me.callParent(arguments);
-    },
-    openNewLocation: function () {
-        var me = this;
-        if (me.hasListeners.opennewlocationclick) { me.fireEvent('openNewLocationClick', me); return; }
-        if (me.locationNewUrl && openPdfNewWindow(me.locationNewUrl) && me.closeAfterOpenInNewLocation) { me.close(); }
-    }
-});
