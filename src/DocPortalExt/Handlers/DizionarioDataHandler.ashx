@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" CodeBehind="DizionarioDataHandler.cs" Class="DocPortalExt.Handlers.DizionarioDataHandler" %>
