@@ -60,7 +60,7 @@ namespace DocPortalExt
             if (type == typeof(bool))
             {
                 QueryExpression exp2 = new QueryExpression();
-                exp2.And(new QueryCondition().SetColumn(name, QueryOperator.Equal, value, null, type));
+                exp2.And(new QueryCondition().SetColumn(name, QueryOperator.Equal, value, default(Any), type));
 
                 exp.And(exp2);
             }
@@ -80,8 +80,8 @@ namespace DocPortalExt
                     QueryExpression exp2 = new QueryExpression();
                     if (value.Contains(MACRO_FILTER_NULL))
                     {
-                        exp2.Or(new QueryCondition().SetColumn(name, QueryOperator.Equal, "", null, type));
-                        exp2.Or(new QueryCondition().SetColumn(name, QueryOperator.IsNull, null, null, type));
+                        exp2.Or(new QueryCondition().SetColumn(name, QueryOperator.Equal, "", default(Any), type));
+                        exp2.Or(new QueryCondition().SetColumn(name, QueryOperator.IsNull, default(Any), default(Any), type));
                     }
                     exp = exp2;
                 }
@@ -213,7 +213,7 @@ namespace DocPortalExt
                                     bool isnull = word.ToUpper().Contains(MACRO_FILTER_NULL);
                                     if (!isnull)
                                     {
-                                        QueryCondition cond = new QueryCondition().SetColumn(name, QueryOperator.Like, Query.FormatLikeValue(word, QueryLikeMode.Partial), null);
+                                        QueryCondition cond = new QueryCondition().SetColumn(name, QueryOperator.Like, Query.FormatLikeValue(word, QueryLikeMode.Partial), default(Any));
                                         expr.Or(cond);
                                     }
                                     else
@@ -222,8 +222,8 @@ namespace DocPortalExt
                                         QueryExpression exp2 = new QueryExpression();
                                         if (word.Contains(MACRO_FILTER_NULL))
                                         {
-                                            exp2.Or(new QueryCondition().SetColumn(name, QueryOperator.Equal, "", null, type));
-                                            exp2.Or(new QueryCondition().SetColumn(name, QueryOperator.IsNull, null, null, type));
+                                            exp2.Or(new QueryCondition().SetColumn(name, QueryOperator.Equal, "", default(Any), type));
+                                            exp2.Or(new QueryCondition().SetColumn(name, QueryOperator.IsNull, default(Any), default(Any), type));
                                         }
                                         expr.Or(exp2);
                                     }

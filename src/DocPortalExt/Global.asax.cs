@@ -69,6 +69,12 @@ namespace DocPortalExt
 			}
 		}
 
+		protected override void OnApplicationStart()
+		{
+			base.OnApplicationStart();
+			CreateThemes();
+		}
+
 		protected override void OnApplicationEnd()
 		{
 			foreach (Job job in new List<Job>(Jobs)) job.Cancel();

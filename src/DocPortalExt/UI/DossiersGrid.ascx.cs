@@ -3,7 +3,6 @@ using ValroVex.DB;
 using ValroVex.Data;
 using ValroVex.EDM;
 using ValroVex.OS;
-using ValroVex.UI;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -42,6 +42,7 @@ namespace DocPortalExt.UI
           theme.SelectionByName(selectionName);
 
           EDMCore.Config.Theme = theme;
+          ThemeManager.Theme = theme;
         }
       }
       catch (Exception ex)
