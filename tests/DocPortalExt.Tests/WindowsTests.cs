@@ -114,7 +114,7 @@ namespace DocPortalExt.Tests
       Assert.True(WGlobal.CreateThemedCSS(template, theme, target));
       string css = File.ReadAllText(target);
       Assert.DoesNotContain("/*theme.", css);
-      Assert.Contains(".mm-header, .mm-header.x-panel-body, .mm-login-header, .mm-login-header.x-panel-body { background: #2E7D32; }", css);
+      Assert.Contains("body .mm-header, body .mm-header.x-panel-body, body .mm-login-header, body .mm-login-header.x-panel-body { background: #2E7D32; }", css);
       Assert.Contains(theme.Interface.BaseColor.WebFormat(), css);
       Assert.Contains(theme.Selection.Selected.WebFormat(), css);
     }
