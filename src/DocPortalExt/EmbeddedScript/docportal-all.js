@@ -111,6 +111,14 @@ DocPortal.Windows = {
     }
 };
 
+/* Selects (without events) and shows the row of a grid: the current choices of ThemePanel. */
+function selectGridRow(gridId, index) {
+    var g = Ext.net.get(gridId);
+    if (!g) { return; }
+    g.getSelectionModel().select(index, false, true);
+    if (g.rendered) { g.getView().focusRow(index); }
+}
+
 DocPortal.Theme = {
     /* The name of the selected row of a theme grid. */
     selected: function (grid) {
