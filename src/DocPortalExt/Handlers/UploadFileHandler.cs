@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Web;
 using ValroVex;
+using ValroVex.OS;
 using Any = ValroVex.Any;
 
 namespace DocPortalExt.Handlers
