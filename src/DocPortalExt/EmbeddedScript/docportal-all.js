@@ -87,6 +87,8 @@ Ext.define('MMAbstractGrid', {
 Ext.define('PageSizeChanger', {
     extend: 'Ext.plugin.Abstract',
     alias: 'plugin.pagesizechanger',
+    mixins: { observable: 'Ext.mixin.Observable' },
+    constructor: function (config) { this.mixins.observable.constructor.call(this, config); this.callParent(arguments); },
     pageSizes: [10, 20, 25, 40, 50, 100],
     defaultValue: 10,
     stateful: false,
@@ -309,6 +311,7 @@ Ext.define('ArchivioCtl', {
             bbar: { xtype: 'pagingtoolbar', store: me.store, displayInfo: true, plugins: [Ext.create('PageSizeChanger', { stateful: true })] },
             listeners: { columnresize: me.onColumnResize, columnhide: me.onColumnHide, columnshow: me.onColumnShow, columnmove: me.onColumnMove, scope: me } });
         me.items = [me.scheda, me.grid];
+        me.layout = 'border';
         me.callParent(arguments);
         me.on('afterrender', me.loadFields, me, { single: true });
     },
