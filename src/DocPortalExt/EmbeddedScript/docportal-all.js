@@ -430,7 +430,7 @@ DocPortal.Windows = {
         switch (this.dossier(grid).DossierKind) {
             case 'dossiers': grid.DossierSerial = record.get('SYS_SERIALE'); this.dossierLoad(grid, 'folders'); break;
             case 'folders': grid.SysRecordFolder = record.get('SYS_RECORD'); this.dossierLoad(grid, 'documents'); break;
-            default: this.dossierDocuments(grid, 'App.Viewer'); break;
+            default: this.dossierDocuments(grid, 'Archivio.Viewer'); break;
         }
     },
 
@@ -446,7 +446,7 @@ DocPortal.Windows = {
         var docs = [];
         if (this.dossier(grid).DossierKind !== 'documents') { return; }
         Ext.each(grid.getSelectionModel().getSelection(), function (r) { docs.push({ SYS_SERIALE: r.get('SYS_SERIALE'), SYS_RECORD: String(r.get('SYS_RECORD')) }); });
-        if (docs.length) { Ext.net.Bus.publish(bus, { DocumentsData: Ext.encode(docs) }); }
+        if (docs.length) { Ext.net.Bus.publish(bus, { DocumentsData: docs }); }
     },
 
     /* Page layout: the master pages of PublicWebMethods.SaveUserView. */

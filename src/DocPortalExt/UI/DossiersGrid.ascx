@@ -35,8 +35,8 @@
                     </DirectEvents>
                 </ext:Button>
                 <ext:ToolbarFill runat="server" />
-                <ext:Button ID="cmdViewDossier" runat="server" Text="Visualizza" Icon="Zoom" Handler="DocPortal.Windows.dossierDocuments(#{gridFascicoli}, 'App.Viewer');" />
-                <ext:Button ID="cmdDownloadDossier" runat="server" Text="Scarica" Icon="Disk" Handler="DocPortal.Windows.dossierDocuments(#{gridFascicoli}, 'App.Download');" />
+                <ext:Button ID="cmdViewDossier" runat="server" Text="Visualizza" Icon="Zoom" Handler="DocPortal.Windows.dossierDocuments(#{gridFascicoli}, 'Archivio.Viewer');" />
+                <ext:Button ID="cmdDownloadDossier" runat="server" Text="Scarica" Icon="Disk" Handler="DocPortal.Windows.dossierDocuments(#{gridFascicoli}, 'Archivio.Download');" />
             </Items>
         </ext:Toolbar>
     </TopBar>
