@@ -395,17 +395,18 @@ DocPortal.Windows = {
     logFields: { txtLogId: 'ID_LOG', txtLogData: 'DATA', txtLogHost: 'HOST', txtLogUtente: 'UTENTE', txtLogDescrizione: 'DESCRIZIONE',
         txtLogSeriale: 'SERIALE', txtLogRecord: 'RECORD', txtLogFileName: 'FILENAME' },
 
-    /* Applies (or clears) the filter of a form on the remote store of a grid. */
+    /* Applies (or clears) the filter of a form on the remote store of a grid: the column of a field of a SchedaFormPanel
+       is in the id of its AnyControl ("any" + column + form id). */
     filter: function (grid, form, clear) {
-        var store = grid.getStore(), filters = [], me = this;
+        var store = grid.getStore(), filters = [], me = this, any = new RegExp('_any(.+)' + form.id.split('_').pop() + '$');
         Ext.each(form.query('[isFormField]'), function (f) {
-            var id = f.getItemId ? f.getItemId() : f.id, v, p = null;
+            var id = f.getItemId ? f.getItemId() : f.id, v, p = null, own = f.up('anycontrol'), m = own && any.exec(own.id);
             if (clear) { f.reset(); return; }
             v = f.getValue();
             if (v === null || v === undefined || v === '') { return; }
             if (Ext.isDate(v)) { v = Ext.Date.format(v, 'd/m/Y'); }
             Ext.Object.each(me.logFields, function (k, col) { if (id === k || Ext.String.endsWith(id, '_' + k)) { p = col; } });
-            filters.push({ property: p || f.filterProperty || f.fieldLabel, value: String(v) });
+            filters.push({ property: p || (m && m[1]) || f.fieldLabel, value: String(v) });
         });
         grid.down('splitbutton') && grid.down('splitbutton').hideMenu && grid.down('splitbutton').hideMenu();
         store.clearFilter(true);

@@ -379,7 +379,7 @@ namespace DocPortalExt.UI
 			get
 			{
 				System.Globalization.CultureInfo culture = HasResourceManager ? ResourceManager.CurrentLocale : System.Globalization.CultureInfo.CurrentUICulture;
-				return this.MinTime != new TimeSpan((long)this.EmptyValue) ? new DateTime(this.MinTime.Ticks).ToString(TimeFieldFormat, culture).ToLower(culture) : "";
+				return this.MinTime != new TimeSpan(this.EmptyValue.To<long>(0)) ? new DateTime(this.MinTime.Ticks).ToString(TimeFieldFormat, culture).ToLower(culture) : "";
 			}
 		}
 
@@ -505,7 +505,7 @@ namespace DocPortalExt.UI
 			{
 				TimeSpan value = this.State.Get<TimeSpan>("MinTime", new TimeSpan(0));
 				if (value == TimeSpan.Zero && this.DesignMode) return TimeSpan.Zero;
-				return (value == System.TimeSpan.Zero ? new TimeSpan((long)this.EmptyValue) : value);
+				return (value == System.TimeSpan.Zero ? new TimeSpan(this.EmptyValue.To<long>(0)) : value);
 			}
 			set
 			{
