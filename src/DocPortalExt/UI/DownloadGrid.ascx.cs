@@ -1,7 +1,6 @@
 using ValroVex;
 using ValroVex.EDM;
 using ValroVex.OS;
-using ValroVex.UI;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
