@@ -74,6 +74,7 @@ namespace DocPortalExt
 			base.OnApplicationStart();
 			// Servizi remoti dei client EDM: la coppia di chiavi RSA del login è generata al primo avvio
 			Service = new EDMRemoteService(WebFolder("~/App_Data").Append("RSARemoteKeys.xml"), WebFolder("~/PublicKey").Append("RSARemotePublicKey.xml"));
+			CreateThemes();
 		}
 
 		protected override void OnApplicationEnd()
