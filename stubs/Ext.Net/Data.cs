@@ -280,7 +280,7 @@ namespace Ext.Net
                 var px = proxy?.FirstOrDefault();
                 if (px is PageProxy pp) pp.Control = UniqueID;
                 c.Add("proxy", null, px != null ? (object)px : ReadData != null ? new JRawValue("{type:\"netpage\",control:" + JsonConvert.ToString(UniqueID) + "}") : null);
-                c.Add("data", null, px == null && ReadData == null && Data != null ? new JRawValue(Rows(Data)) : null);
+                c.Add("data", null, px == null && ReadData == null && (Data ?? dataSource) != null ? new JRawValue(Rows(Data ?? dataSource)) : null);
                 c.Add("netParams", null, parameters != null && parameters.Count > 0 ? new JRawValue("function(){return " + parameters.ToJson() + ";}") : null);
                 c.Add("listeners", new ConfigOption("listeners", new SerializationOptions("listeners", JsonMode.Object), null, Listeners));
                 return c;

@@ -376,6 +376,8 @@ namespace Ext.Net
     {
         public ContainerDirectEvents() { }
         public ContainerDirectEvents(Observable parent) : base(parent) { }
+        /// <summary>The page change of a paging toolbar.</summary>
+        [PersistenceMode(PersistenceMode.InnerProperty)] public ComponentDirectEvent Change => D("change");
     }
     public class PanelDirectEvents : ContainerDirectEvents
     {

@@ -442,3 +442,229 @@ function openPdfNewWindow(url) {
     var w = window.open(url, '_blank');
     return !!w;
 }
+
+/* ===== Documents (issue 12): viewer (ViewerPanel: TIFF pages, zoom, rotation), download (DownloadGrid, DownloadHandler),
+   new record with its file (ArchivioNewRecord, UploadPanel family, UploadFileHandler, ADDRECORD), record deletion
+   (REMOVERECORDS), linked documents (ArchivioDocLinks, GETDOCLINKS) and second file (SAVEDOCIMAGE), as buttons of the
+   archive window. The page's MessageBus events Archivio.Viewer and Archivio.Download reach AuthenticatedBasePage. ===== */
+DocPortal.Documents = {
+    handler: '/Handlers/ArchivioHandler.ashx',
+    data: function (serial, recs) { return Ext.Array.map(recs, function (r) { return { SYS_SERIALE: serial, SYS_RECORD: String(r.get('SYS_RECORD')) }; }); },
+    view: function (serial, recs) { if (recs.length) { Ext.net.Bus.publish('Archivio.Viewer', { DocumentsData: DocPortal.Documents.data(serial, recs) }); } },
+    download: function (serial, recs) { if (recs.length) { Ext.net.Bus.publish('Archivio.Download', { DocumentsData: DocPortal.Documents.data(serial, recs) }); } },
+    downloadSelected: function (grid) {
+        Ext.each(grid.getSelectionModel().getSelection(), function (r) {
+            window.open('/Handlers/DownloadHandler.ashx?' + Ext.Object.toQueryString({ serial: r.get('SysSeriale'), record: r.get('SysRecord'), index: r.get('Index') }), '_blank');
+        });
+        var w = grid.up('window'); if (w) { w.close(); }
+    },
+    /* Sends a file as the raw request body (header X-File-Name) to UploadFileHandler; fn(ok, message). */
+    upload: function (url, file, fn) {
+        var xhr = new XMLHttpRequest();
+        xhr.open('POST', url || '/Handlers/UploadFileHandler.ashx', true);
+        xhr.setRequestHeader('X-File-Name', encodeURIComponent(file.name));
+        xhr.setRequestHeader('Content-Type', 'application/binary');
+        xhr.onload = function () { var r = Ext.decode(xhr.responseText, true) || {}; fn(xhr.status === 200 && r.success === true, r.message || xhr.statusText); };
+        xhr.onerror = function () { fn(false, xhr.statusText || 'Upload error'); };
+        xhr.send(file);
+    },
+    remove: function (ctl, recs) {
+        if (!recs.length) { return; }
+        Ext.Msg.confirm(DocPortal.res('DeleteRecords', 'Cancella'), DocPortal.res('DeleteRecordsConfirm', 'Cancellare i record selezionati?'), function (b) {
+            if (b !== 'yes') { return; }
+            Ext.Ajax.request({ url: DocPortal.Documents.handler, params: { actionArchivio: 'REMOVERECORDS', serial: ctl.serial, sysRecords: Ext.Array.map(recs, function (r) { return r.get('SYS_RECORD'); }).join(',') },
+                callback: function (o, ok, r) {
+                    var res = Ext.decode(r.responseText, true) || {};
+                    if (!res.result) { Ext.Msg.alert(DocPortal.res('Error', 'Errore'), Ext.String.htmlEncode(res.message || r.statusText)); }
+                    ctl.refreshGrid(-1);
+                } });
+        });
+    },
+    links: function (ctl, rec) {
+        Ext.create('MMWindow', { title: DocPortal.res('DocLinks', 'Documenti collegati') + ' - ' + rec.get('SYS_DESCR'), width: 640, height: 320, layout: 'fit', modal: true,
+            items: [{ xtype: 'archiviodoclinks', serial: ctl.serial, sysRecord: rec.get('SYS_RECORD') }] }).show();
+    },
+    secondFile: function (ctl, rec) {
+        var w = Ext.create('MMWindow', { title: DocPortal.res('SecondFile', 'Secondo file') + ' - ' + rec.get('SYS_DESCR'), width: 420, modal: true, bodyPadding: 10,
+            items: [{ xtype: 'filefield', itemId: 'file', anchor: '100%', buttonText: '...' }],
+            buttons: [{ text: DocPortal.res('Confirm', 'Conferma'), itemId: 'cmdSave', handler: function () {
+                var f = w.down('#file').fileInputEl.dom.files[0];
+                if (!f) { return; }
+                w.setLoading(true);
+                DocPortal.Documents.upload(null, f, function (ok, msg) {
+                    if (!ok) { w.setLoading(false); Ext.Msg.alert(DocPortal.res('Error', 'Errore'), Ext.String.htmlEncode(msg)); return; }
+                    Ext.Ajax.request({ url: DocPortal.Documents.handler, params: { actionArchivio: 'SAVEDOCIMAGE', serial: ctl.serial, sysRecord: rec.get('SYS_RECORD'), fileName: f.name },
+                        callback: function () { w.close(); ctl.refreshGrid(rec.get('SYS_RECORD')); } });
+                });
+            } }] });
+        w.show();
+    }
+};
+
+/* The archive window's document buttons: view, download, new record, delete, linked documents, second file. */
+Ext.define('DocPortal.ArchivioCtlDocuments', {
+    override: 'ArchivioCtl',
+    initComponent: function () {
+        var me = this, sel = function () { return me.grid.getSelectionModel().getSelection(); }, one = function (fn) { return function () { var s = sel(); if (s.length) { fn(me, s[0]); } }; };
+        me.callParent(arguments);
+        me.grid.getDockedItems('toolbar[dock="top"]')[0].insert(5, ['-',
+            { text: DocPortal.res('View', 'Visualizza'), itemId: 'cmdView', iconCls: 'x-fa fa-eye', handler: function () { DocPortal.Documents.view(me.serial, sel()); } },
+            { text: DocPortal.res('Download', 'Scarica'), itemId: 'cmdDownload', iconCls: 'x-fa fa-download', handler: function () { DocPortal.Documents.download(me.serial, sel()); } },
+            { text: DocPortal.res('DocLinks', 'Collegati'), itemId: 'cmdDocLinks', iconCls: 'x-fa fa-link', handler: one(DocPortal.Documents.links) },
+            { text: DocPortal.res('NewRecord', 'Nuovo'), itemId: 'cmdNewRecord', iconCls: 'x-fa fa-plus', hidden: me.isReadOnly, handler: function () {
+                Ext.create('ArchivioNewRecord', { serial: me.serial, fields: me.fields, listeners: { addComplete: function (w, ok) { if (ok) { me.refreshGrid(-1); } } } }).show();
+            } },
+            { text: DocPortal.res('SecondFile', 'Secondo file'), itemId: 'cmdSecondFile', iconCls: 'x-fa fa-paperclip', hidden: me.isReadOnly, handler: one(DocPortal.Documents.secondFile) },
+            { text: DocPortal.res('DeleteRecords', 'Cancella'), itemId: 'cmdDelete', iconCls: 'x-fa fa-trash', hidden: me.isReadOnly, handler: function () { DocPortal.Documents.remove(me, sel()); } }]);
+        me.grid.on('itemdblclick', function (g, rec) { DocPortal.Documents.view(me.serial, [rec]); });
+    }
+});
+
+/* Linked documents of a record (GETDOCLINKS), paged. */
+Ext.define('ArchivioDocLinks', {
+    extend: 'Ext.grid.Panel',
+    alias: 'widget.archiviodoclinks',
+    serial: '', sysRecord: -1, level: 1,
+    initComponent: function () {
+        var me = this;
+        me.store = Ext.create('Ext.data.Store', { fields: [], pageSize: 20, remoteSort: true,
+            proxy: { type: 'ajax', url: DocPortal.Documents.handler, reader: { type: 'json', rootProperty: 'Items', totalProperty: 'Total' } },
+            listeners: { load: function (s, recs) {
+                var raw = s.getProxy().getReader().rawData || {}, first = (raw.Items || [])[0];
+                if (first && !me.columnsSet) { me.columnsSet = true; me.reconfigure(null, Ext.Array.map(Ext.Object.getKeys(first), function (k) { return { text: k, dataIndex: k, flex: 1 }; })); }
+            } } });
+        me.columns = [];
+        me.bbar = { xtype: 'pagingtoolbar', store: me.store, displayInfo: true };
+        me.callParent(arguments);
+        me.on('itemdblclick', function (g, rec) { if (rec.get('SYS_SERIALE')) { Ext.net.Bus.publish('Archivio.Viewer', { DocumentsData: [{ SYS_SERIALE: rec.get('SYS_SERIALE'), SYS_RECORD: String(rec.get('SYS_RECORD')) }] }); } });
+        me.on('afterrender', function () { me.refreshLinks(me.serial, me.sysRecord); }, me, { single: true });
+    },
+    refreshLinks: function (serial, sysRecord, page) {
+        var p = this.store.getProxy();
+        this.serial = serial || this.serial; this.sysRecord = sysRecord === undefined ? this.sysRecord : sysRecord;
+        p.setExtraParams({ actionArchivio: 'GETDOCLINKS', serial: this.serial, sysRecord: this.sysRecord, level: this.level });
+        this.store.loadPage(page > 0 ? page : 1);
+    },
+    clearLinks: function () { this.store.removeAll(); }
+});
+
+/* Upload: a browse button, the queue of chosen files, an uploader that posts each file to uploadUrl. */
+Ext.define('UploadBrowseButton', { extend: 'Ext.form.field.File', alias: 'widget.uploadbrowsebutton', buttonOnly: true, multiSelect: true,
+    afterRender: function () { this.callParent(arguments); if (this.multiSelect) { this.fileInputEl.dom.multiple = true; } } });
+Ext.define('UploadLegacyExtJsUploader', { extend: 'Ext.util.Observable', url: '',
+    constructor: function (cfg) { Ext.apply(this, cfg); this.callParent(arguments); },
+    uploadItem: function (file, fn) { DocPortal.Documents.upload(this.url, file, fn); } });
+Ext.define('UploadPanel', {
+    extend: 'Ext.grid.Panel',
+    alias: 'widget.uploadpanel',
+    uploadUrl: '', uploader: 'UploadLegacyExtJsUploader',
+    initComponent: function () {
+        var me = this;
+        me.files = [];
+        me.store = Ext.create('Ext.data.Store', { fields: ['name', 'size', 'status'] });
+        me.columns = [{ text: 'File', dataIndex: 'name', flex: 1 }, { text: 'Byte', dataIndex: 'size', width: 90, align: 'right' }, { text: '', dataIndex: 'status', width: 90 }];
+        me.tbar = [{ xtype: 'uploadbrowsebutton', itemId: 'browse', buttonText: DocPortal.res('Browse', 'Sfoglia...'), listeners: { change: me.onBrowse, scope: me } },
+            { text: DocPortal.res('Remove', 'Rimuovi'), handler: function () { me.files = []; me.store.removeAll(); } }];
+        me.callParent(arguments);
+    },
+    onBrowse: function (field) {
+        var me = this;
+        Ext.each(Ext.Array.from(field.fileInputEl.dom.files), function (f) { me.files.push(f); me.store.add({ name: f.name, size: f.size, status: '' }); });
+    },
+    /* Uploads the queue; fn(errorCount) after uploadComplete. */
+    upload: function (fn) {
+        var me = this, up = Ext.create(me.uploader, { url: me.uploadUrl }), i = 0, errors = 0,
+            next = function () {
+                if (i >= me.files.length) { me.fireEvent('uploadComplete', me, up, me.files, errors); if (fn) { fn(errors); } return; }
+                var f = me.files[i], rec = me.store.getAt(i);
+                up.uploadItem(f, function (ok, msg) {
+                    rec.set('status', ok ? 'OK' : msg);
+                    if (ok) { me.fireEvent('itemUploadSuccess', me, up, f, msg); } else { errors++; me.fireEvent('itemUploadFailure', me, up, f, msg); }
+                    i++; next();
+                });
+            };
+        next();
+    }
+});
+Ext.define('ArchivioUploadPanel', { extend: 'UploadPanel', alias: 'widget.archiviouploadpanel', uploadUrl: '/Handlers/UploadFileHandler.ashx' });
+
+/* A new record: its fields, its file, ADDRECORD; addComplete(item, result, message). */
+Ext.define('ArchivioNewRecord', {
+    extend: 'MMAbstractWindow',
+    alias: 'widget.archivionewrecord',
+    serial: '', fields: null,
+    width: 560, height: 460, modal: true, layout: 'border',
+    initComponent: function () {
+        var me = this;
+        me.title = me.title || DocPortal.res('NewRecord', 'Nuovo record');
+        me.form = Ext.create('Ext.form.Panel', { region: 'center', scrollable: true, bodyPadding: 8, defaults: { anchor: '100%', labelWidth: 150 },
+            items: Ext.Array.map(Ext.Array.filter(me.fields || [], function (f) { return f.IsVisible && !/^SYS_/i.test(f.Name) && !f.IsPrimaryKey; }), function (f) {
+                return { xtype: f.Type === 'System.DateTime' ? 'datefield' : (f.Type === 'System.Boolean' ? 'checkbox' : 'textfield'), name: f.Name, fieldLabel: f.Name, format: 'd/m/Y' };
+            }) });
+        me.uploadPanel = Ext.create('ArchivioUploadPanel', { region: 'south', height: 150, split: true, title: 'File' });
+        me.items = [me.form, me.uploadPanel];
+        me.buttons = [{ text: DocPortal.res('Cancel', 'Annulla'), handler: function () { me.close(); } },
+            { text: DocPortal.res('Confirm', 'Conferma'), itemId: 'cmdAddRecord', handler: me.save, scope: me }];
+        me.callParent(arguments);
+    },
+    save: function () {
+        var me = this;
+        me.setLoading(true);
+        me.uploadPanel.upload(function (errors) {
+            if (errors) { me.setLoading(false); return; }
+            var values = [], files = Ext.Array.map(me.uploadPanel.files, function (f, i) { return { Name: f.name, Type: 'File', Position: i === 0 ? 'SYS_FILENAME' : 'SYS_FILENAME2' }; });
+            Ext.Object.each(me.form.getForm().getFieldValues(), function (k, v) { if (v !== null && v !== '') { values.push({ Field: k, Value: Ext.isDate(v) ? Ext.Date.format(v, 'Y-m-d') : String(v) }); } });
+            Ext.Ajax.request({ url: DocPortal.Documents.handler, params: { actionArchivio: 'ADDRECORD', serial: me.serial, values: Ext.encode(values), files: Ext.encode(files) },
+                callback: function (o, ok, r) {
+                    var res = Ext.decode(r.responseText, true) || {};
+                    me.setLoading(false);
+                    me.fireEvent('addComplete', me, res.result === true, res.message);
+                    if (res.result === true) { me.close(); } else { Ext.Msg.alert(DocPortal.res('Error', 'Errore'), Ext.String.htmlEncode(res.message || r.statusText)); }
+                } });
+        });
+    }
+});
+
+/* Viewer of a TIFF: one page at a time (the page's PNG drawn by the server on the draw component), zoom, rotation. */
+DocPortal.Viewer = {
+    pages: function (bar) {
+        var n = bar.getStore() ? bar.getStore().getCount() : 0, data = [], i, st;
+        for (i = 1; i <= n; i++) { data.push({ page: i }); }
+        st = Ext.create('Ext.data.Store', { fields: ['page'], pageSize: 1, proxy: { type: 'memory', enablePaging: true, data: data } });
+        bar.bindStore(st);
+        bar.on('afterrender', function () { st.loadPage(1); }, null, { single: true, delay: 50 });
+    },
+    ratio: function (bar) { var c = bar.down('combobox'); return c ? String(c.getValue()) : '1'; },
+    draw: function (cmp) { return cmp.up('panel').down('draw'); },
+    zoom: function (cmp, dir) {
+        var bar = cmp.up('toolbar'), c = bar.down('combobox'), st = c.getStore(), i = st.find('field1', String(c.getValue()));
+        if (i < 0) { i = st.findBy(function (r) { return String(r.get(c.valueField)) === String(c.getValue()); }); }
+        if (dir) { i = Math.max(0, Math.min(st.getCount() - 1, i + dir)); c.setValue(st.getAt(i).get(c.valueField)); }
+        resize(DocPortal.Viewer.draw(cmp).id, parseFloat(c.getValue()));
+    },
+    rotate: function (cmp, deg) {
+        var d = DocPortal.Viewer.draw(cmp);
+        d.rotation = ((d.rotation || 0) + deg + 360) % 360;
+        resize(d.id, d.ratio || 1);
+    }
+};
+
+function removeAllSprite(id) {
+    var d = Ext.net.get(id);
+    if (d && d.getSurface) { d.getSurface().removeAll(true); d.renderFrame(); }
+}
+
+/* Scales and rotates the page image of the draw component, sizing it to the result. */
+function resize(id, ratio) {
+    var d = Ext.net.get(id), s = d && d.getSurface && d.getSurface().getItems()[0], w, h, rot, turned;
+    if (!s) { return; }
+    ratio = parseFloat(ratio) || 1;
+    d.ratio = ratio;
+    w = s.attr.width * ratio; h = s.attr.height * ratio; rot = d.rotation || 0; turned = rot === 90 || rot === 270;
+    s.setAttributes({ scalingX: ratio, scalingY: ratio, scalingCenterX: 0, scalingCenterY: 0,
+        rotationRads: rot * Math.PI / 180, rotationCenterX: s.attr.width / 2, rotationCenterY: s.attr.height / 2,
+        translationX: (turned ? (h - w) / 2 : 0) + (1 - ratio) * 0, translationY: turned ? (w - h) / 2 : 0 });
+    d.setSize(turned ? h : w, turned ? w : h);
+    d.renderFrame();
+}
+/* ===== end of documents ===== */
