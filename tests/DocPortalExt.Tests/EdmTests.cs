@@ -191,6 +191,7 @@ namespace DocPortalExt.Tests
     {
       using (var config = m_fx.Login())
       {
+        Assert.True(config.LogEvent(SysLogDescrizione.TeamPortalLogin, null, -1, null));
         Assert.True(config.LogEvent(SysLogDescrizione.ViewDocumento, "ARC00002", 3, "00000003.pdf"));
         using (var log = new SysLog(config) { Filter = "[UTENTE] = 'DEMO'", Sort = "[ID_LOG] DESC", PageSize = 1, PageIndex = 0 })
         {

@@ -293,12 +293,12 @@ namespace ValroVex.EDM
 					{
 						SysLogRecord row = log.AddNewRow(null);
 						row.SetValue(SysLogRecord._DATA_, DateTime.Now);
-						row.SetValue(SysLogRecord._HOST_, LogHost);
+						row.SetValue(SysLogRecord._HOST_, LogHost != null ? (Any)LogHost : DBNull.Value);
 						row.SetValue(SysLogRecord._UTENTE_, NomeUtente);
 						row.SetValue(SysLogRecord._DESCRIZIONE_, descrizione.FirstStringOf());
-						row.SetValue(SysLogRecord._SERIALE_, seriale);
+						row.SetValue(SysLogRecord._SERIALE_, seriale != null ? (Any)seriale : DBNull.Value);
 						row.SetValue(SysLogRecord._RECORD_, record);
-						row.SetValue(SysLogRecord._FILENAME_, fileName);
+						row.SetValue(SysLogRecord._FILENAME_, fileName != null ? (Any)fileName : DBNull.Value);
 						ok = log.Update();
 					}
 				}
