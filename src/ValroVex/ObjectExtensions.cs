@@ -4,6 +4,9 @@ namespace ValroVex
 {
     static class ObjectExtensions
     {
+        /// <summary>Vero se il riferimento è impostato.</summary>
+        public static bool IsNotNull(this object value) => value != null;
+
         #region ConvertByType
 
         /// <summary>

@@ -102,6 +102,7 @@ namespace ValroVex
 
   internal static class EnumStringExtensions
   {
+    public static T FirstItemWithString<T>(this string value, T defItem, bool ignoreCase = false) where T : struct, IConvertible => EnumStringAttribute.FirstItemWithString(value, defItem, ignoreCase);
     public static string FirstStringOf<T>(this T item, string defValue = null) where T : struct, IConvertible => EnumStringAttribute.FirstStringOf(item, defValue);
   }
 

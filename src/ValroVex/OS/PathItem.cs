@@ -40,6 +40,7 @@ namespace ValroVex.OS
     public string Extension() => PathHelper.ExtensionOf(m_path);
     public string ExtensionOf() => Extension();
     public string Extensions() => PathHelper.ExtensionsOf(m_path);
+    public string Extensions(int count) => PathHelper.ExtensionsOf(m_path, count);
     public PathItem Append(string element) => PathHelper.AppendTo(m_path, element);
     public PathItem AppendTo(string element) => Append(element);
     public PathItem AppendExtension(string extension) => PathHelper.AppendExtensionTo(m_path, extension);
