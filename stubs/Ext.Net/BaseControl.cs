@@ -21,6 +21,8 @@ namespace Ext.Net
         ControlState state;
         int scriptingSuspended;
         internal bool RenderRequested;
+        /// <summary>Set while the control is added to a container that renders it in this request: its config carries its state.</summary>
+        internal bool BeingAdded;
         internal readonly List<ComponentDirectEvents> DirectEventHolders = new List<ComponentDirectEvents>();
 
         MessageBusDirectEvents busEvents;
@@ -118,6 +120,7 @@ namespace Ext.Net
 
         protected void AddScript(string script)
         {
+            for (Control c = this; c != null; c = c.Parent) if (c is BaseControl b && b.BeingAdded) return;
             if (scriptingSuspended == 0) ScriptQueue.Add(script);
         }
 

@@ -221,7 +221,9 @@ namespace Ext.Net
         /// <summary>Adds an item; with render during a DirectEvent it is also added to the client container.</summary>
         public void Add(AbstractComponent component, bool render)
         {
+            component.BeingAdded = render && X.IsAjaxRequest;
             Items.Add(component);
+            component.BeingAdded = false;
             if (render && X.IsAjaxRequest)
             {
                 var me = this;

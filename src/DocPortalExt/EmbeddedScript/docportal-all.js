@@ -539,8 +539,10 @@ function resizeAllWindowArchive() {
 
 function onShow(item) { if (item.maximized) { item.fireEvent('maximize', item); } }
 
+/* Before a new viewer is rendered (render true) closes the open ones; the viewers rebuilt on each request (render false) stay. */
 function closeAllViewer(render) {
-    Ext.each(Ext.ComponentQuery.query('window[id^=viewer_]'), function (w) { w.close(); });
+    if (!render) { return; }
+    Ext.each(Ext.ComponentQuery.query('window[id*=viewer_]'), function (w) { w.close(); });
 }
 
 function openPdfNewWindow(url) {
@@ -766,9 +768,10 @@ function resize(id, ratio) {
     ratio = parseFloat(ratio) || 1;
     d.ratio = ratio;
     w = s.attr.width * ratio; h = s.attr.height * ratio; rot = d.rotation || 0; turned = rot === 90 || rot === 270;
-    s.setAttributes({ scalingX: ratio, scalingY: ratio, scalingCenterX: 0, scalingCenterY: 0,
+    /* scaled and turned about the image's centre, then moved so that the result starts at 0,0 */
+    s.setAttributes({ scalingX: ratio, scalingY: ratio, scalingCenterX: s.attr.width / 2, scalingCenterY: s.attr.height / 2,
         rotationRads: rot * Math.PI / 180, rotationCenterX: s.attr.width / 2, rotationCenterY: s.attr.height / 2,
-        translationX: (turned ? (h - w) / 2 : 0) + (1 - ratio) * 0, translationY: turned ? (w - h) / 2 : 0 });
+        translationX: ((turned ? h : w) - s.attr.width) / 2, translationY: ((turned ? w : h) - s.attr.height) / 2 });
     d.setSize(turned ? h : w, turned ? w : h);
     d.renderFrame();
 }

@@ -2,7 +2,7 @@
 
 <ext:Store ID="pageStore" runat="server" PageSize="1" />
 
-<ext:Panel ID="pnlViewer" runat="server" Border="false" Layout="fit">
+<ext:Panel ID="pnlViewer" runat="server" Border="false">
     <Items>
         <ext:DrawComponent ID="draw" runat="server">
             <DirectEvents>

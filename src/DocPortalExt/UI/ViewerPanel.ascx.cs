@@ -149,7 +149,7 @@ namespace DocPortalExt.UI
 					if (Extension != "tif" && Extension != "tiff")
 						return;
 					var page = e.ExtraParams["page"].To(1);
-					var ratio = e.ExtraParams["ratio"].To("").Replace('.', ',').To(1.0);
+					var ratio = new Any(e.ExtraParams["ratio"], AnyCulture.Invariant).To(1.0);
 					var image = (PathItem) GetImagePath(Path, page);
 					if (!image.FileExists())
 						ExtractTiffPage(Path, page);
