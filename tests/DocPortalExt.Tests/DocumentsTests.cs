@@ -96,6 +96,13 @@ namespace DocPortalExt.Tests
     }
 
     [Fact]
+    public void RecordFilesListedOnce()
+    {
+      Assert.Single(Archivio.GetArchivioRecord("ARC00001", 4).GetAllFilesPath());
+      Assert.Equal(new[] { "00000001.pdf", "00000001.txt" }, Archivio.GetArchivioRecord("ARC00001", 1).GetAllFilesPath().Select(_p => _p.Name(true)).ToArray());
+    }
+
+    [Fact]
     public void UploadSavesThePostedFile()
     {
       var body = System.Text.Encoding.UTF8.GetBytes("contenuto caricato");

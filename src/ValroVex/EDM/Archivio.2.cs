@@ -395,7 +395,10 @@ namespace ValroVex.EDM
         if (p.IsSet)
         {
           r.Add(p);
-          r.Add(p.RemoveName().Search(p.AppendExtension("*").Name(), PathKinds.Files));
+          // name.ext.* trova anche name.ext stesso: solo i file extra
+          foreach (var extra in p.RemoveName().Search(p.AppendExtension("*").Name(), PathKinds.Files))
+            if (extra != p)
+              r.Add(extra);
         }
         return r;
       }

@@ -24,6 +24,7 @@ Ext.apply(Ext.net, {
     hostIn: function (cmp, hostId, fit) {
         var host = App[hostId] || Ext.getCmp(hostId), f;
         if (!host) { return; }
+        if (!cmp.ownerCt && !cmp.ownerCmp) { cmp.ownerCmp = host; } /* up('window') from the content reaches its host */
         f = function () {
             if (cmp.destroyed || !cmp.rendered || !host.rendered || !host.body) { return; }
             if (fit) { var s = host.body.getViewSize(); cmp.setSize(s.width, s.height); } else { cmp.updateLayout(); }
