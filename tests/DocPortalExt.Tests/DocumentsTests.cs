@@ -9,6 +9,7 @@ using DocPortalExt.Handlers;
 using DocPortalExt.UI;
 using Newtonsoft.Json.Linq;
 using ValroVex;
+using ValroVex.Data;
 using ValroVex.DB;
 using ValroVex.EDM;
 using ValroVex.OS;
@@ -140,6 +141,27 @@ namespace DocPortalExt.Tests
       var done = Json(Call(new ArchivioHandler(), "actionArchivio=REMOVERECORDS&serial=ARC00002&sysRecords=" + record));
       Assert.True((bool)done["Result"]);
       Assert.Null(Archivio.GetArchivioRecord("ARC00002", record));
+    }
+
+    [Fact]
+    public void SecondFileOfARecord()
+    {
+      // SAVEDOCIMAGE: the file set on the record is archived by the update
+      var source = Path.Combine(m_fx.Root, "secondo.txt");
+      File.WriteAllText(source, "secondo file");
+      var second = DemoFile("ARC00002", 3, "txt");
+      try
+      {
+        using (var archivio = new Archivio("ARC00002") { Access = DataAccess.Updatable, Filter = new QueryCondition().SetColumn("SYS_RECORD", QueryOperator.Equal, 3) })
+        {
+          Assert.True(archivio.Open());
+          Assert.True(archivio[0].SetFile(ArchivioSetFile.File2, source));
+          archivio.Update();
+        }
+        Assert.Equal("secondo file", File.ReadAllText(second));
+        Assert.Equal("00000003.txt", Archivio.GetArchivioRecord("ARC00002", 3).SysFilename2);
+      }
+      finally { File.Delete(second); }
     }
 
     [Fact]

@@ -582,7 +582,7 @@ DocPortal.Documents = {
             Ext.Ajax.request({ url: DocPortal.Documents.handler, params: { actionArchivio: 'REMOVERECORDS', serial: ctl.serial, sysRecords: Ext.Array.map(recs, function (r) { return r.get('SYS_RECORD'); }).join(',') },
                 callback: function (o, ok, r) {
                     var res = Ext.decode(r.responseText, true) || {};
-                    if (!res.result) { Ext.Msg.alert(DocPortal.res('Error', 'Errore'), Ext.String.htmlEncode(res.message || r.statusText)); }
+                    if (!res.Result) { Ext.Msg.alert(DocPortal.res('Error', 'Errore'), Ext.String.htmlEncode(res.Message || r.statusText)); }
                     ctl.refreshGrid(-1);
                 } });
         });
@@ -725,8 +725,8 @@ Ext.define('ArchivioNewRecord', {
                 callback: function (o, ok, r) {
                     var res = Ext.decode(r.responseText, true) || {};
                     me.setLoading(false);
-                    me.fireEvent('addComplete', me, res.result === true, res.message);
-                    if (res.result === true) { me.close(); } else { Ext.Msg.alert(DocPortal.res('Error', 'Errore'), Ext.String.htmlEncode(res.message || r.statusText)); }
+                    me.fireEvent('addComplete', me, res.Result === true, res.Message);
+                    if (res.Result === true) { me.close(); } else { Ext.Msg.alert(DocPortal.res('Error', 'Errore'), Ext.String.htmlEncode(res.Message || r.statusText)); }
                 } });
         });
     }

@@ -16,11 +16,16 @@ namespace ValroVex.DB
     protected Recordset(Database database, string source = null) : base(database, source)
     { }
 
+    // un solo record per riga: ciò che vi si imposta (ad es. i file da archiviare) arriva all'aggiornamento
+    private readonly System.Runtime.CompilerServices.ConditionalWeakTable<DataRow, TRecord> m_records = new System.Runtime.CompilerServices.ConditionalWeakTable<DataRow, TRecord>();
+
     private TRecord RecordOf(DataRow row)
     { if (row == null) return null;
-      var record = new TRecord();
-      record.Attach(row, (TRecordset)this);
-      return record;
+      return m_records.GetValue(row, _row =>
+      { var record = new TRecord();
+        record.Attach(_row, (TRecordset)this);
+        return record;
+      });
     }
 
     public TRecord this[DataRow row] { get { return RecordOf(row); } }

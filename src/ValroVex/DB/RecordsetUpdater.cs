@@ -133,6 +133,11 @@ namespace ValroVex.DB
 
     protected void OnRowUpdating(RowUpdatingEventArgs e)
     { RowUpdating?.Invoke(this, e);
+      // Mono lega i parametri prima dell'evento: li rilegge dalla riga, che l'evento può aver cambiato (come fa .NET)
+      if (e.Command != null && e.Row != null && e.Row.RowState != DataRowState.Deleted)
+        foreach (DbParameter p in e.Command.Parameters)
+          if (!String.IsNullOrEmpty(p.SourceColumn) && e.Row.Table.Columns.Contains(p.SourceColumn))
+            p.Value = e.Row[p.SourceColumn, p.SourceVersion];
     }
 
     protected void OnRowUpdated(RowUpdatedEventArgs e)
