@@ -637,8 +637,8 @@ Ext.define('ArchivioDocLinks', {
         me.store = Ext.create('Ext.data.Store', { fields: [], pageSize: 20, remoteSort: true,
             proxy: { type: 'ajax', url: DocPortal.Documents.handler, reader: { type: 'json', rootProperty: 'Items', totalProperty: 'Total' } },
             listeners: { load: function (s, recs) {
-                var raw = s.getProxy().getReader().rawData || {}, first = (raw.Items || [])[0];
-                if (first && !me.columnsSet) { me.columnsSet = true; me.reconfigure(null, Ext.Array.map(Ext.Object.getKeys(first), function (k) { return { text: k, dataIndex: k, flex: 1 }; })); }
+                var first = recs && recs[0];
+                if (first && !me.columnsSet) { me.columnsSet = true; me.reconfigure(null, Ext.Array.map(Ext.Array.difference(Ext.Object.getKeys(first.getData()), [first.idProperty || 'id']), function (k) { return { text: k, dataIndex: k, flex: 1 }; })); }
             } } });
         me.columns = [];
         me.bbar = { xtype: 'pagingtoolbar', store: me.store, displayInfo: true };
