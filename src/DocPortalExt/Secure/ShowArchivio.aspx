@@ -12,6 +12,12 @@
                     <ext:Parameter Name="SYS_RECORD" Value="data.SYS_RECORD" Mode="Raw" />
                 </ExtraParams>
             </ext:MessageBusDirectEvent>
+            <ext:MessageBusDirectEvent Name="Archivio.Viewer" OnEvent="OnViewerMessageBus">
+                <ExtraParams><ext:Parameter Name="DocumentsData" Value="Ext.encode(data.DocumentsData)" Mode="Raw" /></ExtraParams>
+            </ext:MessageBusDirectEvent>
+            <ext:MessageBusDirectEvent Name="Archivio.Download" OnEvent="OnDownloadMessageBus">
+                <ExtraParams><ext:Parameter Name="DocumentsData" Value="Ext.encode(data.DocumentsData)" Mode="Raw" /></ExtraParams>
+            </ext:MessageBusDirectEvent>
         </MessageBusDirectEvents>
     </ext:Panel>
 </asp:Content>
