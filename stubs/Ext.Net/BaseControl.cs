@@ -15,7 +15,8 @@ using Newtonsoft.Json;
 
 namespace Ext.Net
 {
-    [ParseChildren(true), PersistChildren(false)]
+    /// <summary>Children keep their view state by ID: items added during a request never take another's (ViewStateModeById).</summary>
+    [ParseChildren(true), PersistChildren(false), ViewStateModeById]
     public abstract class BaseControl : WebControl, IPostBackEventHandler, IPostBackDataHandler
     {
         ControlState state;

@@ -81,7 +81,14 @@ Ext.define('MMAbstractGrid', {
     autoResizeColumns: function () { Ext.each(this.getColumns(), this.autoResizeColumn, this); },
     selectRowByIndex: function (i) { if (this.getStore().getCount() > i) { this.getSelectionModel().select(i); } },
     hideView: function () { this.getView().hide(); },
-    showView: function () { this.getView().show(); }
+    showView: function () { this.getView().show(); },
+    /* Columns the server sends with isWidthSet "False" (no width kept by the user) take the width of their content once. */
+    initComponent: function () {
+        this.callParent(arguments);
+        this.getView().on('refresh', function () {
+            Ext.each(this.getColumns(), function (c) { if (c.isWidthSet === 'False' && c.rendered && this.getStore().getCount()) { c.isWidthSet = 'Auto'; c.autoSize(); } }, this);
+        }, this, { buffer: 10 });
+    }
 });
 
 /* Records per page of the paging toolbar it plugs into: afterRender(item), afterChange(item, e); stateful: kept per user. */
