@@ -74,7 +74,7 @@ namespace DocPortalExt
 							fixed: true
 						}});
 					}});
-				".FormatWith("CookieLawMessage".GetResourceString(), "Agree".GetResourceString()), true);
+				".FormatWith(System.Web.HttpUtility.JavaScriptStringEncode("CookieLawMessage".GetResourceString()), System.Web.HttpUtility.JavaScriptStringEncode("Agree".GetResourceString())), true);
             }
         }
 
