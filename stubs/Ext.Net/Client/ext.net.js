@@ -22,7 +22,7 @@ Ext.apply(Ext.net, {
 
     /* A component rendered in the content of a container follows its layout: fit fills the body. */
     hostIn: function (cmp, hostId, fit) {
-        var host = App[hostId] || Ext.getCmp(hostId), f;
+        var host = App[hostId] || Ext.getCmp(hostId), f, g;
         if (!host) { return; }
         f = function () {
             if (cmp.destroyed || !cmp.rendered || !host.rendered || !host.body) { return; }
@@ -31,6 +31,8 @@ Ext.apply(Ext.net, {
         host.on({ resize: f, afterlayout: f, show: f, expand: f, buffer: 10 });
         cmp.on('destroy', function () { if (!host.destroyed) { host.un({ resize: f, afterlayout: f, show: f, expand: f }); } });
         f();
+        /* a host sized by its content takes the height of the component once it is there */
+        if (!fit) { g = function () { if (!host.destroyed && host.rendered) { host.updateLayout(); } }; if (cmp.rendered) { Ext.defer(g, 20); } else { cmp.on('afterrender', g, null, { single: true, delay: 20 }); } }
     },
 
     /* The component of a server ID: App.<id>, else the one whose client id ends with _<id>. */
