@@ -73,6 +73,7 @@ namespace DocPortalExt.Tests
       e = Read(1, 10, null, "[{\"property\":\"ARCHIVIO\",\"value\":\"Documenti generali\"}]", "DossierKind", "documents", "DossierSerial", "DOS00001", "SysRecordFolder", "1");
       Invoke(grid, "OnGridReadData", store, e);
       Assert.Equal("ARC00002", ((DataTable)store.Data).Rows.Cast<DataRow>().Single()["SYS_SERIALE"]);
+      Assert.Equal(1, e.Total);
     }
 
     [Fact]

@@ -168,7 +168,7 @@ namespace DocPortalExt.UI
                 Documents.Table.DefaultView.RowFilter = GetFilterCondition(e.Filter);
                 if (Documents.Count > 0)
                 {
-                    count = Documents.Count;
+                    count = Documents.Table.DefaultView.Count;
                     DataTable data = Documents.Table.DefaultView.ToTable();
                     result = data.GetPagedTable(e.Page, e.Limit);
                 }
