@@ -82,12 +82,15 @@ Ext.define('MMAbstractGrid', {
     selectRowByIndex: function (i) { if (this.getStore().getCount() > i) { this.getSelectionModel().select(i); } },
     hideView: function () { this.getView().hide(); },
     showView: function () { this.getView().show(); },
-    /* Columns the server sends with isWidthSet "False" (no width kept by the user) take the width of their content once. */
+    /* Columns the server sends with isWidthSet "False" (no width kept by the user) take the width of their content once,
+       without a columnresize event (that keeps a width the user chose). */
     initComponent: function () {
         this.callParent(arguments);
-        this.getView().on('refresh', function () {
+        this.mon(this.getStore(), 'load', function () {
+            this.suspendEvent('columnresize');
             Ext.each(this.getColumns(), function (c) { if (c.isWidthSet === 'False' && c.rendered && this.getStore().getCount()) { c.isWidthSet = 'Auto'; c.autoSize(); } }, this);
-        }, this, { buffer: 10 });
+            this.resumeEvent('columnresize');
+        }, this, { buffer: 20 });
     }
 });
 
