@@ -10,7 +10,7 @@ DocPortal.WindowList = {
     refresh: function () {
         var panel = Ext.net.get('pnlWindows'), tpl = Ext.net.get('tplWindows');
         if (!panel || !tpl || !panel.rendered) { return; }
-        tpl.overwrite(panel.body, Ext.Array.map(this.windows, function (w) { return { id: w.id, title: w.title }; }));
+        panel.update(tpl.apply(Ext.Array.map(this.windows, function (w) { return { id: w.id, title: w.title }; })));
     },
 
     onOpen: function (name, data) {
