@@ -549,8 +549,10 @@ function resizeAllWindowArchive() {
 
 function onShow(item) { if (item.maximized) { item.fireEvent('maximize', item); } }
 
+/* Before a new viewer is rendered (render true) closes the open ones; the viewers rebuilt on each request (render false) stay. */
 function closeAllViewer(render) {
-    Ext.each(Ext.ComponentQuery.query('window[id^=viewer_]'), function (w) { w.close(); });
+    if (!render) { return; }
+    Ext.each(Ext.ComponentQuery.query('window[id*=viewer_]'), function (w) { w.close(); });
 }
 
 function openPdfNewWindow(url) {
@@ -590,7 +592,7 @@ DocPortal.Documents = {
             Ext.Ajax.request({ url: DocPortal.Documents.handler, params: { actionArchivio: 'REMOVERECORDS', serial: ctl.serial, sysRecords: Ext.Array.map(recs, function (r) { return r.get('SYS_RECORD'); }).join(',') },
                 callback: function (o, ok, r) {
                     var res = Ext.decode(r.responseText, true) || {};
-                    if (!res.result) { Ext.Msg.alert(DocPortal.res('Error', 'Errore'), Ext.String.htmlEncode(res.message || r.statusText)); }
+                    if (!res.Result) { Ext.Msg.alert(DocPortal.res('Error', 'Errore'), Ext.String.htmlEncode(res.Message || r.statusText)); }
                     ctl.refreshGrid(-1);
                 } });
         });
@@ -733,8 +735,8 @@ Ext.define('ArchivioNewRecord', {
                 callback: function (o, ok, r) {
                     var res = Ext.decode(r.responseText, true) || {};
                     me.setLoading(false);
-                    me.fireEvent('addComplete', me, res.result === true, res.message);
-                    if (res.result === true) { me.close(); } else { Ext.Msg.alert(DocPortal.res('Error', 'Errore'), Ext.String.htmlEncode(res.message || r.statusText)); }
+                    me.fireEvent('addComplete', me, res.Result === true, res.Message);
+                    if (res.Result === true) { me.close(); } else { Ext.Msg.alert(DocPortal.res('Error', 'Errore'), Ext.String.htmlEncode(res.Message || r.statusText)); }
                 } });
         });
     }
@@ -776,9 +778,10 @@ function resize(id, ratio) {
     ratio = parseFloat(ratio) || 1;
     d.ratio = ratio;
     w = s.attr.width * ratio; h = s.attr.height * ratio; rot = d.rotation || 0; turned = rot === 90 || rot === 270;
-    s.setAttributes({ scalingX: ratio, scalingY: ratio, scalingCenterX: 0, scalingCenterY: 0,
+    /* scaled and turned about the image's centre, then moved so that the result starts at 0,0 */
+    s.setAttributes({ scalingX: ratio, scalingY: ratio, scalingCenterX: s.attr.width / 2, scalingCenterY: s.attr.height / 2,
         rotationRads: rot * Math.PI / 180, rotationCenterX: s.attr.width / 2, rotationCenterY: s.attr.height / 2,
-        translationX: (turned ? (h - w) / 2 : 0) + (1 - ratio) * 0, translationY: turned ? (w - h) / 2 : 0 });
+        translationX: ((turned ? h : w) - s.attr.width) / 2, translationY: ((turned ? w : h) - s.attr.height) / 2 });
     d.setSize(turned ? h : w, turned ? w : h);
     d.renderFrame();
 }
