@@ -218,7 +218,7 @@ namespace Ext.Net
             }
         }
 
-        /// <summary>Adds an item; with render during a DirectEvent it is also added to the client container.</summary>
+        /// <summary>Adds an item; with render during a DirectEvent it is also added to the client container (a window shows on the container's next layout).</summary>
         public void Add(AbstractComponent component, bool render)
         {
             Items.Add(component);
@@ -226,7 +226,7 @@ namespace Ext.Net
             {
                 var me = this;
                 component.RenderRequested = true;
-                ScriptQueue.Current.Add(new Func<string>(() => "Ext.net.destroy(" + JsonConvert.ToString(component.ClientID) + ");" + component.HtmlScript() + me.ClientRef + ".add(" + Tokens.Replace(component.ToConfig(), component) + ");" + ResourceManager.NestedScripts(component)));
+                ScriptQueue.Current.Add(new Func<string>(() => "Ext.net.destroy(" + JsonConvert.ToString(component.ClientID) + ");" + component.HtmlScript() + me.ClientRef + ".add(" + Tokens.Replace(component.ToConfig(), component) + ");" + (component is AbstractWindow ? me.ClientRef + ".updateLayout();" : "") + ResourceManager.NestedScripts(component)));
             }
         }
         public void Add(AbstractComponent component) => Add(component, false);
