@@ -89,7 +89,8 @@ namespace ValroVex.Web {
 
                 using (Fault.ActionThrow(FaultSeverity.Warning)) {
 
-                    Action enableSessionState = () => HttpContext.Current.SetSessionStateBehavior(SessionStateBehavior.Required);
+                    // Mono ignores SetSessionStateBehavior: it gives the session only to a handler that requires it
+                    Action enableSessionState = () => { HttpContext.Current.SetSessionStateBehavior(SessionStateBehavior.Required); HttpContext.Current.RemapHandler(new SessionHandler()); };
 
                     switch (Command(_method.Name)) {
 
@@ -201,6 +202,11 @@ namespace ValroVex.Web {
             } // catch
 
         } // End
+
+        private sealed class SessionHandler : IHttpHandler, IRequiresSessionState {
+            public bool IsReusable => true;
+            public void ProcessRequest(HttpContext context) { }
+        } // SessionHandler
 
         private class MethodInfo {
 
