@@ -191,6 +191,8 @@ namespace Ext.Net
         public override ConfigOptionsCollection ConfigOptions { get { var c = base.ConfigOptions; Cfg.Ev(c, Listeners, DirectEvents); return c; } }
     }
 
+    /// <summary>The state of the items goes back to the item of the same ID (an item removed or added between requests takes no other's state).</summary>
+    [ViewStateModeById]
     public abstract class AbstractContainer : ComponentBase
     {
         ItemsCollection<AbstractComponent> items;
