@@ -6,7 +6,7 @@
             <AfterRender OnEvent="OnAfterRender" />
         </DirectEvents>
         <MessageBusDirectEvents>
-            <ext:MessageBusDirectEvent Name="OpenArchive" OnEvent="OnOpenArchiveMessageBus">
+            <ext:MessageBusDirectEvent Name="Archivio.Open" OnEvent="OnOpenArchiveMessageBus">
                 <ExtraParams>
                     <ext:Parameter Name="SYS_SERIALE" Value="data.SYS_SERIALE" Mode="Raw" />
                     <ext:Parameter Name="SYS_RECORD" Value="data.SYS_RECORD" Mode="Raw" />
