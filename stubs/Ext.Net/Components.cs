@@ -191,6 +191,8 @@ namespace Ext.Net
         public override ConfigOptionsCollection ConfigOptions { get { var c = base.ConfigOptions; Cfg.Ev(c, Listeners, DirectEvents); return c; } }
     }
 
+    /// <summary>The state of the items goes back to the item of the same ID (an item removed or added between requests takes no other's state).</summary>
+    [ViewStateModeById]
     public abstract class AbstractContainer : ComponentBase
     {
         ItemsCollection<AbstractComponent> items;
@@ -218,7 +220,7 @@ namespace Ext.Net
             }
         }
 
-        /// <summary>Adds an item; with render during a DirectEvent it is also added to the client container.</summary>
+        /// <summary>Adds an item; with render during a DirectEvent it is also added to the client container (a window shows on the container's next layout).</summary>
         public void Add(AbstractComponent component, bool render)
         {
             component.BeingAdded = render && X.IsAjaxRequest;
@@ -228,7 +230,7 @@ namespace Ext.Net
             {
                 var me = this;
                 component.RenderRequested = true;
-                ScriptQueue.Current.Add(new Func<string>(() => "Ext.net.destroy(" + JsonConvert.ToString(component.ClientID) + ");" + component.HtmlScript() + me.ClientRef + ".add(" + Tokens.Replace(component.ToConfig(), component) + ");" + ResourceManager.NestedScripts(component)));
+                ScriptQueue.Current.Add(new Func<string>(() => "Ext.net.destroy(" + JsonConvert.ToString(component.ClientID) + ");" + component.HtmlScript() + me.ClientRef + ".add(" + Tokens.Replace(component.ToConfig(), component) + ");" + (component is AbstractWindow ? me.ClientRef + ".updateLayout();" : "") + ResourceManager.NestedScripts(component)));
             }
         }
         public void Add(AbstractComponent component) => Add(component, false);
