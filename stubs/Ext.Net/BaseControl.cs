@@ -15,8 +15,7 @@ using Newtonsoft.Json;
 
 namespace Ext.Net
 {
-    /// <summary>Children keep their view state by ID: items added during a request never take another's (ViewStateModeById).</summary>
-    [ParseChildren(true), PersistChildren(false), ViewStateModeById]
+    [ParseChildren(true), PersistChildren(false)]
     public abstract class BaseControl : WebControl, IPostBackEventHandler, IPostBackDataHandler
     {
         ControlState state;
