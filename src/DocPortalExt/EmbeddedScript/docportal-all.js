@@ -10,7 +10,7 @@ DocPortal.WindowList = {
     refresh: function () {
         var panel = Ext.net.get('pnlWindows'), tpl = Ext.net.get('tplWindows');
         if (!panel || !tpl || !panel.rendered) { return; }
-        tpl.overwrite(panel.body, Ext.Array.map(this.windows, function (w) { return { id: w.id, title: w.title }; }));
+        panel.update(tpl.apply(Ext.Array.map(this.windows, function (w) { return { id: w.id, title: w.title }; })));
     },
 
     onOpen: function (name, data) {
@@ -81,7 +81,17 @@ Ext.define('MMAbstractGrid', {
     autoResizeColumns: function () { Ext.each(this.getColumns(), this.autoResizeColumn, this); },
     selectRowByIndex: function (i) { if (this.getStore().getCount() > i) { this.getSelectionModel().select(i); } },
     hideView: function () { this.getView().hide(); },
-    showView: function () { this.getView().show(); }
+    showView: function () { this.getView().show(); },
+    /* Columns the server sends with isWidthSet "False" (no width kept by the user) take the width of their content once,
+       without a columnresize event (that keeps a width the user chose). */
+    initComponent: function () {
+        this.callParent(arguments);
+        this.mon(this.getStore(), 'load', function () {
+            this.suspendEvent('columnresize');
+            Ext.each(this.getColumns(), function (c) { if (c.isWidthSet === 'False' && c.rendered && this.getStore().getCount()) { c.isWidthSet = 'Auto'; c.autoSize(); } }, this);
+            this.resumeEvent('columnresize');
+        }, this, { buffer: 20 });
+    }
 });
 
 /* Records per page of the paging toolbar it plugs into: afterRender(item), afterChange(item, e); stateful: kept per user. */
