@@ -218,6 +218,16 @@ namespace ValroVex.Web {
 
     } // RemoteService
 
+    // Gestore dei metodi remoti (web.config, InvokeMethod/*): sotto Mono SetSessionStateBehavior non ha effetto e la sessione
+    // si carica solo per un gestore IRequiresSessionState; la richiesta è completata da RemoteService prima del gestore.
+    public sealed class RemoteServiceHandler : IHttpHandler, IRequiresSessionState {
+
+        public bool IsReusable => true;
+
+        public void ProcessRequest(HttpContext context) { }
+
+    } // RemoteServiceHandler
+
     public sealed class RemoteServiceMethod : IRemoteServiceMethod {
 
         private RemoteServiceMethod(RemoteManager manager, string name, HttpRequest request, HttpResponse response) {
