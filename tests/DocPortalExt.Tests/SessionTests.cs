@@ -1,0 +1,102 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Security.Principal;
+using System.Web;
+using System.Web.Hosting;
+using System.Web.SessionState;
+using System.Xml.Linq;
+using ValroVex;
+using ValroVex.Web;
+using Xunit;
+
+namespace DocPortalExt.Tests
+{
+  /// <summary>Sign out and home redirect (job 2), keep-alive and idle session end (job 3), on requests built in memory.</summary>
+  public class SessionTests : IDisposable
+  {
+    readonly HttpSessionStateContainer m_session = new HttpSessionStateContainer(Guid.NewGuid().ToString("N"), new SessionStateItemCollection(),
+      new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false);
+
+    sealed class Worker : SimpleWorkerRequest
+    {
+      readonly string m_cookie;
+      public Worker(string page, string query, string cookie) : base("/", Path.GetTempPath(), page, query, new StringWriter()) { m_cookie = cookie; }
+      public override string MapPath(string path) => Path.Combine(Path.GetTempPath(), path.TrimStart('/'));
+      public override string GetHttpVerbName() => "POST";
+      public override string GetKnownRequestHeader(int index) => index == HeaderCookie ? m_cookie : base.GetKnownRequestHeader(index);
+    }
+
+    HttpContext Request(string page, string query = "", string user = null)
+    {
+      var context = new HttpContext(new Worker(page, query, "ASP.NET_SessionId=" + m_session.SessionID));
+      SessionStateUtility.AddHttpSessionStateToContext(context, m_session);
+      if (user != null) context.User = new GenericPrincipal(new GenericIdentity(user), new string[0]);
+      return HttpContext.Current = context;
+    }
+
+    public SessionTests()
+    {
+      AppDomain.CurrentDomain.SetData(".appPath", Path.GetTempPath());
+      AppDomain.CurrentDomain.SetData(".appVPath", "/");
+    }
+
+    public void Dispose() => HttpContext.Current = null;
+
+    static void Invoke(object target, string name, params object[] args) =>
+      target.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, args);
+
+    static string Home(HttpContext context)
+    {
+      Invoke(new Default(), "OnLoad", EventArgs.Empty);
+      return context.Response.RedirectLocation;
+    }
+
+    [Fact]
+    public void ExitEndsTheSessionAndHomeThenGoesToLogin()
+    {
+      Assert.Contains("Secure/DbBrowse.aspx", Home(Request("default.aspx", "", "admin")));
+      Invoke(new MasterPageBasePage(), "OnEsciClick", null, null);
+      Assert.True(m_session.IsAbandoned);
+      Assert.True(HttpContext.Current.Response.Cookies[System.Web.Security.FormsAuthentication.FormsCookieName].Expires < DateTime.Now);
+      Assert.Contains("login.aspx", Home(Request("default.aspx")), StringComparison.OrdinalIgnoreCase);
+    }
+
+    static void Remote(HttpContext context)
+    {
+      WRequest.Begin(context.Request, context.Response);
+      WRequest.AcquireState(context.Request, context.Response);
+      WRequest.End(context.Request, context.Response);
+    }
+
+    [Fact]
+    public void KeepAliveHoldsTheSessionIdleOneEnds()
+    {
+      // web.config hands the remote methods to a handler that gets the session (Mono loads it for no other)
+      string config = Path.Combine(Layout.Program.FindDemo(), "..", "src", "DocPortalExt", "web.config");
+      string type = XDocument.Load(config).Descendants("httpHandlers").Elements("add").Single(_a => (string)_a.Attribute("path") == "InvokeMethod/*").Attribute("type").Value;
+      Assert.True(typeof(IRequiresSessionState).IsAssignableFrom(typeof(WPage).Assembly.GetType(type.Split(',')[0], true)));
+
+      Request("Secure/DbBrowse.aspx", "PageId=p1");
+      WSession.Start(HttpContext.Current.Session);
+      WPage.KeepAlive(true);
+      IDataStore page = WSession.Data.Store("MAWPage_Pages").Store("p1");
+      DateTime stale = DateTime.UtcNow - WSession.AgeTimeout - TimeSpan.FromSeconds(1);
+      page["MAWPage_AliveOn"] = stale;
+      WSession.Data["MAWSession_AliveOn"] = stale;
+
+      Remote(Request("InvokeMethod/KeepAlive", "PageId=p1"));
+      Assert.True(WSession.Data["MAWSession_AliveOn"].To<DateTime>() > stale.AddSeconds(1));
+      Assert.True(WPage.CheckAlive());
+
+      // Left idle past AgeTimeout, the page is forgotten and AliveCheck calls EndSession
+      page["MAWPage_AliveOn"] = stale;
+      Assert.False(WPage.CheckAlive());
+      Remote(Request("InvokeMethod/EndSession"));
+      Assert.True(m_session.IsAbandoned);
+      WSession.End(HttpContext.Current.Session);
+      Assert.False(WSession.CheckActive(m_session.SessionID));
+    }
+  }
+}
