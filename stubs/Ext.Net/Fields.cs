@@ -222,6 +222,7 @@ namespace Ext.Net
         public bool TypeAhead { get => State.Get("typeAhead", false); set => State.Set("typeAhead", value); }
         public string QueryMode { get => State.Get("queryMode", ""); set => State.Set("queryMode", value); }
         public int MinChars { get => State.Get("minChars", 4); set => State.Set("minChars", value); }
+        public bool AnyMatch { get => State.Get("anyMatch", false); set => State.Set("anyMatch", value); }
         public string TriggerAction { get => State.Get("triggerAction", ""); set => State.Set("triggerAction", value); }
 
         /// <summary>The selected item: its Value is the posted value, its Text the matching item's text.</summary>
@@ -264,6 +265,7 @@ namespace Ext.Net
                 c.Add("forceSelection", false, ForceSelection);
                 c.Add("typeAhead", false, TypeAhead);
                 c.Add("minChars", 4, MinChars);
+                c.Add("anyMatch", false, AnyMatch);
                 c.Add("triggerAction", "", TriggerAction);
                 return c;
             }

@@ -9,7 +9,7 @@
                     <ext:Toolbar runat="server">
                         <Items>
                             <ext:ComboBox ID="cmbSearch" runat="server" Flex="1" EmptyText="<%$ Resources:ResourceMM, ArchiveSearch %>" DisplayField="Name" ValueField="ID"
-                                QueryMode="local" MinChars="1" TriggerAction="all" EnableKeyEvents="true" HideTrigger="true">
+                                QueryMode="local" AnyMatch="true" MinChars="1" TriggerAction="all" EnableKeyEvents="true" HideTrigger="true">
                                 <Store>
                                     <ext:Store ID="storeAutoComplete" runat="server">
                                         <Model>
