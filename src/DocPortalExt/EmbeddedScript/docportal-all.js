@@ -307,13 +307,13 @@ Ext.define('ArchivioCtl', {
             bbar: ['->', { text: DocPortal.res('Clear', 'Pulisci'), itemId: 'cmdClearFilter', handler: function () { me.scheda.clearValues(); me.applyFilter(); } },
                 { text: DocPortal.res('Search', 'Cerca'), itemId: 'cmdConfirmFilter', handler: function () { me.applyFilter(); } }] });
         me.grid = Ext.create('MMAbstractGrid', { region: 'center', store: me.store, columns: [], enableColumnMove: true, columnLines: true,
-            tbar: [{ text: DocPortal.res('Filter', 'Filtro'), itemId: 'cmdFilter', iconCls: 'x-fa fa-filter', handler: function () { me.scheda.toggleCollapse(); } },
+            tbar: { overflowHandler: 'scroller', items: [{ text: DocPortal.res('Filter', 'Filtro'), itemId: 'cmdFilter', iconCls: 'x-fa fa-filter', handler: function () { me.scheda.toggleCollapse(); } },
                 { xtype: 'textfield', itemId: 'txtWord', emptyText: DocPortal.res('SearchWord', 'Cerca parola'), width: 180,
                     listeners: { specialkey: function (f, e) { if (e.getKey() === e.ENTER) { me.search(f.getValue()); } } } },
                 { iconCls: 'x-fa fa-search', itemId: 'cmdWord', handler: function () { me.search(me.grid.down('#txtWord').getValue()); } },
                 '-', { text: DocPortal.res('Sort', 'Ordina'), itemId: 'cmdSort', iconCls: 'x-fa fa-sort', handler: me.showSort, scope: me },
                 { text: DocPortal.res('Index', 'Indice'), itemId: 'cmdIndex', iconCls: 'x-fa fa-list-ol', handler: me.showIndex, scope: me },
-                '->', { text: DocPortal.res('ResetLayout', 'Ripristina colonne'), itemId: 'cmdResetLayout', iconCls: 'x-fa fa-undo', handler: me.resetLayout, scope: me }],
+                '->', { text: DocPortal.res('ResetLayout', 'Ripristina colonne'), itemId: 'cmdResetLayout', iconCls: 'x-fa fa-undo', handler: me.resetLayout, scope: me }] },
             bbar: { xtype: 'pagingtoolbar', store: me.store, displayInfo: true, plugins: [Ext.create('PageSizeChanger', { stateful: true })] },
             listeners: { columnresize: me.onColumnResize, columnhide: me.onColumnHide, columnshow: me.onColumnShow, columnmove: me.onColumnMove, scope: me } });
         me.items = [me.scheda, me.grid];
