@@ -100,7 +100,7 @@ Ext.define('PageSizeChanger', {
             listeners: { select: function (c) { me.change(c.getValue(), true); } } });
         bar.add(['-', DocPortal.res('RecordPerPage', 'Record per pagina'), me.combo]);
         bar.on('afterrender', function () {
-            if (me.stateful) { DocPortal.ws('GetRecordPerPage', {}, function (ok, v) { if (ok && v && v.value) { me.setComboValue(v.value); me.change(v.value, false); } }); }
+            if (me.stateful) { DocPortal.ws('GetRecordPerPage', {}, function (ok, v) { if (ok && v && v.value) { me.setComboValue(v.value); me.change(v.value, false); } me.ready = true; me.fireEvent('ready', me); }); } else { me.ready = true; }
             me.fireEvent('afterRender', me);
         }, me, { single: true });
     },
@@ -335,7 +335,9 @@ Ext.define('ArchivioCtl', {
             }));
             me.layoutEvents = true;
             me.scheda.setFields(Ext.Array.filter(fields, function (f) { return f.IsVisible; }));
-            if (then !== false) { me.refreshGrid(me.sysRecord); }
+            /* the first page waits for the records per page kept for the user (one load, not two) */
+            var psc = me.grid.down('pagingtoolbar').plugins[0], go = function () { me.refreshGrid(me.sysRecord); };
+            if (then !== false) { if (psc.ready) { go(); } else { psc.on('ready', go, null, { single: true }); } }
         } });
     },
     onLoad: function (store, recs, ok) {
