@@ -22,6 +22,15 @@ namespace DocPortalExt
 		{
 			get
 			{
+				// Il ticket basta solo con la sessione ancora collegata al database (o per l'amministratore web)
+				return HasTicket && (Global.IsLogin || IsSiteAdministrator);
+			}
+		}
+
+		private static bool HasTicket
+		{
+			get
+			{
 				HttpContext context = HttpContext.Current;
 				return context != null && context.User != null && context.User.Identity.IsAuthenticated;
 			}
@@ -34,7 +43,7 @@ namespace DocPortalExt
 		{
 			get
 			{
-				if (!IsUserAuthenticated || Global.IsLogin) return false;
+				if (!HasTicket || Global.IsLogin) return false;
 				using (var settings = EDMCore.Settings)
 					return HttpContext.Current.User.Identity.Name.EqualsNoCase(settings.General.WebAdmin.User);
 			}

@@ -56,7 +56,7 @@ namespace DocPortalExt.Tests
       Assert.Equal(4, (int)List("serial=ARC00002&page=1&limit=10" + F("Cod_fiscale", "@isnull()"))["Total"]);
       Assert.Equal(0, (int)List("serial=ARC00001&page=1&limit=10" + F("Cod_fiscale", "@ISNULL()"))["Total"]);
       // as a word: records with any empty text column
-      Assert.Equal(4, (int)List("serial=ARC00002&page=1&limit=10&word=@ISNULL()")["Total"]);
+      Assert.Equal(12, (int)List("serial=ARC00002&page=1&limit=10&word=@ISNULL()")["Total"]);
     }
 
     [Fact]

@@ -44,7 +44,7 @@ DocPortal.ws = function (method, params, fn) {
     Ext.Ajax.request({ url: '/PublicWebMethods.asmx/' + method, method: 'POST', params: params || {},
         callback: function (o, ok, r) { var v = null; try { v = Ext.decode(r.responseText, true); } catch (e) { } if (fn) { fn(ok, v); } } });
 };
-DocPortal.res = function (key, def) { return (window.DocPortalLocale && DocPortalLocale[key]) || def; };
+DocPortal.res = function (key, def) { return (DocPortal.Locale && DocPortal.Locale[key]) || def; };
 
 /* A window that can move its content to another page (tool "open in a new location": openNewLocationClick). */
 Ext.define('MMAbstractWindow', {
@@ -594,7 +594,7 @@ DocPortal.Documents = {
             Ext.Ajax.request({ url: DocPortal.Documents.handler, params: { actionArchivio: 'REMOVERECORDS', serial: ctl.serial, sysRecords: Ext.Array.map(recs, function (r) { return r.get('SYS_RECORD'); }).join(',') },
                 callback: function (o, ok, r) {
                     var res = Ext.decode(r.responseText, true) || {};
-                    if (!res.Result) { Ext.Msg.alert(DocPortal.res('Error', 'Errore'), Ext.String.htmlEncode(res.Message || r.statusText)); }
+                    if (!res.Result) { Ext.Msg.alert(DocPortal.res('Error', 'Errore'), Ext.String.htmlEncode(DocPortal.res(res.Message, res.Message || r.statusText))); }
                     ctl.refreshGrid(-1);
                 } });
         });
