@@ -192,6 +192,7 @@ namespace DocPortalExt
                         Path = path,
                         Title = d.Title
                     };
+                    OpenedViewer.RemoveAll(v => v.Title == info.Title); // the window shown again replaces the open one (same ID)
                     OpenedViewer.Add(info);
                     OpenViewer(info, true);
                 }

@@ -15,6 +15,7 @@ DocPortal.WindowList = {
 
     onOpen: function (name, data) {
         var w = data && data.Window;
+        this.windows = Ext.Array.filter(this.windows, function (x) { return !x.destroyed; }); /* a window shown again replaces the destroyed one */
         if (w && !Ext.Array.contains(this.windows, w)) { this.windows.push(w); }
         this.refresh();
     },

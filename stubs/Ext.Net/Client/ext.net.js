@@ -31,6 +31,7 @@ Ext.apply(Ext.net, {
         };
         host.on({ resize: f, afterlayout: f, show: f, expand: f, buffer: 10 });
         cmp.on('destroy', function () { if (!host.destroyed) { host.un({ resize: f, afterlayout: f, show: f, expand: f }); } });
+        host.on('destroy', function () { cmp.destroy(); }); /* the content goes with its host (a viewer window shown again makes it anew) */
         f();
         /* a host sized by its content takes the height of the component once it is there */
         if (!fit) { g = function () { if (!host.destroyed && host.rendered) { host.updateLayout(); } }; if (cmp.rendered) { Ext.defer(g, 20); } else { cmp.on('afterrender', g, null, { single: true, delay: 20 }); } }
