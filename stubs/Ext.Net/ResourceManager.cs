@@ -114,6 +114,7 @@ namespace Ext.Net
             var sb = new StringBuilder();
             sb.Append("\n    <link rel=\"stylesheet\" type=\"text/css\" href=\"" + Url(ExtJsPath.TrimEnd('/') + "/classic/theme-classic/resources/theme-classic-all.css") + "\" />");
             sb.Append("\n    <link rel=\"stylesheet\" type=\"text/css\" href=\"" + Url(ExtJsPath.TrimEnd('/') + "/packages/charts/classic/classic/resources/charts-all.css") + "\" />");
+            sb.Append("\n    <link rel=\"stylesheet\" type=\"text/css\" href=\"" + Url(ExtJsPath.TrimEnd('/') + "/packages/font-awesome/resources/font-awesome-all.css") + "\" />");
             foreach (var s in styles) sb.Append("\n    <link rel=\"stylesheet\" type=\"text/css\" href=\"" + HttpUtility.HtmlAttributeEncode(Url(s.Value)) + "\" />");
             sb.Append("\n    <style type=\"text/css\">" + Icons.Css + "</style>");
             return sb.ToString();
