@@ -12,6 +12,7 @@ using Xunit;
 namespace DocPortalExt.Tests
 {
   /// <summary>Sign out and home redirect (job 2), keep-alive and idle session end (job 3), on requests built in memory.</summary>
+  [Collection("Demo")]
   public class SessionTests : IDisposable
   {
     readonly HttpSessionStateContainer m_session = new HttpSessionStateContainer(Guid.NewGuid().ToString("N"), new SessionStateItemCollection(),
