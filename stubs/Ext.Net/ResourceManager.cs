@@ -112,10 +112,10 @@ namespace Ext.Net
         public virtual string BuildStyles()
         {
             var sb = new StringBuilder();
-            sb.Append("\n    <link rel=\"stylesheet\" type=\"text/css\" href=\"" + Url(ExtJsPath.TrimEnd('/') + "/classic/theme-classic/resources/theme-classic-all.css") + "\" />");
-            sb.Append("\n    <link rel=\"stylesheet\" type=\"text/css\" href=\"" + Url(ExtJsPath.TrimEnd('/') + "/packages/charts/classic/classic/resources/charts-all.css") + "\" />");
-            sb.Append("\n    <link rel=\"stylesheet\" type=\"text/css\" href=\"" + Url(ExtJsPath.TrimEnd('/') + "/packages/font-awesome/resources/font-awesome-all.css") + "\" />");
-            foreach (var s in styles) sb.Append("\n    <link rel=\"stylesheet\" type=\"text/css\" href=\"" + HttpUtility.HtmlAttributeEncode(Url(s.Value)) + "\" />");
+            var ext = ExtJsPath.TrimEnd('/');
+            var sheets = new[] { ext + "/classic/theme-classic/resources/theme-classic-all.css", ext + "/packages/charts/classic/classic/resources/charts-all.css",
+                ext + "/packages/font-awesome/resources/font-awesome-all.css" }.Concat(styles.Select(s => s.Value));
+            foreach (var s in sheets) sb.Append("\n    <link rel=\"stylesheet\" type=\"text/css\" href=\"" + HttpUtility.HtmlAttributeEncode(Url(s)) + "\" />");
             sb.Append("\n    <style type=\"text/css\">" + Icons.Css + "</style>");
             return sb.ToString();
         }
