@@ -111,7 +111,7 @@ VALUES ('CLI0135', 'N', 'S', 'Alfa Forniture S.r.l.', NULL, NULL, NULL, '0123456
        ('CLI0138', 'N', 'S', 'Gamma Cessata S.p.A.', NULL, NULL, NULL, '11223344556', '11223344556', NULL, 'Via Garibaldi', '1', '40121', 'Bologna', 'BO', NULL, NULL, NULL, 'S', 1, NULL)
 GO
 INSERT INTO [FISCO_SEZIONALI] ([ID_TipoDoc], [Sez_descr], [Sez_elett], [Sez_carta])
-VALUES (1, 'Fatture di acquisto', 'FE', 'A'), (2, 'Note di credito', 'NE', 'A'), (3, 'Fatture di vendita', NULL, 'V')
+VALUES (1, 'Fatture di acquisto', '1', '3'), (2, 'Note di credito', '2', '3'), (3, 'Fatture di vendita', NULL, '4')
 GO
 INSERT INTO [FISCO_ANAG_SEZIO] ([ID_Anag], [ID_Sezio]) VALUES (1, 1), (1, 2), (2, 1), (2, 3), (3, 1)
 GO

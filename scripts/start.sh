@@ -36,5 +36,5 @@ echo $! > "$RUN/fastcgi.pid"
 sed -e "s#@RUN@#$RUN#g; s#@WEB@#$WEB#g; s#@PORT@#$PORT#g; s#@FCGI@#$FCGI_PORT#g" "$ROOT/scripts/nginx.conf" > "$RUN/nginx.conf"
 nginx -c "$RUN/nginx.conf" || exit 1
 # First request: ASP.NET compiles the application
-for i in $(seq 60); do [ "$(curl -s -o /dev/null -w '%{http_code}' http://127.0.0.1:$PORT/Login.aspx)" = 200 ] && break; sleep 1; done
+for i in $(seq 60); do case "$(curl -s -o /dev/null -w '%{http_code}' http://127.0.0.1:$PORT/Login.aspx)" in 200|302) break;; esac; sleep 1; done
 echo "DocPortalExt: http://127.0.0.1:$PORT/"

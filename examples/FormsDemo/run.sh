@@ -11,7 +11,7 @@ for p in stubs/SqlServer/SqlServer.csproj demo/Layout/Layout.csproj examples/For
   dotnet build "$p" -v q -nologo >/dev/null || { echo "build failed: $p"; exit 1; }
 done
 # Where ValroVex keeps the shared settings (the demo installation's core settings), as scripts/start.sh sets it
-export VALROVEX_SHARED_DATA=$RUN/shared
+export VALROVEX_SHARED_DATA=$RUN/settings
 listening() { (echo > /dev/tcp/127.0.0.1/$1) 2>/dev/null; }
 if ! listening $SQL_PORT; then
   mono stubs/SqlServer/bin/Debug/net48/SqlServer.exe --port $SQL_PORT --data "$RUN/sqldata" > "$RUN/sqlserver.log" 2>&1 &

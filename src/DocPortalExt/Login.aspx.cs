@@ -114,7 +114,7 @@ namespace DocPortalExt
 
 					if (Membership.ValidateUser(name, password))
 					{
-						FormsAuthenticationTicket ticket = new FormsAuthenticationTicket(name, true, FormsAuthentication.Timeout.TotalMinutes.To(30));
+						FormsAuthenticationTicket ticket = new FormsAuthenticationTicket(1, name, DateTime.Now, DateTime.Now.Add(FormsAuthentication.Timeout), true, String.Empty);
 						string encryptedTicket = FormsAuthentication.Encrypt(ticket);
 						HttpCookie cookie = new HttpCookie(FormsAuthentication.FormsCookieName, encryptedTicket);
 

@@ -124,7 +124,12 @@ namespace Ext.Net
         public override string XType => "textfield";
         public override string InstanceOf => "Ext.form.field.Text";
 
-        public virtual string Text { get => State.Get("text", (string)null) ?? Convert.ToString(Value, CultureInfo.CurrentCulture) ?? ""; set => State.Set("text", value); }
+        /// <summary>Set by a DirectEvent's handler (the page built), the text goes to the client field too.</summary>
+        public virtual string Text
+        {
+            get => State.Get("text", (string)null) ?? Convert.ToString(Value, CultureInfo.CurrentCulture) ?? "";
+            set { State.Set("text", value); if (X.IsAjaxRequest && IsTrackingViewState) Call("setValue", value); }
+        }
         public bool EnableKeyEvents { get => State.Get("enableKeyEvents", false); set => State.Set("enableKeyEvents", value); }
         public string MaskRe { get => State.Get("maskRe", ""); set => State.Set("maskRe", value); }
         public string Regex { get => State.Get("regex", ""); set => State.Set("regex", value); }
@@ -160,7 +165,6 @@ namespace Ext.Net
 
         protected override void SetPosted(string value) { State.Set("text", value); State.Set("value", value); }
         public override void Clear() { State.Set("text", ""); base.Clear(); }
-        public void SetText(string text) { Text = text; Call("setValue", text); }
     }
 
     public class TextField : TextFieldBase { }

@@ -119,9 +119,11 @@ namespace DocPortalExt.Tests
       DocContRxTipiDocResponse types = new DocContRx().GetDataTipoDoc(new DocContRxTipiDocRequest { EsitoData = login.EsitoData, TipoDoc = (int)TipoDocKind.Eletronic });
       var set = new DataSet();
       set.ReadXml(new StringReader(types.TipiDoc));
-      Assert.Equal(new[] { "FE", "NE" }, set.Tables["ClientTipoDoc"].Rows.Cast<DataRow>().Select(_r => (string)_r["Sezionale"]).ToArray());
+      string[] sectionals = set.Tables["ClientTipoDoc"].Rows.Cast<DataRow>().Select(_r => (string)_r["Sezionale"]).ToArray();
+      Assert.Equal(new[] { "1", "2" }, sectionals);
 
-      string data = new DocContRxSendFileRequest { EsitoData = login.EsitoData, DocCodType = 1, DocCodTypeDescr = "Fattura di acquisto", Year = 2024, Sectional = 1 };
+      // the upload sends back a sectional that the service gave
+      string data = new DocContRxSendFileRequest { EsitoData = login.EsitoData, DocCodType = 2, DocCodTypeDescr = "Note di credito", Year = 2024, Sectional = int.Parse(sectionals[1]) };
       const string boundary = "----confine";
       string body = "--" + boundary + "\r\nContent-Disposition: form-data; name=\"data\"\r\n\r\n" + data + "\r\n--" + boundary +
         "\r\nContent-Disposition: form-data; name=\"file\"; filename=\"Fattura.PDF\"\r\nContent-Type: application/pdf\r\n\r\n%PDF prova\r\n--" + boundary + "--\r\n";
@@ -132,6 +134,7 @@ namespace DocPortalExt.Tests
       Assert.Equal(new[] { ".pdf", ".xml" }, stored.Select(Path.GetExtension).ToArray());
       Assert.Equal("%PDF prova", File.ReadAllText(stored[0]));
       Assert.Contains("<CDEF_Ditta_Denominazione>Alfa Forniture S.r.l.</CDEF_Ditta_Denominazione>", File.ReadAllText(stored[1]));
+      Assert.Contains("<CDEF_Doc_Serie>2</CDEF_Doc_Serie>", File.ReadAllText(stored[1]));
     }
 
     [Fact]

@@ -238,6 +238,15 @@ Ext.define('Ext.net.PluginOverride', {
     }
 });
 
+/* The paging toolbar's hideRefresh: its refresh button, and the separator before it, left out. */
+Ext.define('Ext.net.PagingOverride', {
+    override: 'Ext.toolbar.Paging',
+    getPagingItems: function () {
+        var items = this.callParent(arguments);
+        return this.hideRefresh ? items.slice(0, -2) : items;
+    }
+});
+
 /* Loader modes of the server's ComponentLoader: a frame showing the URL, or a script run before the load event. */
 Ext.define('Ext.net.LoaderOverride', {
     override: 'Ext.ComponentLoader',
