@@ -317,7 +317,7 @@ Ext.define('ArchivioCtl', {
             title: DocPortal.res('Filter', 'Filtro'), serial: me.serial, enableDictionary: true,
             bbar: ['->', { text: DocPortal.res('Clear', 'Pulisci'), itemId: 'cmdClearFilter', handler: function () { me.scheda.clearValues(); me.applyFilter(); } },
                 { text: DocPortal.res('Search', 'Cerca'), itemId: 'cmdConfirmFilter', handler: function () { me.applyFilter(); } }] });
-        me.grid = Ext.create('MMAbstractGrid', { region: 'center', store: me.store, columns: [], enableColumnMove: true, columnLines: true,
+        me.grid = Ext.create('MMAbstractGrid', { region: 'center', store: me.store, columns: [], enableColumnMove: true, columnLines: true, selModel: { mode: 'MULTI' },
             tbar: { overflowHandler: 'scroller', items: [{ text: DocPortal.res('Filter', 'Filtro'), itemId: 'cmdFilter', iconCls: 'x-fa fa-filter', handler: function () { me.scheda.toggleCollapse(); } },
                 { xtype: 'textfield', itemId: 'txtWord', emptyText: DocPortal.res('SearchWord', 'Cerca parola'), width: 180,
                     listeners: { specialkey: function (f, e) { if (e.getKey() === e.ENTER) { me.search(f.getValue()); } } } },
@@ -403,8 +403,10 @@ Ext.define('ArchivioCtl', {
     onColumnHide: function (ct, col) { if (this.layoutEvents && col.dataIndex) { DocPortal.ws('SaveColumnVisibility', { serial: this.serial, name: col.dataIndex, visibility: false }); } },
     onColumnShow: function (ct, col) { if (this.layoutEvents && col.dataIndex) { DocPortal.ws('SaveColumnVisibility', { serial: this.serial, name: col.dataIndex, visibility: true }); } },
     onColumnMove: function (ct, col, from, to) {
-        /* the server places the column before the 1-based index it had in the old order */
-        if (this.layoutEvents && col.dataIndex) { DocPortal.ws('SwapColumnPosition', { serial: this.serial, name: col.dataIndex, toIdx: (to > from ? to + 1 : to) + 1 }); }
+        /* the server places the column before the 1-based index it had in the old order, hidden columns counted
+           (from and to count the visible ones only; the direction is the same) */
+        var at = Ext.Array.indexOf(this.grid.getColumns(), col);
+        if (this.layoutEvents && col.dataIndex) { DocPortal.ws('SwapColumnPosition', { serial: this.serial, name: col.dataIndex, toIdx: (to > from ? at + 1 : at) + 1 }); }
     }
 });
 /* ===== end of the archive window ===== */
@@ -433,9 +435,12 @@ DocPortal.Windows = {
         store.loadPage(1);
     },
 
+    /* The dossier grid of a component: the grid itself, or its view (whose item events Ext JS relays). */
+    dossierGrid: function (cmp) { return cmp && !cmp.isXType('grid') && cmp.up ? (cmp.up('grid') || cmp) : cmp; },
+
     /* The level of the dossier window: dossiers, a dossier's folders, a folder's documents. */
     dossier: function (cmp) {
-        var g = cmp && !cmp.isXType('grid') && cmp.up ? (cmp.up('grid') || cmp) : cmp;
+        var g = this.dossierGrid(cmp);
         return { DossierKind: (g && g.DossierKind) || 'dossiers', DossierSerial: (g && g.DossierSerial) || '', SysRecordFolder: g && g.SysRecordFolder !== undefined ? g.SysRecordFolder : -1 };
     },
 
@@ -447,6 +452,7 @@ DocPortal.Windows = {
     },
 
     dossierOpen: function (grid, record) {
+        grid = this.dossierGrid(grid);
         switch (this.dossier(grid).DossierKind) {
             case 'dossiers': grid.DossierSerial = record.get('SYS_SERIALE'); this.dossierLoad(grid, 'folders'); break;
             case 'folders': grid.SysRecordFolder = record.get('SYS_RECORD'); this.dossierLoad(grid, 'documents'); break;
@@ -455,6 +461,7 @@ DocPortal.Windows = {
     },
 
     dossierBack: function (grid) {
+        grid = this.dossierGrid(grid);
         switch (this.dossier(grid).DossierKind) {
             case 'documents': grid.SysRecordFolder = -1; this.dossierLoad(grid, 'folders'); break;
             case 'folders': grid.DossierSerial = ''; this.dossierLoad(grid, 'dossiers'); break;
