@@ -114,6 +114,7 @@ namespace DocPortalExt
 
 					if (Membership.ValidateUser(name, password))
 					{
+						FormsAuthentication.Initialize();
 						FormsAuthenticationTicket ticket = new FormsAuthenticationTicket(1, name, DateTime.Now, DateTime.Now.Add(FormsAuthentication.Timeout), true, String.Empty);
 						string encryptedTicket = FormsAuthentication.Encrypt(ticket);
 						HttpCookie cookie = new HttpCookie(FormsAuthentication.FormsCookieName, encryptedTicket);
