@@ -88,7 +88,7 @@ namespace Layout
 				IConfigSection general = core.Section("General");
 				IConfigSection admin = general.Section("WebAdmin");
 				admin.SetValue("User", WebAdminUser);
-				admin.SetValue("Password", WebAdminPassword.ComputeUTF8Hash(HashAlgorithmType.SHA1));
+				admin.SetValue("Password", DocPortalExt.WUserProvider.HashAdminPassword(WebAdminPassword));
 				IConfigSection recent = general.Section("Recent");
 				recent.SetValue("SharedPath0", shared.String);
 				recent.SetValue("SharedPath0DbSeriale", DbSeriale);

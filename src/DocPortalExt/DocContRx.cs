@@ -6,6 +6,8 @@ using ValroVex.OS;
 using System;
 using System.Data;
 using System.IO;
+using System.Security;
+using System.Security.Cryptography;
 using System.Web;
 using System.Web.Hosting;
 using System.Web.Services;
@@ -27,6 +29,9 @@ namespace DocPortalExt
 		private const string CONTRIBUENTE_DENOMINAZIONE = "ContribuenteDenominazione";
 		private const string CONTRIBUENTE_PAR_IVA = "ContribuenteParIva";
 		private const string PWD_REMOTE = "Pwd_Remote";
+
+		// Chiave dell'applicazione con cui il login firma il token
+		private static readonly byte[] TOKEN_KEY = Rnd.NextBytes(32);
 
 		#endregion
 		#region QUERY_ELETRONIC_DOCUMENT
@@ -158,7 +163,7 @@ namespace DocPortalExt
 
 				if (request == null || request.EsitoData == null)
 					response.Esito = GetStringResult(DocContRxResult.DataIncorrect);
-				else if (!TicksInRange(request.EsitoData.Token))
+				else if (!TicksInRange(request.EsitoData))
 					response.Esito = GetStringResult(DocContRxResult.UserNotConnected);
 				else
 				{
@@ -234,7 +239,7 @@ namespace DocPortalExt
 						if (drUser != null)
 							response.EsitoData = new DocContRxLoginResponseEsitoData()
 							{
-								Token = System.DateTime.Now.Ticks.To(""),
+								Token = SignToken(System.DateTime.Now.Ticks.To(""), m_request.Db, m_request.IdUser),
 								Db = m_request.Db,
 								IdUser = m_request.IdUser,
 								Denominazione = (string)drUser.GetValue(CONTRIBUENTE_DENOMINAZIONE),
@@ -280,7 +285,7 @@ namespace DocPortalExt
 				return response;
 			}
 
-			if (!TicksInRange(request.EsitoData.Token))
+			if (!TicksInRange(request.EsitoData))
 			{
 				response.Esito = GetStringResult(DocContRxResult.UserNotConnected);
 
@@ -306,7 +311,7 @@ namespace DocPortalExt
 						{
 							stream.CopyTo(ms);
 
-							PathItem pThisFile = m_docfolder.Append("TCP_{0}_{1}".With(request.EsitoData.IdUser, GetSequence()));
+							PathItem pThisFile = m_docfolder.Append(new PathItem("TCP_{0}_{1}".With(request.EsitoData.IdUser, GetSequence())).Name());
 
 							PathItem actextension = ((string)fileUploaded.FileName).To<PathItem>();
 
@@ -460,12 +465,25 @@ namespace DocPortalExt
 		#endregion
 		#region TicksInRange
 
-		private static bool TicksInRange(string ticks)
+		private static bool TicksInRange(DocContRxLoginResponseEsitoData esito)
 		{
+			string ticks = (esito.Token ?? "").Split('.')[0];
 			TimeSpan tsToCheck = new TimeSpan(0, MINUTE_SESSION_VALID, 0);
 			long delta = System.DateTime.Now.Ticks - ticks.To(0L);
 
-			return delta < tsToCheck.Ticks;
+			return esito.Token == SignToken(ticks, esito.Db, esito.IdUser) && delta < tsToCheck.Ticks;
+		}
+
+		#endregion
+		#region SignToken
+
+		/// <summary>
+		/// Token del login: l'ora del login firmata, insieme a database e utente, con la chiave dell'applicazione
+		/// </summary>
+		private static string SignToken(string ticks, string db, string idUser)
+		{
+			using (HMACSHA256 hmac = new HMACSHA256(TOKEN_KEY))
+				return ticks + "." + Convert.ToBase64String(hmac.ComputeHash(System.Text.Encoding.UTF8.GetBytes(ticks + "|" + db + "|" + idUser)));
 		}
 
 		#endregion
@@ -497,15 +515,15 @@ namespace DocPortalExt
 					fileContent += "" +
 	"<DATI_FILE_ARCHIVIA>" + "\n";
 					fileContent += "" +
-	"    <CDEF_Ditta_Codice>{0}</CDEF_Ditta_Codice>".With(esito.IdUser) + "\n";
+	"    <CDEF_Ditta_Codice>{0}</CDEF_Ditta_Codice>".With(SecurityElement.Escape(esito.IdUser)) + "\n";
 					fileContent += "" +
-	"    <CDEF_Ditta_Denominazione>{0}</CDEF_Ditta_Denominazione>".With(esito.Denominazione) + "\n";
+	"    <CDEF_Ditta_Denominazione>{0}</CDEF_Ditta_Denominazione>".With(SecurityElement.Escape(esito.Denominazione)) + "\n";
 					fileContent += "" +
-	"    <CDEF_Ditta_CF>{0}</CDEF_Ditta_CF>".With(esito.CodFisc) + "\n";
+	"    <CDEF_Ditta_CF>{0}</CDEF_Ditta_CF>".With(SecurityElement.Escape(esito.CodFisc)) + "\n";
 					fileContent += "" +
-	"    <CDEF_Ditta_PIVA>{0}</CDEF_Ditta_PIVA>".With(esito.Piva) + "\n";
+	"    <CDEF_Ditta_PIVA>{0}</CDEF_Ditta_PIVA>".With(SecurityElement.Escape(esito.Piva)) + "\n";
 					fileContent += "" +
-	"    <CDEF_Doc_Descrizione>{0}</CDEF_Doc_Descrizione>".With(data.DocCodTypeDescr) + "\n";
+	"    <CDEF_Doc_Descrizione>{0}</CDEF_Doc_Descrizione>".With(SecurityElement.Escape(data.DocCodTypeDescr)) + "\n";
 					fileContent += "" +
 	"    <CDEF_Fiscale_Doc_Codice>{0}</CDEF_Fiscale_Doc_Codice>".With(data.DocCodType) + "\n";
 					fileContent += "" +
@@ -515,7 +533,7 @@ namespace DocPortalExt
 					fileContent += "" +
 	"    <CDEF_Doc_Numero>0</CDEF_Doc_Numero>" + "\n";
 					fileContent += "" +
-	"    <CDEF_Info_File>{0}</CDEF_Info_File>".With(path.Name(true)) + "\n";
+	"    <CDEF_Info_File>{0}</CDEF_Info_File>".With(SecurityElement.Escape(path.Name(true))) + "\n";
 					fileContent += "" +
 	"    <CDEF_Info_Data>{0}{1}{2}</CDEF_Info_Data>".With(year, month, day) + "\n";
 					fileContent += "" +

@@ -166,6 +166,8 @@ namespace DocPortalExt
         {
 			// appena viene chiamo imposto in memoria il flag per caricarla successivamente
             HasThemeWindow = true;
+            // quella aggiunta al caricamento della pagina lascia il posto alla nuova
+            this.Page.Controls.Remove(this.Page.FindControl("themeWindow"));
             AddThemeWindow();
         }
     }

@@ -83,7 +83,7 @@ namespace DocPortalExt
                             //getting path
                             foreach (EDMRecent edr in ecr.General.GetRecents()) if (edr.DbSeriale == gateway_edm) recentEDM = edr;
                         }
-                        Exception eDocError = Global.SetEDMConfig(recentEDM.SharedPath, "");
+                        Exception eDocError = Global.SetEDMConfig(recentEDM?.SharedPath ?? ValroVex.OS.PathItem.Empty, "");
                         if (eDocError != null)
                         {
 
@@ -92,7 +92,7 @@ namespace DocPortalExt
                         }
 
                         //validating account
-                        if (Membership.ValidateUser(username, username.Encrypt()))
+                        else if (Membership.ValidateUser(username, username.Encrypt()))
                         {
                             //Authenticating user
                             FormsAuthentication.SetAuthCookie(username, true);

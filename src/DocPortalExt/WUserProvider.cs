@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Specialized;
+using System.Security.Cryptography;
 using System.Web.Security;
 using ValroVex;
 using ValroVex.EDM;
@@ -191,12 +192,11 @@ namespace DocPortalExt
 		public override bool ValidateUser(string username, string password)
 		{
 			#region Credenziali x Amministratore
-			var enteredPassword = password.ComputeUTF8Hash(HashAlgorithmType.SHA1);
 			bool bAdmin, bPassAdmin, bLoginAsAdmin;
 			using (var settings = EDMCore.Settings)
 			{
 				bAdmin = username.EqualsNoCase(settings.General.WebAdmin.User);
-				bPassAdmin = enteredPassword.EqualsNoCase(settings.General.WebAdmin.Password);
+				bPassAdmin = IsAdminPassword(password, settings.General.WebAdmin.Password);
 				bLoginAsAdmin = bAdmin && bPassAdmin;
 			}
 			#endregion
@@ -211,5 +211,34 @@ namespace DocPortalExt
 			}
 			return bLoginAsAdmin;
 		}
+
+		#region Password dell'amministratore web
+
+		/// <summary>
+		/// Hash da conservare nelle impostazioni: PBKDF2 con un sale casuale, "sale:hash" in base64
+		/// </summary>
+		public static string HashAdminPassword(string password)
+		{
+			byte[] salt = Rnd.NextBytes(16);
+			return Convert.ToBase64String(salt) + ":" + AdminPasswordHash(password, salt);
+		}
+
+		/// <summary>
+		/// Confronta la password con l'hash conservato (anche con l'hash SHA-1 delle impostazioni precedenti)
+		/// </summary>
+		public static bool IsAdminPassword(string password, string stored)
+		{
+			string[] parts = (stored ?? "").Split(':');
+			if (parts.Length != 2) return password.ComputeUTF8Hash(HashAlgorithmType.SHA1).EqualsNoCase(stored);
+			return AdminPasswordHash(password, Convert.FromBase64String(parts[0])) == parts[1];
+		}
+
+		private static string AdminPasswordHash(string password, byte[] salt)
+		{
+			using (Rfc2898DeriveBytes kdf = new Rfc2898DeriveBytes(password ?? "", salt, 10000, HashAlgorithmName.SHA256))
+				return Convert.ToBase64String(kdf.GetBytes(32));
+		}
+
+		#endregion
 	}
 }

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Reflection;
 using System.Text;
 using System.Web;
+using System.Web.SessionState;
 using Ext.Net;
 using ValroVex;
 using ValroVex.EDM;
@@ -106,6 +107,9 @@ namespace DocPortalExt.Tests
       try
       {
         Assert.True(new WUserProvider().ValidateUser("admin", "secret"));
+        // kept salted, not as the plain SHA-1 of the password
+        using (var cfg = EDMCore.Settings)
+          Assert.NotEqual("secret".ComputeUTF8Hash(HashAlgorithmType.SHA1).ToUpperInvariant(), cfg.General.WebAdmin.Password.ToUpperInvariant());
       }
       finally
       {
@@ -149,6 +153,38 @@ namespace DocPortalExt.Tests
       bytes[bytes.Length / 2] ^= 0x55;
       Assert.False(te.DecryptHttpRequest(keys, Post(data, Convert.ToBase64String(bytes)), out p, out s, out user));
       Assert.Null(user);
+
+      // the sign-on page reached without a database: it says so and signs nobody on
+      string web = Path.Combine(m_fx.Root, "tpweb");
+      Directory.CreateDirectory(Path.Combine(web, "App_Data"));
+      File.Copy(keys, Path.Combine(web, "App_Data", "RSAExchangeKeys.xml"), true);
+      AppDomain.CurrentDomain.SetData(".appPath", web + "/");
+      AppDomain.CurrentDomain.SetData(".appVPath", "/");
+      var context = new HttpContext(new FormPost(web, "xmldata=" + HttpUtility.UrlEncode(data) + "&xmlsession=" + HttpUtility.UrlEncode(sess)));
+      SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer("tp", new SessionStateItemCollection(),
+        new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
+      HttpContext.Current = context;
+      var signOn = new TeamPortalAutoLogin { AppRelativeVirtualPath = "~/TeamPortalAutoLogin.aspx" };
+      var label = new System.Web.UI.WebControls.TextBox();
+      typeof(TeamPortalAutoLogin).GetField("lblResponse", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(signOn, label);
+      typeof(System.Web.UI.Page).GetMethod("SetContext", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(signOn, new object[] { context });
+      try { typeof(TeamPortalAutoLogin).GetMethod("OnLoad", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(signOn, new object[] { EventArgs.Empty }); }
+      finally { HttpContext.Current = null; }
+      Assert.Equal("Percorso condiviso non specificato", label.Text);
+      Assert.Null(context.Response.RedirectLocation);
+    }
+
+    sealed class FormPost : System.Web.Hosting.SimpleWorkerRequest
+    {
+      readonly byte[] m_body;
+      readonly string m_web;
+      public FormPost(string web, string body) : base("/", web, "TeamPortalAutoLogin.aspx", "", new StringWriter()) { m_web = web; m_body = Encoding.ASCII.GetBytes(body); }
+      public override string MapPath(string path) => Path.Combine(m_web, path.TrimStart('/'));
+      public override string GetHttpVerbName() => "POST";
+      public override string GetKnownRequestHeader(int index) =>
+        index == HeaderContentType ? "application/x-www-form-urlencoded" : index == HeaderContentLength ? m_body.Length.ToString() : base.GetKnownRequestHeader(index);
+      public override byte[] GetPreloadedEntityBody() => m_body;
+      public override bool IsEntireEntityBodyIsPreloaded() => true;
     }
   }
 }

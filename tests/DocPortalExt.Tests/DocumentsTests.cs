@@ -110,6 +110,9 @@ namespace DocPortalExt.Tests
       var answer = Json(Call(new UploadFileHandler(), "", "caricato.txt", body));
       Assert.True((bool)answer["success"]);
       Assert.Equal(body, File.ReadAllBytes(Path.Combine(m_web, "Temp", "Documents", "caricato.txt")));
+      // the client sends the name URI-encoded: ADDRECORD finds the file under the name it was chosen by
+      Assert.True((bool)Json(Call(new UploadFileHandler(), "", Uri.EscapeDataString("verbale marzo.txt"), body))["success"]);
+      Assert.True(File.Exists(Path.Combine(m_web, "Temp", "Documents", "verbale marzo.txt")));
     }
 
     [Fact]
@@ -138,6 +141,9 @@ namespace DocPortalExt.Tests
       EDMCore.DisposeConfig();
       EDMCore.Config = m_fx.Login("ADMIN", "ADMIN");
       EDMCore.Config.LogHost = "127.0.0.1";
+      // ids that name no record delete nothing
+      Json(Call(new ArchivioHandler(), "actionArchivio=REMOVERECORDS&serial=ARC00002&sysRecords=x"));
+      Assert.NotNull(Archivio.GetArchivioRecord("ARC00002", record));
       var done = Json(Call(new ArchivioHandler(), "actionArchivio=REMOVERECORDS&serial=ARC00002&sysRecords=" + record));
       Assert.True((bool)done["Result"]);
       Assert.Null(Archivio.GetArchivioRecord("ARC00002", record));

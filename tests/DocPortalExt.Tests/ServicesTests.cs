@@ -123,7 +123,7 @@ namespace DocPortalExt.Tests
       Assert.Equal(new[] { "1", "2" }, sectionals);
 
       // the upload sends back a sectional that the service gave
-      string data = new DocContRxSendFileRequest { EsitoData = login.EsitoData, DocCodType = 2, DocCodTypeDescr = "Note di credito", Year = 2024, Sectional = int.Parse(sectionals[1]) };
+      string data = new DocContRxSendFileRequest { EsitoData = login.EsitoData, DocCodType = 2, DocCodTypeDescr = "Note di credito & resi", Year = 2024, Sectional = int.Parse(sectionals[1]) };
       const string boundary = "----confine";
       string body = "--" + boundary + "\r\nContent-Disposition: form-data; name=\"data\"\r\n\r\n" + data + "\r\n--" + boundary +
         "\r\nContent-Disposition: form-data; name=\"file\"; filename=\"Fattura.PDF\"\r\nContent-Type: application/pdf\r\n\r\n%PDF prova\r\n--" + boundary + "--\r\n";
@@ -135,6 +135,7 @@ namespace DocPortalExt.Tests
       Assert.Equal("%PDF prova", File.ReadAllText(stored[0]));
       Assert.Contains("<CDEF_Ditta_Denominazione>Alfa Forniture S.r.l.</CDEF_Ditta_Denominazione>", File.ReadAllText(stored[1]));
       Assert.Contains("<CDEF_Doc_Serie>2</CDEF_Doc_Serie>", File.ReadAllText(stored[1]));
+      Assert.Equal("Note di credito & resi", System.Xml.Linq.XDocument.Load(stored[1]).Root.Element("CDEF_Doc_Descrizione").Value);
     }
 
     [Fact]

@@ -245,10 +245,10 @@ namespace DocPortalExt.Handlers
                         PathItemCollection files2 = new PathItemCollection();
                         bool file1 = false;
                         bool file2 = false;
-                        foreach (RecordFileItem fileItem in m_files)
+                        foreach (RecordFileItem fileItem in m_files ?? new List<RecordFileItem>())
                         {
                             PathItem pFile = Global.PathDocument;
-                            PathItem file = pFile.Append(fileItem.Name);
+                            PathItem file = pFile.Append(new PathItem(fileItem.Name).Name());
                             ArchivioSetFile which = ArchivioSetFile.File;
                             if (fileItem.Position == "SYS_FILENAME2")
                                 which = ArchivioSetFile.File2;
@@ -445,7 +445,7 @@ namespace DocPortalExt.Handlers
                     if (!this.UserCanDeleteRecords())
                         throw new ArchivioException(ArchivioExceptionCode.CannotDeleteRecord);
 
-                    if (archivio.Open())
+                    if (query.Count > 0 && archivio.Open())
                     {
                         bool delete = false;
                         int cnt = 0;
@@ -492,7 +492,7 @@ namespace DocPortalExt.Handlers
             {
                 //Apertura file temporaneo
                 PathItem pTempFile = Global.PathDocument;
-                PathItem fileTemp = pTempFile.Append(fileName);
+                PathItem fileTemp = pTempFile.Append(new PathItem(fileName).Name());
 
                 if (m_archivio.Count == 0)
                     return;

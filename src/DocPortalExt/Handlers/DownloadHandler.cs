@@ -29,8 +29,9 @@ namespace DocPortalExt.Handlers
 
             //Per download file non contestuale
             string strPathFile = context.Request["path"].To<string>("");
+            //(solo i file esportati nella cartella dei documenti)
             if(!strPathFile.IsNullOrEmpty())
-                strPathFile = HttpUtility.UrlDecode(strPathFile);
+                strPathFile = Global.PathDocument.Append(new PathItem(HttpUtility.UrlDecode(strPathFile)).Name());
 
             var config = EDMCore.Config;
             if (config != null && config.IsLogin)

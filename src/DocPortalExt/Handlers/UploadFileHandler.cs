@@ -44,7 +44,7 @@ namespace DocPortalExt.Handlers
                     PathItem dirPath = Global.PathDocument;
                     if (!dirPath.DirectoryExists())
                         dirPath.CreateDirectory();
-                    PathItem pfilePath = dirPath.Append(fileName);
+                    PathItem pfilePath = dirPath.Append(new PathItem(Uri.UnescapeDataString(fileName ?? "")).Name());
 
                     if (pfilePath.FileExists())
                         pfilePath.DeleteFile(true);

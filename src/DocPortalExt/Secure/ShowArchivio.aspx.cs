@@ -255,7 +255,7 @@ namespace DocPortalExt.Secure
 							}} else {{
 								Ext.Msg.alert('{1}', '{2}');
 							}}"
-                                .With(info.Path.ReverseMapPath(),
+                                .With(System.Web.HttpUtility.JavaScriptStringEncode(info.Path.ReverseMapPath()),
                                       "Error".GetResourceString(),
                                       "PopupDisabledMessage".GetResourceString()
                                     );

@@ -737,7 +737,7 @@ namespace DocPortalExt.UI
 				LabelWidth = this.LabelWidth,
 				Disabled = this.ReadOnly,
 			};
-			grp.Listeners.AfterRender.Handler = "#{" + this.ID + "}.setValue('" + this.Value.ToString().ToLower() + "')";
+			grp.Listeners.AfterRender.Handler = "#{" + this.ID + "}.setValue('" + System.Web.HttpUtility.JavaScriptStringEncode(this.Value.ToString().ToLower()) + "')";
 			m_radio = grp;
 
 			Action<AnyControlRadioState> add = delegate(AnyControlRadioState _id)
@@ -798,7 +798,7 @@ namespace DocPortalExt.UI
 				EnableKeyEvents = true,
 			};
 			m_time = time;
-			if (!this.ForceSelectionFirstItem || !this.IsEmpty) m_time.Listeners.AfterRender.Handler = "item.select('" + (string)this.Value + "')";
+			if (!this.ForceSelectionFirstItem || !this.IsEmpty) m_time.Listeners.AfterRender.Handler = "item.select('" + System.Web.HttpUtility.JavaScriptStringEncode((string)this.Value) + "')";
 			else m_time.Listeners.AfterRender.Handler = @"
 					var store = item.getStore(),
 						itms = store.data.items;
@@ -837,7 +837,7 @@ namespace DocPortalExt.UI
 			string id = "";
 			Action<string> foo = delegate(string _id) {
 				foreach (string s in postCollection.AllKeys)
-					if (s.Contains(_id))
+					if (s == _id || s.EndsWith("$" + _id))
 					{
 						id = s;
 						break;
@@ -894,6 +894,8 @@ namespace DocPortalExt.UI
 					else this.Value = (checkbox ? !postCollection[id].IsNullOrEmpty() : ((Any)postCollection[id]).To(false));
 				}
 			}
+			// una casella non spuntata non invia il proprio valore
+			else if (Kind == TypeKind.Boolean && BooleanType == BooleanInputType.CheckBox) this.Value = false;
 			return base.LoadPostData(postDataKey, postCollection);
 		}
 		#endregion

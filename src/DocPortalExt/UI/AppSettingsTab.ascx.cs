@@ -46,13 +46,13 @@ namespace DocPortalExt.UI
 				using (var cfg = EDMCore.Settings)
 				{
 					string current = cfg.General.WebAdmin.Password;
-					if (!old.ComputeUTF8Hash(HashAlgorithmType.SHA1).EqualsNoCase(current))
+					if (!WUserProvider.IsAdminPassword(old, current))
 					{
 						X.Msg.Alert("", "PasswordNotMatch".GetResourceString()).Show();
 					}
 					else
 					{
-						current = newPsw.ComputeUTF8Hash(HashAlgorithmType.SHA1);
+						current = WUserProvider.HashAdminPassword(newPsw);
 						cfg.General.WebAdmin.Password = current;
 						psw = true;
 					}

@@ -103,6 +103,8 @@ namespace DocPortalExt.UI {
                 list.Add("directEvents", new ConfigOption("directEvents", new SerializationOptions("directEvents", JsonMode.ObjectOnly), null, this.DirectEvents));
                 list.Add("fieldsName", new ConfigOption("fieldsName", new SerializationOptions("fieldsName", JsonMode.Object), "[]", this.FieldsName));
                 list.Add("commitAfterEdit", true, this.CommitAfterEdit);
+                list.Add("serial", "", this.Serial);
+                list.Add("sortCondition", "", this.SortCondition);
                 return list;
             }
         }

@@ -271,7 +271,7 @@ namespace DocPortalExt.UI
         list.Add("threeState", new ConfigOption("threeState", new SerializationOptions("threeState", JsonMode.ToLower), false, this.ThreeState));
 
         list.Add("ignore", new ConfigOption("ignore", new SerializationOptions("ignore", JsonMode.ToLower), "IgnoreString".GetResourceString(), this.Ignore));
-        list.Add("json", new ConfigOption("json", new SerializationOptions("json", JsonMode.ToLower), "[]", this.JSON));
+        list.Add("json", new ConfigOption("json", new SerializationOptions("json", JsonMode.Value), "[]", this.JSON));
         list.Add("no", new ConfigOption("no", new SerializationOptions("no", JsonMode.ToLower), "NoString".GetResourceString(), this.No));
         list.Add("yes", new ConfigOption("yes", new SerializationOptions("yes", JsonMode.ToLower), "YesString".GetResourceString(), this.Yes));
 

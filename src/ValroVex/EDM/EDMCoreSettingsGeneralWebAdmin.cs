@@ -3,7 +3,7 @@ using ValroVex.OS;
 namespace ValroVex.EDM
 {
 	/////////////////////////////////////////////////////////////////////////////
-	// Amministratore del portale web (General/WebAdmin): utente e hash SHA-1 della password
+	// Amministratore del portale web (General/WebAdmin): utente e hash della password (WUserProvider.HashAdminPassword)
 	/////////////////////////////////////////////////////////////////////////////
 
 	sealed class EDMCoreSettingsGeneralWebAdmin : SettingsSection
