@@ -83,6 +83,9 @@ namespace DocPortalExt
                         exp2.Or(new QueryCondition().SetColumn(name, QueryOperator.Equal, "", new Any(), type));
                         exp2.Or(new QueryCondition().SetColumn(name, QueryOperator.IsNull, new Any(), new Any(), type));
                     }
+                    // il valore insieme alla macro
+                    string rest = value.Replace(MACRO_FILTER_NULL, "").Trim(' ', ';');
+                    if (rest.Length > 0) exp2.Or(QueryExpression.FromValues(type, name, rest));
                     exp = exp2;
                 }
             }

@@ -250,6 +250,8 @@ namespace DocPortalExt
 				}
 			}
 
+			if (m_users != null) m_users.Dispose();
+
 			string str = response;
 
 			return str;

@@ -92,7 +92,7 @@ namespace DocPortalExt
                         }
 
                         //validating account
-                        else if (Membership.ValidateUser(username, username.Encrypt()))
+                        else if (ValidateUser(username))
                         {
                             //Authenticating user
                             FormsAuthentication.SetAuthCookie(username, true);
@@ -130,6 +130,18 @@ namespace DocPortalExt
 
                 }
                 #endregion
+            }
+        }
+
+        // validazione dell'account: un utente non registrato o una password errata sono detti nella pagina
+        private bool ValidateUser(string username)
+        {
+            try { return Membership.ValidateUser(username, username.Encrypt()); }
+            catch (UtentiException ex)
+            {
+                lblResponse.ForeColor = System.Drawing.Color.Red;
+                lblResponse.Text = ex.Message;
+                return false;
             }
         }
 

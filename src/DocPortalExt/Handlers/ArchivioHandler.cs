@@ -78,6 +78,10 @@ namespace DocPortalExt.Handlers
                                                     .SetColumn(property, QueryOperator.IsNull, Any.Null, Any.Null, dataType)
                                                 );
                                             }
+                                            // il valore insieme alla macro
+                                            string rest = value.Replace(MACRO_FILTER_NULL, "").Trim(' ', ';');
+                                            if (rest.Length > 0)
+                                                queryNull.Or(QueryExpression.FromValues(dataType, property, rest));
                                             query.And(queryNull);
                                         }
                                     }
@@ -306,7 +310,7 @@ namespace DocPortalExt.Handlers
             EDMConfig config = EDMCore.Config;
             if (config != null && config.IsLogin && !m_prms.Serial.IsNullOrEmpty())
             {
-                var archivio = new Archivio(m_prms.Serial)
+                using (var archivio = new Archivio(m_prms.Serial)
                 {
                     PageIndex = m_prms.Page - 1,
                     PageSize = m_prms.Limit,
@@ -315,29 +319,31 @@ namespace DocPortalExt.Handlers
                         : GetSearchAllTextField(m_prms.Serial, m_prms.Word),
                     PageIndexBy = RecordsetPageIndexBy.Page,
                     SortByStartIndex = true
-                };
-                if (m_prms.Sort.Length > 0)
-                    archivio.Sort = GetSortCondition(m_prms.Sort);
-                if (m_prms.SysRecord > -1)
-                    archivio.PageWithId = m_prms.SysRecord;
-                if (archivio.Open())
+                })
                 {
-                    archivio.EnableLayout();
-                    archivio.Layout.FontWidth = "MI0".StringWidth();
-                    returnValue.Items = archivio.Table;
-                    returnValue.Description = archivio.Info.Archivio;
-                    returnValue.Total = archivio.GetSourceCount();
-                    returnValue.Indexes = new List<IndexCfg>();
-                    returnValue.StartIndex = -1;
-                    returnValue.Page = archivio.PageIndex;
-                    if (archivio.Indexes != null)
+                    if (m_prms.Sort.Length > 0)
+                        archivio.Sort = GetSortCondition(m_prms.Sort);
+                    if (m_prms.SysRecord > -1)
+                        archivio.PageWithId = m_prms.SysRecord;
+                    if (archivio.Open())
                     {
-                        for (int pos = 0; pos < archivio.Indexes.Count; pos++)
+                        archivio.EnableLayout();
+                        archivio.Layout.FontWidth = "MI0".StringWidth();
+                        returnValue.Items = archivio.Table.Copy();
+                        returnValue.Description = archivio.Info.Archivio;
+                        returnValue.Total = archivio.GetSourceCount();
+                        returnValue.Indexes = new List<IndexCfg>();
+                        returnValue.StartIndex = -1;
+                        returnValue.Page = archivio.PageIndex;
+                        if (archivio.Indexes != null)
                         {
-                            TableKey key = archivio.Indexes[pos];
-                            if (key == archivio.StartIndex)
-                                returnValue.StartIndex = pos;
-                            returnValue.Indexes.Add(new IndexCfg { Index = pos, Name = key.Name });
+                            for (int pos = 0; pos < archivio.Indexes.Count; pos++)
+                            {
+                                TableKey key = archivio.Indexes[pos];
+                                if (key == archivio.StartIndex)
+                                    returnValue.StartIndex = pos;
+                                returnValue.Indexes.Add(new IndexCfg { Index = pos, Name = key.Name });
+                            }
                         }
                     }
                 }
@@ -434,42 +440,43 @@ namespace DocPortalExt.Handlers
                             new QueryCondition().SetColumn("SYS_RECORD", QueryOperator.Equal, sysRec)
                             );
                     }
-                    var archivio = new Archivio(m_prms.Serial)
+                    using (var archivio = new Archivio(m_prms.Serial)
                     {
                         Access = DataAccess.Updatable,
                         Filter = query,
                         PageIndexBy = RecordsetPageIndexBy.Page,
                         SortByStartIndex = true
-                    };
-
-                    if (!this.UserCanDeleteRecords())
-                        throw new ArchivioException(ArchivioExceptionCode.CannotDeleteRecord);
-
-                    if (query.Count > 0 && archivio.Open())
+                    })
                     {
-                        bool delete = false;
-                        int cnt = 0;
-                        
-                        foreach (ArchivioRecord row in archivio)
+                        if (!this.UserCanDeleteRecords())
+                            throw new ArchivioException(ArchivioExceptionCode.CannotDeleteRecord);
+
+                        if (query.Count > 0 && archivio.Open())
                         {
-                            // Record bloccati:
-                            // Registro MASTER, Mdelli
-                            // Record congelati
-                            if (row.SysMast || row.SysCongelato)
-                                cnt++;
-                            else
+                            bool delete = false;
+                            int cnt = 0;
+                        
+                            foreach (ArchivioRecord row in archivio)
                             {
-                                //Cancellazione file locali
-                                row.DeleteAllLocalFiles(true);
-                                //Cancellazione riga
-                                row.Row.Delete();
-                                delete = true;
+                                // Record bloccati:
+                                // Registro MASTER, Mdelli
+                                // Record congelati
+                                if (row.SysMast || row.SysCongelato)
+                                    cnt++;
+                                else
+                                {
+                                    //Cancellazione file locali
+                                    row.DeleteAllLocalFiles(true);
+                                    //Cancellazione riga
+                                    row.Row.Delete();
+                                    delete = true;
+                                }
                             }
+                            if (delete)
+                                archivio.Update();
+                            if (cnt > 0)
+                                throw new ArchivioException(ArchivioExceptionCode.NotAllDeleted);
                         }
-                        if (delete)
-                            archivio.Update();
-                        if (cnt > 0)
-                            throw new ArchivioException(ArchivioExceptionCode.NotAllDeleted);
                     }
                     this_result.Result = true;
                 }

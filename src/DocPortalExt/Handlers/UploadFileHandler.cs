@@ -46,10 +46,10 @@ namespace DocPortalExt.Handlers
                         dirPath.CreateDirectory();
                     PathItem pfilePath = dirPath.Append(new PathItem(Uri.UnescapeDataString(fileName ?? "")).Name());
 
+                    byte[] bytes = StreamToByteArray(context.Request.InputStream);
                     if (pfilePath.FileExists())
                         pfilePath.DeleteFile(true);
 
-                    byte[] bytes = StreamToByteArray(context.Request.InputStream);
                     if (!WriteFile(pfilePath, bytes))
                         result = FileUploadResponse.FailureResponse();
                 }

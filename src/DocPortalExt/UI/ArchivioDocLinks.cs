@@ -17,7 +17,7 @@ namespace DocPortalExt.UI
 		/// <summary>
 		/// Livello di apertura dei link
 		/// </summary>
-		[DefaultValue(1)]
+		[DefaultValue(LEVEL_DEFAULT)]
 		[ConfigOption]
 		[Description("Livello di apertura dei link")]
 		[Category("ArchivioDocLinks")]

@@ -136,7 +136,7 @@ namespace DocPortalExt.UI
             }
             set
             {
-                base.Title = base.Title + " " + value;
+                base.Title = (base.Title + " " + value).Trim();
             }
         }        
         #endregion

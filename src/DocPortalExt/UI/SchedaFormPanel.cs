@@ -14,7 +14,7 @@ namespace DocPortalExt.UI
 	[Description("Controllo scheda")]
 	[ToolboxBitmap(typeof (FormPanel), "Build.ToolboxIcons.FormPanel.bmp")]
 	[ToolboxData(
-		"<{0}:SchedaFormPanel runat=\"server\" Title=\"Title\" Padding=\"5\" ButtonAlign=\"Right\" Height=\"185\" Width=\"300\"><Items><{0}:TextField runat=\"server\" FieldLabel=\"Label\" AnchorHorizontal=\"100%\" /></Items><Buttons><{0}:Button runat=\"server\" Icon=\"Disk\" Text=\"Submit\" /></Buttons></ext:FormPanel>"
+		"<{0}:SchedaFormPanel runat=\"server\" Title=\"Title\" Padding=\"5\" ButtonAlign=\"Right\" Height=\"185\" Width=\"300\"><Items><{0}:TextField runat=\"server\" FieldLabel=\"Label\" AnchorHorizontal=\"100%\" /></Items><Buttons><{0}:Button runat=\"server\" Icon=\"Disk\" Text=\"Submit\" /></Buttons></{0}:SchedaFormPanel>"
 		)]
 	[Meta]
 	public class SchedaFormPanel : FormPanelBase
