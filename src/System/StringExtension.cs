@@ -69,14 +69,19 @@ namespace System
                         switch (scaleFont())
                         {
                             case 16:
+                                font.Dispose();
                                 font = new System.Drawing.Font("Arial", 11);
                                 break;
                             case 19:
+                                font.Dispose();
                                 font = new System.Drawing.Font("Arial", 15);
                                 break;
                         }
-                        System.Drawing.SizeF textSize = graphics.MeasureString(s, font);
-                        width = (int)textSize.Width;
+                        using (font)
+                        {
+                            System.Drawing.SizeF textSize = graphics.MeasureString(s, font);
+                            width = (int)textSize.Width;
+                        }
                     }
                 }
             });

@@ -27,6 +27,7 @@ namespace ValroVex
             {
                 double alpha = 1.0 - (percent / 100.0);
                 res = Color.FromArgb(
+                    BlendValue(res.A, other.A, alpha),
                     BlendValue(res.R, other.R, alpha),
                 BlendValue(res.G, other.G, alpha),
                 BlendValue(res.B, other.B, alpha));

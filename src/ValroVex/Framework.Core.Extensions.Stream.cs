@@ -135,7 +135,9 @@ namespace ValroVex
                     if (count == 0)
                         return result;
 
-                    int readed = stream.Read(result, 0, count);
+                    int readed = 0, chunk;
+                    while (readed < count && (chunk = stream.Read(result, readed, count - readed)) > 0)
+                        readed += chunk;
                     if (exact && readed != count)
                         throw new InvalidDataException("Byte insufficenti");
                     return new BinaryData(result).GetBytes(0, readed);

@@ -104,7 +104,7 @@ namespace ValroVex
             catch (Exception xc)
             {
                 Fault.Catch(xc);
-                return -1;
+                throw;
             }
         }
 
@@ -136,12 +136,16 @@ namespace ValroVex
                 using (Fault.ActionThrow(FaultSeverity.Warning))
                 {
                     if (VerifyCount(ref count))
+                    {
                         m_stream.Write(buffer, offset, count);
+                        m_processed += count;
+                    }
                 }
             }
             catch (Exception xc)
             {
                 Fault.Catch(xc);
+                throw;
             }
         }
     }

@@ -61,7 +61,7 @@ namespace ValroVex {
     public static string NextID( int length = 16 ) {
       if ( length <= 0 ) return "";
       var now = DateTime.Now;
-      string s = now.ToString( "yyMMddhhmmss" ) + Rnd.NextHexadecimal( 4 );
+      string s = now.ToString( "yyMMddHHmmss" ) + Rnd.NextHexadecimal( 4 );
       int sl = s.Length;
       if ( length > sl )
         return s + Rnd.NextHexadecimal( length - sl );

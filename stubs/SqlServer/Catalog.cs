@@ -193,6 +193,9 @@ namespace SqlServerStandIn
         col.Name = (string)r[1]; col.Null = I(r[6]) != 0; col.Ident = I(r[7]) != 0; col.Seed = I(r[8]); col.Incr = I(r[9]); col.Default = r[10] as string; col.DefaultSql = r[11] as string;
         t.Cols.Add(col);
       }
+      // a column's default is a constraint object of its own (DF__table__column, not kept)
+      foreach (var t in cat.Tables.Values)
+        foreach (var col in t.Cols.Where(x => x.Default != null)) { cat.Objs.Add(new ObjInfo { Id = next, Name = "DF__" + t.Name + "__" + col.Name, Type = "D", Table = t.Name, Def = col.Name }); next += 16001; }
       foreach (var t in cat.Tables.Values.Where(x => x.Cols.Count == 0))
         foreach (var r in Query(c, "PRAGMA table_info(" + Translator.Quote(t.Name) + ")"))
         {
@@ -274,6 +277,7 @@ namespace SqlServerStandIn
       { "#sys_tables", new[] { C("name", "sysname"), C("object_id", "int"), C("type", "char", 2), C("schema_id", "int") } },
       { "#sys_procedures", new[] { C("name", "sysname"), C("object_id", "int"), C("type", "char", 2), C("schema_id", "int") } },
       { "#sys_columns", new[] { C("object_id", "int"), C("name", "sysname"), C("column_id", "int"), C("is_nullable", "bit"), C("is_identity", "bit"), C("max_length", "smallint") } },
+      { "#syscolumns", new[] { C("id", "int"), C("name", "sysname"), C("colid", "smallint"), C("cdefault", "int") } },
       { "#sysobjects", new[] { C("name", "sysname"), C("id", "int"), C("xtype", "char", 2), C("type", "char", 2), C("parent_obj", "int") } },
     };
 
@@ -283,11 +287,11 @@ namespace SqlServerStandIn
         case "money": return 19; case "smallmoney": return 10; case "decimal": return c.Prec; default: return DBNull.Value; }
     }
 
-    static string TypeCode(string t) { return t == "U" ? "U " : t == "V" ? "V " : t == "P" ? "P " : t == "F" ? "F " : t; }
+    static string TypeCode(string t) { return t == "U" ? "U " : t == "V" ? "V " : t == "P" ? "P " : t == "F" ? "F " : t == "D" ? "D " : t; }
     static string TypeDesc(string t)
     {
       switch (t) { case "U": return "USER_TABLE"; case "V": return "VIEW"; case "P": return "SQL_STORED_PROCEDURE"; case "PK": return "PRIMARY_KEY_CONSTRAINT";
-        case "UQ": return "UNIQUE_CONSTRAINT"; default: return "FOREIGN_KEY_CONSTRAINT"; }
+        case "UQ": return "UNIQUE_CONSTRAINT"; case "D": return "DEFAULT_CONSTRAINT"; default: return "FOREIGN_KEY_CONSTRAINT"; }
     }
 
     public IEnumerable<object[]> Rows(string view, string db)
@@ -330,6 +334,9 @@ namespace SqlServerStandIn
           return Objs.Where(o => o.Type == "P").Select(o => new object[] { o.Name, o.Id, "P ", 1 });
         case "#sys_columns":
           return Tables.Values.SelectMany(t => t.Cols.Select((c, i) => new object[] { t.Id, c.Name, i + 1, c.Null, c.Ident, c.Len < 0 ? -1 : c.Type == "nvarchar" ? c.Len * 2 : c.Len }));
+        case "#syscolumns":
+          return Tables.Values.SelectMany(t => t.Cols.Select((c, i) => new object[] { t.Id, c.Name, i + 1,
+            Objs.FirstOrDefault(o => o.Type == "D" && t.Name.Equals(o.Table, StringComparison.OrdinalIgnoreCase) && c.Name.Equals(o.Def, StringComparison.OrdinalIgnoreCase))?.Id ?? 0 }));
       }
       return new object[0][];
     }

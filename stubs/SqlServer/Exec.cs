@@ -861,6 +861,7 @@ namespace SqlServerStandIn
       { j += 2; var cn = t[j].Name;
         var o = Cat.Objs.FirstOrDefault(x => Eq(x.Name, cn) && Eq(x.Table, ti.Name)) ?? throw new SqlError(3728, "'" + cn + "' is not a constraint.");
         if (o.Type == "PK" || o.Type == "UQ") Exec(Conn(), "DROP INDEX " + Q(ti.Name + "." + o.Name));
+        if (o.Type == "D") Rebuild(ti, ti.Cols.Select(x => { var k = x.Clone(); if (Eq(x.Name, o.Def)) k.Default = k.DefaultSql = null; return k; }).ToList());
         Exec(Conn(), "DELETE FROM __fks WHERE name = " + Translator.Lit(cn) + "; DELETE FROM __objs WHERE id = " + o.Id);
         Engine.Changed(Db);
       }

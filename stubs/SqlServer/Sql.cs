@@ -179,7 +179,7 @@ namespace SqlServerStandIn
       { "SYS.INDEXES", "#sys_indexes" }, { "SYS.INDEX_COLUMNS", "#sys_index_columns" }, { "SYS.FOREIGN_KEYS", "#sys_foreign_keys" },
       { "SYS.FOREIGN_KEY_COLUMNS", "#sys_foreign_key_columns" }, { "SYS.DATABASES", "#sys_databases" }, { "SYSDATABASES", "#sysdatabases" },
       { "SYS.OBJECTS", "#sys_objects" }, { "SYS.TABLES", "#sys_tables" }, { "SYS.COLUMNS", "#sys_columns" }, { "SYSOBJECTS", "#sysobjects" },
-      { "SYS.PROCEDURES", "#sys_procedures" },
+      { "SYS.PROCEDURES", "#sys_procedures" }, { "SYSCOLUMNS", "#syscolumns" },
     };
 
     // SQLite would take an unknown "name" for a string; `name` is always a name.

@@ -133,6 +133,11 @@ namespace DocPortalExt.Tests
       Assert.True(te.SaveRSAkeys(keys));
       Assert.True(te.ExportRSApublicKey(keys, pub));
       Assert.DoesNotContain("<D>", File.ReadAllText(pub));
+      using (var rsa = new System.Security.Cryptography.RSACryptoServiceProvider())
+      {
+        rsa.FromXmlString(File.ReadAllText(pub));
+        Assert.Equal(2048, rsa.KeySize);
+      }
 
       string page = "<page><version>1</version></page>";
       string session = "<sessione><sigla>TP</sigla><utente><login>DEMO</login></utente></sessione>";
@@ -143,6 +148,7 @@ namespace DocPortalExt.Tests
       string user;
       Assert.True(te.DecryptHttpRequest(keys, Post(data, sess), out p, out s, out user));
       Assert.Equal("DEMO", user);
+      Assert.Equal("<nome>Niccolò Forlì</nome>", te.DecryptFromBase64(keys, te.EncryptToBase64(pub, "<nome>Niccolò Forlì</nome>")));
 
       // a payload changed on the way is refused
       var bytes = Convert.FromBase64String(sess);

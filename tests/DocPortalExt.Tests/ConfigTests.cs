@@ -58,12 +58,14 @@ namespace DocPortalExt.Tests
             Assert.True(ini.Load());
             ini.Section("Db").SetValue("Server", "127.0.0.1");
             ini.Section("Db").SetValue("Port", 1433);
+            ini.Section("Db").SetValue("Città", "Forlì");
             Assert.True(ini.Save());
 
             var again = new ConfigIni(file);
             Assert.True(again.Load());
             Assert.Equal("127.0.0.1", (string)again.Section("Db").GetValue("Server"));
             Assert.Equal(1433, again.Section("Db").GetValue("Port", 0));
+            Assert.Equal("Forlì", (string)again.Section("Db").GetValue("Città"));
             Assert.True(again.SectionExists("Db"));
             Assert.False(again.Section("Db").ValueExists("User"));
         }

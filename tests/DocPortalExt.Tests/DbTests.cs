@@ -1,6 +1,8 @@
+using System;
 using System.Data;
 using System.Linq;
 using ValroVex;
+using ValroVex.Data;
 using ValroVex.DB;
 using ValroVex.EDM;
 using Xunit;
@@ -66,6 +68,36 @@ namespace DocPortalExt.Tests
         var keys = dm.GetTableKeys("ARC00001");
         Assert.Contains(keys, k => k.Name == "CUR_ARC00001Documento");
         Assert.Contains(keys, k => k.Type == TableKeyType.Primary && k.Columns.Any(c => c.Name == "SYS_RECORD"));
+      }
+    }
+
+    [Fact]
+    public void ManagerCreatesReadsAndAltersColumns()
+    {
+      var table = new TableSchema("DbTestsColonne");
+      table.Columns.Add("X", QueryValueType.String).ContainsXml = true;
+      table.Columns.Add("T", QueryValueType.DateTime).DateTimeKind = TableColumnDateTime.DateTimeOffset;
+      table.Columns.Add("D", QueryValueType.DateTime).DefaultFunction = QueryFunction.Now;
+      table.Columns.Add("N", QueryValueType.Int).Default = 1;
+      using (var dm = m_db.NewDatabaseManager(DataAccess.Updatable))
+      {
+        dm.CreateTable(table);
+        try
+        {
+          var columns = dm.GetTableColumns(table.Name);
+          Assert.True(columns["X"].ContainsXml && columns["X"].Type == QueryValueType.String);
+          Assert.Equal(TableColumnDateTime.DateTimeOffset, columns["T"].DateTimeKind);
+          Assert.Equal(QueryFunction.Now, columns["D"].DefaultFunction);
+          Assert.Equal(1, (int)columns["N"].Default);
+          dm.AlterColumn(table, new TableColumnChanges { X = new TableColumn("N", QueryValueType.Int) { Default = 2 }, Y = columns["N"], DefaultValue = true });
+          using (var dc = new DatabaseConnection(m_db, DataAccess.Updatable))
+          {
+            dc.Execute("INSERT INTO [DbTestsColonne] ([X]) VALUES ('<a/>')");
+            Assert.Equal(2, dc.ExecuteScalar<int>("SELECT [N] FROM [DbTestsColonne]", 0));
+            Assert.True(dc.ExecuteScalar("SELECT [D] FROM [DbTestsColonne]").To<DateTime>() > DateTime.Today.AddDays(-1));
+          }
+        }
+        finally { dm.DropTable(table.Name); }
       }
     }
 

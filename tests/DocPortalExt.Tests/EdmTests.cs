@@ -134,6 +134,7 @@ namespace DocPortalExt.Tests
       using (var config = m_fx.Login())
       using (var archivio = new Archivio("ARC00001", config) { Filter = "[Anno] = 2024", Sort = "[Num_Doc] DESC", PageSize = 2, PageIndex = 1 })
       {
+        Assert.Null(archivio.GetColumnDizionario(new DataColumn("Causale")));   // not open yet: no dictionaries
         Assert.True(archivio.Open());
         Assert.Equal(4, archivio.GetSourceCount());
         ArchivioRecord[] page = archivio.ToArray();

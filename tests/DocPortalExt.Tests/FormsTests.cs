@@ -56,6 +56,11 @@ namespace DocPortalExt.Tests
             Assert.False(new DbElencoTreeData().IsValid);
             Assert.Equal(DbElencoTreeResult.Unknown, new DbElencoTreeData().CheckNodeName("1"));
 
+            // small icons chosen in the designer are written into the form's code
+            Screen.Ensure();
+            using (var tree = new DbElencoTreeControl { LargeIcons = false })
+                Assert.True(System.ComponentModel.TypeDescriptor.GetProperties(tree)["LargeIcons"].ShouldSerializeValue(tree));
+
             using (var config = new EDMConfig())
             {
                 Assert.False(amm.IsAreaExpanded(config));

@@ -67,6 +67,10 @@ namespace DocPortalExt.Tests
             var c = new QueryCondition();
             Assert.True(c.Parse("[X] >= 1 AND [X] <= 9"));
             Assert.Equal(QueryOperator.Between, c.Operator);
+            string notBetween = new QueryCondition().SetColumn("X", QueryOperator.NotBetween, 1, 9).ToString();
+            Assert.True(c.Parse(notBetween));
+            Assert.Equal(QueryOperator.NotBetween, c.Operator);
+            Assert.Equal(notBetween, c.ToString());
         }
 
         [Fact]

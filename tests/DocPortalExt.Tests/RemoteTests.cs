@@ -71,6 +71,30 @@ namespace DocPortalExt.Tests
 
         private T Result<T>(LocalMethod method) => m_service.Deserialize<T>(method.ResponseHeaders[RemoteManager.ResultKey]);
 
+        // A stream that gives a little at a time, as a network stream does
+        private sealed class Trickle : MemoryStream
+        {
+            public Trickle(byte[] data) : base(data) { }
+            public override int Read(byte[] buffer, int offset, int count) => base.Read(buffer, offset, Math.Min(count, 2));
+        }
+
+        [Fact]
+        public void StreamsKeepTheirLimitAndReportFailures()
+        {
+            var sink = new MemoryStream();
+            using (var limiter = new StreamLimiter(sink, 5))
+            {
+                limiter.Write(new byte[3], 0, 3);
+                limiter.Write(new byte[3], 0, 3);
+            }
+            Assert.Equal(5, sink.Length);
+            Assert.Equal(new byte[] { 1, 2, 3, 4 }, new Trickle(new byte[] { 1, 2, 3, 4, 5 }).ReadBytes(4));
+            // a request body with no request to read from fails, it gives no negative count; a refused write fails too
+            Assert.ThrowsAny<Exception>(() => new RequestStream().Read(new byte[4], 0, 4));
+            Assert.ThrowsAny<Exception>(() => new StreamLimiter(new RequestStream(), 4).Read(new byte[4], 0, 4));
+            Assert.ThrowsAny<Exception>(() => new StreamLimiter(new MemoryStream(new byte[4], false), 4).Write(new byte[4], 0, 4));
+        }
+
         [Fact]
         public void ExistsChecksKindsInsideAuthorizedPaths()
         {
@@ -80,6 +104,9 @@ namespace DocPortalExt.Tests
             Assert.True(Result<bool>(Run(new VRFSExists { Path = Path.Combine(m_root, "sub"), Kinds = PathKinds.Both })));
             // I percorsi remoti (come li ricevono i client) valgono per il loro percorso locale
             Assert.True(Result<bool>(Run(new VRFSExists { Path = ((PathItem)file).ToRemote(), Kinds = PathKinds.Files })));
+            PathItem moved = Path.Combine(m_root, "spostata");
+            Assert.True(Result<bool>(Run(new VRFSMoveDirectory { Path = ((PathItem)Path.Combine(m_root, "sub")).ToRemote(), Destination = moved.ToRemote() })));
+            Assert.True(Directory.Exists(moved));
             Assert.Throws<UnauthorizedAccessException>(() => Run(new VRFSExists { Path = Path.GetTempPath() }));
         }
 

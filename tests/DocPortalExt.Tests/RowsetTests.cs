@@ -141,6 +141,7 @@ namespace DocPortalExt.Tests
             {
                 var rs = NewAree();
                 rs.EnableLayout(new RowsetLayout(rs, file, "AREE"));
+                rs.Layout.FontWidth = 8;
                 rs.Layout["AREA"].Width = 120;
                 rs.Layout["AREA"].Position = 0;
                 rs.Layout["ID_PARENT"].IsVisible = false;
@@ -150,6 +151,8 @@ namespace DocPortalExt.Tests
                 other.EnableLayout(new RowsetLayout(other, file, "AREE"));
                 Assert.True(other.Layout.Load());
                 Assert.Equal(120, other.Layout["AREA"].Width);
+                other.Layout.FontWidth = 10;                  // a font a quarter wider widens the columns as much
+                Assert.Equal(150, other.Layout["AREA"].Width);
                 Assert.True(other.Layout["AREA"].IsManualWidth);
                 Assert.False(other.Layout["ID_PARENT"].IsVisible);
                 Assert.Equal("AREA", other.Layout.Sorted()[0].Column.ColumnName);

@@ -20,16 +20,17 @@ namespace DocPortalExt.Tests
 
     sealed class Worker : SimpleWorkerRequest
     {
-      readonly string m_cookie;
-      public Worker(string page, string query, string cookie) : base("/", Path.GetTempPath(), page, query, new StringWriter()) { m_cookie = cookie; }
+      readonly string m_cookie, m_via, m_host;
+      public Worker(string page, string query, string cookie, string via, string host) : base("/", Path.GetTempPath(), page, query, new StringWriter()) { m_cookie = cookie; m_via = via; m_host = host; }
       public override string MapPath(string path) => Path.Combine(Path.GetTempPath(), path.TrimStart('/'));
       public override string GetHttpVerbName() => "POST";
-      public override string GetKnownRequestHeader(int index) => index == HeaderCookie ? m_cookie : base.GetKnownRequestHeader(index);
+      public override string GetKnownRequestHeader(int index) => index == HeaderCookie ? m_cookie : index == HeaderVia ? m_via : base.GetKnownRequestHeader(index);
+      public override string GetServerName() => m_host ?? base.GetServerName();   // the host the request names, as the web server gives it
     }
 
-    HttpContext Request(string page, string query = "", string user = null)
+    HttpContext Request(string page, string query = "", string user = null, string via = null, string host = null)
     {
-      var context = new HttpContext(new Worker(page, query, "ASP.NET_SessionId=" + m_session.SessionID));
+      var context = new HttpContext(new Worker(page, query, "ASP.NET_SessionId=" + m_session.SessionID, via, host));
       SessionStateUtility.AddHttpSessionStateToContext(context, m_session);
       if (user != null) context.User = new GenericPrincipal(new GenericIdentity(user), new string[0]);
       return HttpContext.Current = context;
@@ -70,10 +71,26 @@ namespace DocPortalExt.Tests
     }
 
     [Fact]
+    public void ApplicationAddressIsTheServersOwn()
+    {
+      // The first request names the host it asked for; the address the server calls back (EndSession) is the server's own
+      var app = new Global();
+      typeof(HttpApplication).GetField("context", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(app, Request("default.aspx", host: "portal.example"));
+      var factory = typeof(HttpApplication).Assembly.GetType("System.Web.HttpApplicationFactory");
+      object started = factory.GetField("theFactory", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+      FieldInfo startNeeded = factory.GetField("app_start_needed", BindingFlags.Instance | BindingFlags.NonPublic);
+      startNeeded.SetValue(started, false);
+      try { Invoke(app, "Application_BeginRequest", null, EventArgs.Empty); }
+      finally { startNeeded.SetValue(started, true); }
+      Assert.Equal("http://127.0.0.1", WGlobal.ApplicationUrl);
+    }
+
+    [Fact]
     public void KeepAliveHoldsTheSessionIdleOneEnds()
     {
-      Request("Secure/DbBrowse.aspx", "PageId=p1");
+      Request("Secure/DbBrowse.aspx", "PageId=p1", null, "1.1 proxy");   // through a proxy that names no client
       WSession.Start(HttpContext.Current.Session);
+      Assert.Equal("127.0.0.1", WSession.ClientIP);
       WPage.KeepAlive(true);
       IDataStore page = WSession.Data.Store("MAWPage_Pages").Store("p1");
       DateTime stale = DateTime.UtcNow - WSession.AgeTimeout - TimeSpan.FromSeconds(1);

@@ -57,7 +57,7 @@ namespace ValroVex.DB
             m_catalog.Tables[name].Name = newName;
         }
 
-        private string QueryFunctionCommand(QueryFunction fn, string undefined = null, char delimiter = '\'')
+        private string QueryFunctionCommand(QueryFunction fn, string undefined = null)
         {
             string cmd = null;
 
@@ -69,7 +69,7 @@ namespace ValroVex.DB
             }
 
             if (cmd == null) return undefined;
-            return cmd.AddDelimiters(delimiter);
+            return cmd;
         }
 
         private void ParseDefault(string value, TableColumn column)
@@ -78,7 +78,7 @@ namespace ValroVex.DB
             {
                 column.DefaultFunction = QueryFunction.Undefined;
                 
-                string val = ((string)column.Parse(value, '\'')).RemoveSpaces();
+                string val = value.RemoveSpaces();
                 var values = Enum.GetValues(typeof(QueryFunction));
 
                 foreach (QueryFunction fn in values)
@@ -99,7 +99,7 @@ namespace ValroVex.DB
 
         private string FormatDefault(TableColumn column, char delimiter = '\'')
         {
-            return QueryFunctionCommand(column.DefaultFunction, column.Format(column.Default, delimiter), delimiter);
+            return QueryFunctionCommand(column.DefaultFunction, column.Format(column.Default, delimiter));
         }
 
         private bool IsForeign(Table table, string name)
@@ -174,9 +174,11 @@ namespace ValroVex.DB
                         {
                             case DataTypeEnum.adChar:
                             case DataTypeEnum.adWChar:
+                                item.SizeKind = TableColumnSize.Fixed;
+                                break;
                             case DataTypeEnum.adVarChar:
                             case DataTypeEnum.adVarWChar:
-                                item.SizeKind = TableColumnSize.Fixed;
+                                item.SizeKind = TableColumnSize.Variable;
                                 break;
                             case DataTypeEnum.adLongVarChar:
                             case DataTypeEnum.adLongVarWChar:
@@ -336,7 +338,7 @@ namespace ValroVex.DB
                     int seed = column.IdentitySeed;
                     int incr = column.IdentityIncrement;
 
-                    if (seed > 1 || incr > 1) result += string.Format("({0},{1})", seed, incr);
+                    if (seed != 1 || incr != 1) result += string.Format("({0},{1})", seed, incr);
                 }
                 else
                 {

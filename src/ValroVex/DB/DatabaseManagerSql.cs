@@ -62,14 +62,14 @@ namespace ValroVex.DB
         case QueryFunction.Date: rc = "convert(datetime, convert(varchar, getdate(), 1))"; break;
         case QueryFunction.Time: rc = "convert(datetime, convert(varchar, getdate(), 14))"; break;
       }
-      return rc == null ? undefined : rc.AddDelimiters('\'');
+      return rc ?? undefined;
     }
 
     private void ParseDefault(string value, TableColumn column)
     {
       if (!value.IsNullOrEmpty())
       {
-        value = value.TrimRoundBrackets();
+        value = value.TrimRoundBrackets().TrimRoundBrackets();
         int l;
         if (column.Type == QueryValueType.String)
         {
@@ -78,7 +78,7 @@ namespace ValroVex.DB
         }
 
         column.DefaultFunction = QueryFunction.Undefined;
-        var v = ((string)column.Parse(value, '\'')).RemoveSpaces();
+        var v = value.RemoveSpaces();
         var fn_type = typeof(QueryFunction);
         var fns = Enum.GetValues(fn_type);
         for(var i = 0; i < fns.Length; i++)
@@ -195,7 +195,7 @@ namespace ValroVex.DB
                 break;
               case SqlDbType.UniqueIdentifier: column.Type = QueryValueType.Guid; break;
               case SqlDbType.Variant: column.Type = QueryValueType.Object; break;
-              case SqlDbType.Xml: column.ContainsXml = true; break;
+              case SqlDbType.Xml: column.Type = QueryValueType.String; column.ContainsXml = true; break;
             }
 
             if ((column.Type == QueryValueType.String) || (column.Type == QueryValueType.Binary))
@@ -381,7 +381,7 @@ namespace ValroVex.DB
           {
             case TableColumnDateTime.Date:  if (IsV2008) type = SqlDbType.Date; break;
             case TableColumnDateTime.DateTime2:  if (IsV2008) type = SqlDbType.DateTime2; break;
-            case TableColumnDateTime.DateTimeOffset: if (IsV2008) type = SqlDbType.DateTime2; break;
+            case TableColumnDateTime.DateTimeOffset: if (IsV2008) type = SqlDbType.DateTimeOffset; break;
             case TableColumnDateTime.SmallDateTime: type = SqlDbType.SmallDateTime; break;
             case TableColumnDateTime.Time: if (IsV2008) type = SqlDbType.Time; break;
             case TableColumnDateTime.Timestamp: type = SqlDbType.Timestamp; break;
@@ -431,7 +431,7 @@ namespace ValroVex.DB
           rc += " IDENTITY";
           var seed = column.IdentitySeed;
           var incr = column.IdentityIncrement;
-          if (seed > 1 || incr > 1) rc += "({0},{1})".With(seed,incr);
+          if (seed != 1 || incr != 1) rc += "({0},{1})".With(seed,incr);
         }
         else
         {
@@ -461,7 +461,7 @@ namespace ValroVex.DB
       if (changes.DataType) m_dbc.Execute(string.Format("ALTER TABLE {0} ALTER COLUMN {1}", tbname, ColumnCmd(cnext, false)));
       if (changes.DefaultValue)
       {
-        if (changes.Y.HasDefault) m_dbc.Execute(string.Format("ALTER TABLE {0} ALTER COLUMN {1} DROP DEFAULT", tbname, clname));
+        if (changes.Y.HasDefault) m_dbc.Execute(string.Format("ALTER TABLE {0} DROP CONSTRAINT {1}", tbname, Q.FormatName(m_dbc.ExecuteScalar<string>("SELECT OBJECT_NAME(cdefault) FROM syscolumns WHERE id = OBJECT_ID('" + Literal(table.Name) + "') AND name = '" + Literal(cnext.Name) + "'", null))));
         if (cnext.HasDefault) m_dbc.Execute(string.Format("ALTER TABLE {0} ADD DEFAULT {1} FOR {2}", tbname, FormatDefault(cnext), clname));
       }
     }

@@ -203,6 +203,7 @@ namespace ValroVex.DB
 			IntegratedSecurity=section.GetValue<bool>("IntegratedSecurity",true);
 			User=(string)section.GetValue("User");
 			Password=(string)section.GetValue("Password");
+			Timeout=section.GetValue<int>("Timeout",30);
 			Name=(string)section.GetValue("Name");
 		}
 
@@ -212,6 +213,7 @@ namespace ValroVex.DB
 			section.SetValue("IntegratedSecurity", IntegratedSecurity, DataEncrypt.Default);
 			section.SetValue("User", User, DataEncrypt.Default);
 			section.SetValue("Password", Password, DataEncrypt.Default);
+			section.SetValue("Timeout", Timeout, DataEncrypt.Default);
 			section.SetValue("Name", Name, DataEncrypt.Default);
 		}
 

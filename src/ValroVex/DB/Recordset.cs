@@ -290,7 +290,7 @@ namespace ValroVex.DB
       { if (m_dr.HasRows) m_drc.Cancel();
         Any.DisposeAndNull(ref m_dr);
       }
-      m_drc = null;
+      Any.DisposeAndNull(ref m_drc);
       Any.DisposeAndNull(ref m_drdc);
     }
 

@@ -629,7 +629,7 @@ namespace ValroVex.Data
 		
 		public bool Parse(string commandText)
 		{
-			return Parse(_BeginParse(commandText.ValidString("").Split(';')[0]));
+			return Parse(_BeginParse(System.Text.RegularExpressions.Regex.Match(commandText.ValidString(""), @"^(?:[^';\[]|'[^']*'?|\[[^\]]*\]?)*").Value));
 		}
 		
 		//........................................................................

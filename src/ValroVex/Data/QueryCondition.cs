@@ -173,7 +173,7 @@ namespace ValroVex.Data
 						switch (op)
 						{
 						case QueryOperator.GreaterOrEqual:
-						case QueryOperator.Less:
+						case QueryOperator.Greater:
 
 							int i = sp.CurrentIndex;
 							

@@ -262,7 +262,7 @@ namespace ValroVex.Data
                 if (m_effective == 0)
                     m_effective = m_actual;
                 else if (m_actual > 0)
-                    m_factor = Math.Round(((double)m_actual) / ((double)m_effective));
+                    m_factor = ((double)m_actual) / ((double)m_effective);
             }
         }
 

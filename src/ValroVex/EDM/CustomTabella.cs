@@ -126,7 +126,7 @@ namespace ValroVex.EDM
             {
                 InitColumnsDizionario();
 
-                ColumnDizionario cd = m_colsDiz[ColumnKey(column)] as ColumnDizionario;
+                ColumnDizionario cd = m_colsDiz?[ColumnKey(column)] as ColumnDizionario;
 
                 return cd == null ? null : cd.Copy();
             }

@@ -190,7 +190,7 @@ namespace ValroVex.EDM
 				using (Fault.ActionThrow(FaultSeverity.Warning))
 				using (Utenti U= new Utenti(config))
 				{
-					nome= nome.ValidTrimmedString().ToUpper();
+					nome= nome.ValidTrimmedString()?.ToUpper();
 					if (nome.IsNullOrEmpty()) throw new UtentiException(UtentiExceptionCode.MissingUtente);
 
 					U.OpenRowByName(nome);

@@ -145,7 +145,7 @@ namespace ValroVex.Forms
 
 		[Category("Appearance")]
 		[Description("Flag icone grandi")]
-		[DefaultValue(false)]
+		[DefaultValue(true)]
 		public bool LargeIcons
 		{
 			get { return m_large; }

@@ -193,8 +193,9 @@ namespace ValroVex.Forms
                     factor = ActualSizeFactor;
                     break;
                 case PictureZoom.ActualDPI:
-                    using (Graphics g = CreateGraphics())
-                        factor = g.DpiX / m_image.HorizontalResolution;
+                    if (HasImage)
+                        using (Graphics g = CreateGraphics())
+                            factor = g.DpiX / m_image.HorizontalResolution;
                     break;
                 case PictureZoom.In:
                     factor *= 1.0f + m_zoomIOFactor;
@@ -277,11 +278,13 @@ namespace ValroVex.Forms
                     }
                     break;
             } // switch m_zoom
-            Matrix tx = new Matrix();
-            tx.Scale(m_zoomFactor, m_zoomFactor * m_imageRatio);
-            Point p = AutoScrollPosition;
-            tx.Translate(p.X / m_zoomFactor, p.Y / (m_zoomFactor * m_imageRatio));
-            e.Graphics.Transform = tx;
+            using (Matrix tx = new Matrix())
+            {
+                tx.Scale(m_zoomFactor, m_zoomFactor * m_imageRatio);
+                Point p = AutoScrollPosition;
+                tx.Translate(p.X / m_zoomFactor, p.Y / (m_zoomFactor * m_imageRatio));
+                e.Graphics.Transform = tx;
+            }
             e.Graphics.InterpolationMode = InterpolationMode;
             Rectangle rc = new Rectangle(0, 0, m_image.Width, h);
             e.Graphics.DrawImage(m_image, rc, rc, GraphicsUnit.Pixel);

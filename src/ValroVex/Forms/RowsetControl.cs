@@ -82,6 +82,7 @@ namespace ValroVex.Forms {
 			var ds = DataSource;
 			if(ds is BindingSource) ds = ((BindingSource)ds).DataSource;
 			if(ds == m_source) return;
+			if(Rowset != null && Rowset != m_source) Rowset.Dispose();
 			m_source = ds;
 			var dt = m_source as DataTable;
 			if(dt != null) Rowset = new Rowset(dt);
@@ -395,7 +396,7 @@ namespace ValroVex.Forms {
 
 		private void PaintMarkerCell(DataGridViewCellPaintingEventArgs e) {
 			if(!IsMarker(e.ColumnIndex, e.RowIndex)) return;
-			e.Paint(e.ClipBounds, e.PaintParts & ~DataGridViewPaintParts.ContentBackground);
+			e.Paint(e.ClipBounds, e.PaintParts & ~DataGridViewPaintParts.ContentForeground);
 			var index = e.RowIndex;
 			var header = e.RowIndex == s_topLeft;
 			var marked = !header && IsRowMarked(index);

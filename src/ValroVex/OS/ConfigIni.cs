@@ -217,7 +217,7 @@ namespace ValroVex.OS
 						throw new ArgumentException("Nome del file non specificato");
 
 					// Apre il file
-					using (StreamWriter Strm = new StreamWriter(path, false, Encoding.ASCII))
+					using (StreamWriter Strm = new StreamWriter(path, false, new UTF8Encoding(false)))
 					{
 						// Cicla la scrittura delle linee
 						for (int Count = 0; Count < m_params.Lines.Count; Count++)

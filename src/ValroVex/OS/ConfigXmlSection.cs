@@ -158,7 +158,7 @@ namespace ValroVex.OS
                     if ( recursive )
                         path = ".//" + path;
                     if ( !name.IsNullOrEmpty() )
-                        path += String.Format( "[@{0}=\"{1}\"]", AttributeName( AttributeType.ElementName ), name );
+                        path += String.Format( name.Contains( "\"" ) ? "[@{0}='{1}']" : "[@{0}=\"{1}\"]", AttributeName( AttributeType.ElementName ), name );
                     System.Xml.XmlNodeList nodes = m_node.SelectNodes( path );
                     for ( int i = 0; i < nodes.Count; i++ )
                     {

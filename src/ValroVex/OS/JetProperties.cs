@@ -206,9 +206,10 @@ namespace ValroVex.OS
           name = name.Trim();
           for (int i = 0, n = -1; i<Lines.Count; i++)
           { bool last = (i == Lines.Count - 1);
-            if (last || (ParseLine(Lines[i]) && m_isSection))
+            bool section = ParseLine(Lines[i]) && m_isSection;
+            if (last || section)
             { if (n >= 0)
-              { if (last) i++;
+              { if (last && (!section || IsChildSection && ChildFirstSectionName.Equals(name))) i++;
                 Lines.RemoveRange(n, i - n);
                 i = n;
                 n = -1;

@@ -53,7 +53,7 @@ namespace ValroVex.OS
                     {
                         case xmlRootFatturaPA:
                             string versione = "1.0";
-                            Fault.Try(() => versione = root.GetAttribute("versione"));
+                            Fault.Try(() => versione = root.GetAttribute("versione").ValidTrimmedString(versione));
                             switch (versione)
                             {
                                 case "1.0":

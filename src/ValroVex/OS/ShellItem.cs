@@ -100,7 +100,7 @@ namespace ValroVex.OS
         /// A NetWare Directory Service (NDS) container.
         /// </summary>
         [EnumString("Netware Directory Service Container")]
-        NDSContainer = 0x0000000A
+        NDSContainer = 0x0000000B
     }
     /// <summary>
     /// Defines the known typed identifier.

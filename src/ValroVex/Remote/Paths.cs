@@ -144,7 +144,7 @@ namespace ValroVex.Remote
         protected override void OnValidatePath(IRemoteServiceMethod method)
         {
             method.ValidatePath(Path);
-            method.ValidatePath(Destination);
+            method.ValidatePath(Destination = Destination.ToLocal());
         }
         //----------------------------------------------------------------------------
         protected override void OnExecute(IRemoteServiceMethod method)

@@ -14,7 +14,7 @@ namespace ValroVex.Teamportal
 
 	public class TeamExchange
 	{
-		private const int RSAKeySize = 1024;
+		private const int RSAKeySize = 2048;
 
 		public TeamExchange()
 		{
@@ -91,10 +91,10 @@ namespace ValroVex.Teamportal
 					{
 						RSA.FromXmlString(LoadRSAkeys(fileKeysContainer));
 
-						var stringToEncryptBase64 = new System.Text.ASCIIEncoding();
+						var stringToEncryptBase64 = new System.Text.UTF8Encoding();
 						var byteToEncrypt = stringToEncryptBase64.GetBytes(textToEncrypt);
 
-						var MAX_ENCRYPT_BLOCK = RSAKeySize / 8;
+						var MAX_ENCRYPT_BLOCK = RSA.KeySize / 8;
 						var maxbufferlength = MAX_ENCRYPT_BLOCK - 42;
 						var dataLength = byteToEncrypt.Length;
 						var iterations = dataLength / maxbufferlength;
@@ -125,10 +125,10 @@ namespace ValroVex.Teamportal
 						RSA.FromXmlString(LoadRSAkeys(fileKeysContainer));
 						int Base64StringLength;
 
-						var stringToDecryptBase64 = new System.Text.ASCIIEncoding();
+						var stringToDecryptBase64 = new System.Text.UTF8Encoding();
 						var decryptedByteList = new ArrayList();
 
-						var MAX_DECRYPT_BLOCK = RSAKeySize;
+						var MAX_DECRYPT_BLOCK = RSA.KeySize;
 						var maxdecodelength = (MAX_DECRYPT_BLOCK / 8);
 						if (maxdecodelength % 3 != 0)
 							Base64StringLength = maxdecodelength / 3 * 4 + 4;

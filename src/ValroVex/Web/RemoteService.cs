@@ -431,7 +431,7 @@ namespace ValroVex.Web {
 
                 Fault.Catch(ex);
 
-                return -1;
+                throw;
 
             } // catch
 

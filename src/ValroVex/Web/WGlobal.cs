@@ -351,7 +351,7 @@ namespace ValroVex.Web
 				int port = Request.Url.Port;
 				ApplicationUrl = string.Format("{0}://{1}{2}{3}",
 					Request.Url.Scheme,
-					Request.Url.Host,
+					new UriBuilder { Host = Request.ServerVariables["LOCAL_ADDR"] }.Host,
 					(port == 80) ? "" : ":" + port,
 					Request.ApplicationPath.TrimEnd('/'));
 			}

@@ -333,7 +333,7 @@ namespace ValroVex.Web
 			{
 				var fnr = new ASPFunction({ Url: '{url}' }).Call();
 			}
-			var keepAlive = setInterval(onKeepAlive, {interval});".Replace("{url}", EmbedId(RemoteManager.CommandUrl(WGlobal.ApplicationUrl, RemoteCommand.KeepAlive)))
+			var keepAlive = setInterval(onKeepAlive, {interval});".Replace("{url}", EmbedId(RemoteManager.CommandUrl(Request.Url.GetLeftPart(UriPartial.Authority) + Request.ApplicationPath.TrimEnd('/'), RemoteCommand.KeepAlive)))
 				.Replace("{interval}", RemoteManager.KeepAliveInterval.TotalMilliseconds.ToString());
 			Page.ClientScript.RegisterClientScriptBlock(typeof(WPage), "KeepAlive", keepAliveCode, true);
 

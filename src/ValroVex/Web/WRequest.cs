@@ -22,7 +22,7 @@ namespace ValroVex.Web
 
 		private WRequest()
 		{
-			m_number = s_count++;
+			m_number = System.Threading.Interlocked.Increment(ref s_count) - 1;
 			if(Fault.Debugging) m_chrono = new Chrono(true);
 		}
 
@@ -95,7 +95,7 @@ namespace ValroVex.Web
 				if(request == null) return "";
 				string header = request.ServerVariables["HTTP_VIA"];
 				return (string)new Any(header.IsNullOrEmpty(false) ? request.ServerVariables["REMOTE_ADDR"] :
-					request.ServerVariables["HTTP_X_FORWARDED_FOR"].Split(',')[0]);
+					(request.ServerVariables["HTTP_X_FORWARDED_FOR"] ?? request.ServerVariables["REMOTE_ADDR"]).Split(',')[0]);
 			}
 		}
 		/// <summary>
