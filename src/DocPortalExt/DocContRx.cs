@@ -250,7 +250,7 @@ namespace DocPortalExt
 				}
 			}
 
-			if (m_users != null) m_users.Dispose();
+			Any.DisposeAndNull(ref m_users);
 
 			string str = response;
 

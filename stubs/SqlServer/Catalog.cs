@@ -287,7 +287,7 @@ namespace SqlServerStandIn
         case "money": return 19; case "smallmoney": return 10; case "decimal": return c.Prec; default: return DBNull.Value; }
     }
 
-    static string TypeCode(string t) { return t == "U" ? "U " : t == "V" ? "V " : t == "P" ? "P " : t == "F" ? "F " : t == "D" ? "D " : t; }
+    static string TypeCode(string t) { return t.Length == 1 ? t + " " : t; }   // char(2): one-letter types padded
     static string TypeDesc(string t)
     {
       switch (t) { case "U": return "USER_TABLE"; case "V": return "VIEW"; case "P": return "SQL_STORED_PROCEDURE"; case "PK": return "PRIMARY_KEY_CONSTRAINT";
