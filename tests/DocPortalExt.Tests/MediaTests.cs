@@ -7,7 +7,7 @@ using Xunit;
 
 namespace DocPortalExt.Tests
 {
-  /// <summary>The media archives window (job 14) on the demo database: the archives with CNIPA users, their holder and signers.</summary>
+  /// <summary>The media archives window on the demo database: the archives with CNIPA users, their holder and signers.</summary>
   [Collection("Demo")]
   public class MediaTests
   {

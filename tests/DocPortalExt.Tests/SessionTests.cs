@@ -11,7 +11,7 @@ using Xunit;
 
 namespace DocPortalExt.Tests
 {
-  /// <summary>Sign out and home redirect (job 2), keep-alive and idle session end (job 3), on requests built in memory.</summary>
+  /// <summary>Sign out and home redirect, keep-alive and idle session end, on requests built in memory.</summary>
   [Collection("Demo")]
   public class SessionTests : IDisposable
   {

@@ -13,7 +13,7 @@ using Xunit;
 
 namespace DocPortalExt.Tests
 {
-  /// <summary>The tool windows of the portal frame (step 12) on the demo installation, with a signed-in session.</summary>
+  /// <summary>The tool windows of the portal frame on the demo installation, with a signed-in session.</summary>
   [Collection("Demo")]
   public class WindowsTests
   {

@@ -38,7 +38,7 @@ Ext.onReady(function () {
     Ext.getBody().on('click', list.onClick, list, { delegate: '.mm-window-item' });
 });
 
-/* ===== Archive window (issue 11): ArchivioCtl and the widgets it uses (MMAbstractWindow, MMAbstractGrid, PageSizeChanger,
+/* ===== Archive window: ArchivioCtl and the widgets it uses (MMAbstractWindow, MMAbstractGrid, PageSizeChanger,
    ArchivioIdx, ArchivioSort, Scheda, SchedaPanel, AnyControl, WindowDizionario), fed by Handlers/ArchivioHandler.ashx and
    Handlers/DizionarioDataHandler.ashx; grid preferences through PublicWebMethods.asmx (HttpPost). ===== */
 DocPortal.ws = function (method, params, fn) {
@@ -410,7 +410,7 @@ Ext.define('ArchivioCtl', {
     }
 });
 /* ===== end of the archive window ===== */
-/* ==== Windows (step 12): dossiers, event log, theme, page layout ==== */
+/* ==== Windows: dossiers, event log, theme, page layout ==== */
 DocPortal.Windows = {
     /* Fields of the event log filter (LogViewerGrid) and the SYS_LOG columns they filter. */
     logFields: { txtLogId: 'ID_LOG', txtLogData: 'DATA', txtLogHost: 'HOST', txtLogUtente: 'UTENTE', txtLogDescrizione: 'DESCRIZIONE',
@@ -510,7 +510,7 @@ Ext.onReady(function () {
     Ext.net.root = Ext.net.root || (document.querySelector('link[href*="Content/css/site.css"]') ? document.querySelector('link[href*="Content/css/site.css"]').getAttribute('href').replace(/Content\/css\/site\.css.*$/, '') : '/');
     Ext.net.Bus.subscribe('App.View', function () { DocPortal.Windows.showViewMenu(); });
 });
-/* ==== end of Windows (step 12) ==== */
+/* ==== end of Windows ==== */
 /* The archive list page (Secure/DbBrowse.aspx): the area tree (UI.DbElencoTreeControlWeb) loads the content of an area
    and saves its open/closed state through the page's DirectMethods NodeLoad, NodeExpand and NodeCollapse; the server
    selects archives in the tree and in the list (UI.DbElencoControlWeb). */
@@ -570,7 +570,7 @@ function openPdfNewWindow(url) {
     return !!w;
 }
 
-/* ===== Documents (issue 12): viewer (ViewerPanel: TIFF pages, zoom, rotation), download (DownloadGrid, DownloadHandler),
+/* ===== Documents: viewer (ViewerPanel: TIFF pages, zoom, rotation), download (DownloadGrid, DownloadHandler),
    new record with its file (ArchivioNewRecord, UploadPanel family, UploadFileHandler, ADDRECORD), record deletion
    (REMOVERECORDS), linked documents (ArchivioDocLinks, GETDOCLINKS) and second file (SAVEDOCIMAGE), as buttons of the
    archive window. The page's MessageBus events Archivio.Viewer and Archivio.Download reach AuthenticatedBasePage. ===== */
