@@ -1,5 +1,5 @@
 // Stands in for the embedded ADODB interop types (Microsoft ActiveX Data Objects 2.x, msado15.dll) that the ADOX part
-// (WADOXUtils.cs, ADOXInterop.cs) and DatabaseManagerJet use: only the members called. Compiled, never run (no COM on Mono).
+// (ADOXEmbeddedTypes.cs, ADOXInterop.cs) and DatabaseManagerJet use: only the members called. Compiled, never run (no COM on Mono).
 using System.Collections;
 using System.Runtime.InteropServices;
 

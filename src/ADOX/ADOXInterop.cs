@@ -1,5 +1,5 @@
 // Stands in for the rest of the embedded ADOX interop types (Microsoft ADO Ext. 2.x for DDL and Security, msadox.dll)
-// that DatabaseManagerJet and DatabaseJet use, declared the way WADOXUtils.cs declares its part: only the members called.
+// that DatabaseManagerJet and DatabaseJet use, declared the way ADOXEmbeddedTypes.cs declares its part: only the members called.
 // COM activation does not exist on Mono, so these are compiled, never run.
 using System.Collections;
 using System.Runtime.InteropServices;

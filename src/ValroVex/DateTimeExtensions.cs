@@ -44,12 +44,11 @@ namespace ValroVex
     private static string DTToAuto(DateTime dt, Func<string> dfmt, Func<string> tfmt)
     {
       double od = dt.ToOADate();
-      bool hd = ((od < 0) || (od >= 1)) && (dt.Date.Ticks > 0);
-      TimeSpan ts = dt.TimeOfDay;
-      bool ht = ts.Ticks > 0;
-      if (hd && ht)
+      bool hasDate = ((od < 0) || (od >= 1)) && (dt.Date.Ticks > 0);
+      bool hasTime = dt.TimeOfDay.Ticks > 0;
+      if (hasDate && hasTime)
         return string.Join(" ", dfmt(), tfmt());
-      else if (hd)
+      else if (hasDate)
         return dfmt();
       else
         return tfmt();

@@ -26,7 +26,7 @@ namespace ValroVex {
         if ( m_resourcesType == null ) return m_value;
         string resourcesTypeName = m_resourcesType.FullName;
         System.Reflection.Assembly resourcesAssembly = m_resourcesType.Assembly;
-        string key = (string)m_key;
+        string key = m_key;
         if ( m_key.IsEnum ) key = String.Format( "{0}_{1}", m_key.Type.Name, key );
         try {
           return new System.Resources.ResourceManager( resourcesTypeName, resourcesAssembly ).GetString( key ) ?? key;

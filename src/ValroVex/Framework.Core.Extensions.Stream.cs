@@ -235,7 +235,7 @@ namespace ValroVex
                 if (!stream.BufferedAction((_buffer, _read) => ha.TransformBlock(_buffer, 0, _read, null, 0), length, bufferSize))
                     return null;
                 ha.TransformFinalBlock(new byte[0], 0, 0);
-                return (BinaryData)ha.Hash;
+                return ha.Hash;
             }
             finally
             {

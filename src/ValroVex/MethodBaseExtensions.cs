@@ -16,15 +16,15 @@ namespace ValroVex
         using (Fault.ActionNone(FaultSeverity.Information))
           if (sp.Next() && (sp.Current.Type == ParserTokenType.Block))
             name = string.Format("{0}*", sp.Current.BlockInnerText);
-        Func<string, string> cn = (_name) =>
+        Func<string, string> withoutArity = (_name) =>
         {
           int p = _name.IndexOf('`');
           return (p < 0) ? _name : (_name.Substring(0, p) + "<>");
         };
         name = string.Format("{0}{1}.{2}", 
-          cn(mb.ReflectedType.FullName),
+          withoutArity(mb.ReflectedType.FullName),
           id.IsNull ? "" : id.ToString().AddSquareBrackets(),
-          cn(name));
+          withoutArity(name));
       }
       return name;
     }

@@ -39,13 +39,13 @@ namespace ValroVex
 
                 if (firstType == typeof(Any))
                 {
-                    var fooAny = (Any)value;
-                    value = fooAny.Value;
+                    var anyValue = (Any)value;
+                    value = anyValue.Value;
                     if (value == null) return value;
                     firstType = value.GetType();
                     if ((type == firstType) || (type == typeof(object)) || type.IsAssignableFrom(firstType))
                         return value;
-                    if (provider == null) provider = fooAny.FormatProvider;
+                    if (provider == null) provider = anyValue.FormatProvider;
                 }
 
                 Func<string> str = () => Convert.ToString(value, provider);

@@ -31,9 +31,9 @@ namespace Ext.Net
             return retVal;
         }
 
-        public static bool IsNumber(this Type c)
+        public static bool IsNumber(this Type type)
         {
-            return c == typeof(int) || c == typeof(double) || c == typeof(decimal);
+            return type == typeof(int) || type == typeof(double) || type == typeof(decimal);
         }
 
         public static ModelFieldType MappingType(this Type type)
