@@ -83,22 +83,22 @@ namespace DocPortalExt.UI
                     foreach (ExtNet.DataFilter filter in filters)
                     {
                         string dataIndex = filter.Property;
-                        string field = filter.Value;
+                        string value = filter.Value;
                         switch (dataIndex)
                         {
                             case "ID_LOG":
                             case "RECORD":
-                                result.And(QueryExpression.FromValues(typeof(int), dataIndex, field));
+                                result.And(QueryExpression.FromValues(typeof(int), dataIndex, value));
                                 break;
                             case "DATA":
-                                result.And(QueryExpression.FromValues(typeof(DateTime), dataIndex, field));
+                                result.And(QueryExpression.FromValues(typeof(DateTime), dataIndex, value));
                                 break;
                             case "HOST":
                             case "UTENTE":
                             case "DESCRIZIONE":
                             case "SERIALE":
                             case "FILENAME":
-                                result.And(QueryExpression.FromValues(typeof(string), dataIndex, field));
+                                result.And(QueryExpression.FromValues(typeof(string), dataIndex, value));
                                 break;
                         }
                     }
@@ -108,7 +108,7 @@ namespace DocPortalExt.UI
             {
                 Fault.Catch(ex);
             }
-            return (string)result;
+            return result;
         }
         #endregion
     }

@@ -41,9 +41,9 @@ namespace DocPortalExt.UI
             return GetResourcePath(script.FirstStringOf());
         }
 
-        private string GetResourcePath(string p)
+        private string GetResourcePath(string resourceName)
         {
-            return GetResourceUrl(new ResourceDescriptor(ResourceType.Script, this, ResourceLocationType.Embedded, p));
+            return GetResourceUrl(new ResourceDescriptor(ResourceType.Script, this, ResourceLocationType.Embedded, resourceName));
         }
     }
 }

@@ -26,14 +26,14 @@ namespace DocPortalExt.UI
 		{
 			get
 			{
-				ConfigOptionsCollection t = base.ConfigOptions;
-				t.Add("stateful", false, this.Stateful);
-				t.Add("defaultValue", 10, this.DefValue);
-				t.Add("listeners", new ConfigOption("listeners", new SerializationOptions("listeners", JsonMode.Object), null, this.Listeners));
-				t.Add("directEvents", new ConfigOption("directEvents", new SerializationOptions("directEvents", JsonMode.Object), null, this.DirectEvents));
-				t.Add("stateId", "", this.StateId);
-				t.Add("pageSizes", new ConfigOption("pageSizes", new SerializationOptions("pageSizes", JsonMode.Raw), null, this.PageSizesProxy));
-				return t;
+				ConfigOptionsCollection configOptions = base.ConfigOptions;
+				configOptions.Add("stateful", false, this.Stateful);
+				configOptions.Add("defaultValue", 10, this.DefValue);
+				configOptions.Add("listeners", new ConfigOption("listeners", new SerializationOptions("listeners", JsonMode.Object), null, this.Listeners));
+				configOptions.Add("directEvents", new ConfigOption("directEvents", new SerializationOptions("directEvents", JsonMode.Object), null, this.DirectEvents));
+				configOptions.Add("stateId", "", this.StateId);
+				configOptions.Add("pageSizes", new ConfigOption("pageSizes", new SerializationOptions("pageSizes", JsonMode.Raw), null, this.PageSizesProxy));
+				return configOptions;
 			}
 		}
 
@@ -95,12 +95,12 @@ namespace DocPortalExt.UI
                 }
 
                 int i = 0;
-                int[] n = new int[m_values.Count];
+                int[] sizes = new int[m_values.Count];
 
-                foreach (PageSizeChangerItem n2 in m_values)
-                    n[i++] = n2.Value;
+                foreach (PageSizeChangerItem item in m_values)
+                    sizes[i++] = item.Value;
 
-                return n;
+                return sizes;
             }
         }
 
@@ -242,10 +242,10 @@ namespace DocPortalExt.UI
 		{
 			get
 			{
-				ConfigOptionsCollection t = base.ConfigOptions ;
-				t.Add ("afterChange", new ConfigOption("afterChange", new SerializationOptions ("afterChange", typeof(DirectEventJsonConverter)), null, this.AfterChange));
-				t.Add ("afterRender", new ConfigOption("afterRender", new SerializationOptions ("afterRender", typeof(DirectEventJsonConverter)), null, this.AfterRender));
-				return t;
+				ConfigOptionsCollection configOptions = base.ConfigOptions ;
+				configOptions.Add ("afterChange", new ConfigOption("afterChange", new SerializationOptions ("afterChange", typeof(DirectEventJsonConverter)), null, this.AfterChange));
+				configOptions.Add ("afterRender", new ConfigOption("afterRender", new SerializationOptions ("afterRender", typeof(DirectEventJsonConverter)), null, this.AfterRender));
+				return configOptions;
 			}
 		}
 		
@@ -269,10 +269,10 @@ namespace DocPortalExt.UI
 		[XmlIgnore]
 		public override ConfigOptionsCollection ConfigOptions
 		{ get {
-			ConfigOptionsCollection t = base.ConfigOptions ;
-			t.Add ("afterChange", new ConfigOption("afterChange", new SerializationOptions ("afterChange", typeof(ListenerJsonConverter)), null, this.AfterChange));
-			t.Add ("afterRender", new ConfigOption("afterRender", new SerializationOptions ("afterRender", typeof(ListenerJsonConverter)), null, this.AfterRender));
-			return t;
+			ConfigOptionsCollection configOptions = base.ConfigOptions ;
+			configOptions.Add ("afterChange", new ConfigOption("afterChange", new SerializationOptions ("afterChange", typeof(ListenerJsonConverter)), null, this.AfterChange));
+			configOptions.Add ("afterRender", new ConfigOption("afterRender", new SerializationOptions ("afterRender", typeof(ListenerJsonConverter)), null, this.AfterRender));
+			return configOptions;
 		} }
 		
 		/// <summary>

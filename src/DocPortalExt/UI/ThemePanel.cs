@@ -63,10 +63,10 @@ namespace DocPortalExt.UI
           string themeName;
           string interfaceName;
 
-          Theme defaultTheme = EDMCore.Config.Theme;
+          Theme currentTheme = EDMCore.Config.Theme;
 
-          themeName = defaultTheme.Base.Name;
-          interfaceName = defaultTheme.Base.AllowedInterfaces[defaultTheme.InterfaceIndex].Name;
+          themeName = currentTheme.Base.Name;
+          interfaceName = currentTheme.Base.AllowedInterfaces[currentTheme.InterfaceIndex].Name;
 
           if (themeName.IsNullOrEmpty() || interfaceName.IsNullOrEmpty())
             return;
@@ -87,22 +87,22 @@ namespace DocPortalExt.UI
           gridHeader.SuspendEvents();
           gridHeader.GetStore().DataSource = themeItems;
           gridHeader.GetStore().DataBind();
-          gridHeader.Call("selModel.select", defaultTheme.BaseIndex, true, true);
-          X.Js.Call("selectGridRow", gridHeader.ClientID, defaultTheme.BaseIndex);
+          gridHeader.Call("selModel.select", currentTheme.BaseIndex, true, true);
+          X.Js.Call("selectGridRow", gridHeader.ClientID, currentTheme.BaseIndex);
           gridHeader.ResumeEvents();
 
           gridInterface.SuspendEvents();
           gridInterface.GetStore().DataSource = interfaceItems;
           gridInterface.GetStore().DataBind();
-          gridInterface.Call("selModel.select", defaultTheme.InterfaceIndex, true, true);
-          X.Js.Call("selectGridRow", gridInterface.ClientID, defaultTheme.InterfaceIndex);
+          gridInterface.Call("selModel.select", currentTheme.InterfaceIndex, true, true);
+          X.Js.Call("selectGridRow", gridInterface.ClientID, currentTheme.InterfaceIndex);
           gridInterface.ResumeEvents();
 
           gridSelection.SuspendEvents();
           gridSelection.GetStore().DataSource = selectionItems;
           gridSelection.GetStore().DataBind();
-          gridSelection.Call("selModel.select", defaultTheme.SelectionIndex, true, true);
-          X.Js.Call("selectGridRow", gridSelection.ClientID, defaultTheme.SelectionIndex);
+          gridSelection.Call("selModel.select", currentTheme.SelectionIndex, true, true);
+          X.Js.Call("selectGridRow", gridSelection.ClientID, currentTheme.SelectionIndex);
           gridSelection.ResumeEvents();
         }
       }
@@ -208,13 +208,13 @@ namespace DocPortalExt.UI
 
       for (int i = 0; i < theme.AllowedBases.Count; i++)
       {
-        ThemeBase themeItem = theme.AllowedBases[i];
+        ThemeBase themeBase = theme.AllowedBases[i];
 
         items.Add(new ThemeItem
         {
-          Name = themeItem.Name,
-          Description = themeItem.Description,
-          Interfaces = GetInterfaceItems(themeItem.Name)
+          Name = themeBase.Name,
+          Description = themeBase.Description,
+          Interfaces = GetInterfaceItems(themeBase.Name)
         });
       }
       return items;

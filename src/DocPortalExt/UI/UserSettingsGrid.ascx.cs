@@ -35,18 +35,18 @@ namespace DocPortalExt.UI
         this.ViewerPosition = "ThreePanels";
 
       }
-      private string sl;
+      private string language;
       public string Language
       {
-        get { return sl; }
-        set { sl = value; }
+        get { return language; }
+        set { language = value; }
       }
 
-      private string sm;
+      private string viewerPosition;
       public string ViewerPosition
       {
-        get { return sm; }
-        set { sm = value; }
+        get { return viewerPosition; }
+        set { viewerPosition = value; }
       }
     }
 

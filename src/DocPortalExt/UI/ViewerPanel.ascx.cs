@@ -21,7 +21,7 @@ namespace DocPortalExt.UI
 
 		public PathItem Path
 		{
-			get { return (PathItem) ViewState[$"path{ID}"].To<string>(""); }
+			get { return ViewState[$"path{ID}"].To<string>(""); }
 			set { ViewState[$"path{ID}"] = value; }
 		}
 
@@ -39,9 +39,9 @@ namespace DocPortalExt.UI
 					return res;
 				try
 				{
-					using (var ignore = ActionThrow(FaultSeverity.Warning))
+					using (ActionThrow(FaultSeverity.Warning))
 					{
-						using (var fs = new System.IO.FileStream((string) Path, System.IO.FileMode.Open, System.IO.FileAccess.Read))
+						using (var fs = new System.IO.FileStream(Path, System.IO.FileMode.Open, System.IO.FileAccess.Read))
 						{
 							using (var img = Image.FromStream(fs))
 							{
@@ -69,16 +69,16 @@ namespace DocPortalExt.UI
 			base.OnLoad(e);
 			try
 			{
-				using (var ignore = ActionThrow(FaultSeverity.Warning))
+				using (ActionThrow(FaultSeverity.Warning))
 				{
 					if (!Path.IsSet)
 						return;
 					var url = SiteFunc.ReverseMapPath(Path);
-					Action<string> loadUrl = delegate(string r)
+					Action<string> loadUrl = delegate(string loaderUrl)
 					{
 						pnlViewer.Loader = new ComponentLoader();
 						pnlViewer.Loader.LoadMask.ShowMask = true;
-						pnlViewer.Loader.Url = r;
+						pnlViewer.Loader.Url = loaderUrl;
 					};
 					switch (Extension)
 					{
@@ -120,7 +120,7 @@ namespace DocPortalExt.UI
 		{
 			try
 			{
-				using (var ignore = ActionThrow(FaultSeverity.Warning))
+				using (ActionThrow(FaultSeverity.Warning))
 				{
 					switch (Extension)
 					{
@@ -144,7 +144,7 @@ namespace DocPortalExt.UI
 		{
 			try
 			{
-				using (var ignore = ActionThrow(FaultSeverity.Warning))
+				using (ActionThrow(FaultSeverity.Warning))
 				{
 					if (Extension != "tif" && Extension != "tiff")
 						return;
@@ -166,23 +166,23 @@ namespace DocPortalExt.UI
 		{
 			try
 			{
-				using (var ignore = ActionThrow(FaultSeverity.Warning))
+				using (ActionThrow(FaultSeverity.Warning))
 				{
 					X.Call("removeAllSprite", draw.BaseClientID);
 					draw.RemoveAll();
 					if (!file.IsSet || !file.FileExists())
 						return;
-					var flag = true;
+					var waitingForFile = true;
 					var now = DateTime.Now;
-					while (flag)
+					while (waitingForFile)
 					{
 						var span = DateTime.Now.Subtract(now);
 						if (!file.IsFileInUse() || span.Seconds > 5)
-							flag = false;
+							waitingForFile = false;
 					}
 					int height;
 					int width;
-					using (var fs = new System.IO.FileStream((string) file, System.IO.FileMode.Open, System.IO.FileAccess.Read))
+					using (var fs = new System.IO.FileStream(file, System.IO.FileMode.Open, System.IO.FileAccess.Read))
 					{
 						using (var image = Image.FromStream(fs))
 						{
@@ -193,13 +193,13 @@ namespace DocPortalExt.UI
 					draw.SetSize(width, height);
 					var sprite = new Sprite
 					{
-						Height = new int?(height),
+						Height = height,
 						SpriteID = "img" + ID,
 						Src = SiteFunc.ReverseMapPath(file),
 						Type = SpriteType.Image,
 						X = 0,
 						Y = 0,
-						Width = new int?(width)
+						Width = width
 					};
 					draw.Add(sprite);
 					sprite.Show(true);
@@ -216,13 +216,13 @@ namespace DocPortalExt.UI
 		{
 			if (start < 0)
 				start = 0;
-			var pathItemArray = new PathItem[PagesFile.Length];
+			var pages = new PathItem[PagesFile.Length];
 			using (var taskControl = new TaskControl(null))
 			{
-				for (var index = start; index < pathItemArray.Length && !taskControl.Canceled; ++index)
-					pathItemArray[index] = ExtractTiffPage(file, index + 1);
+				for (var index = start; index < pages.Length && !taskControl.Canceled; ++index)
+					pages[index] = ExtractTiffPage(file, index + 1);
 			}
-			return pathItemArray;
+			return pages;
 		}
 
 		private PathItem ExtractTiffPage(PathItem file, int page)
@@ -232,15 +232,15 @@ namespace DocPortalExt.UI
 			{
 				try
 				{
-					using (var ignore = ActionThrow(FaultSeverity.Warning))
+					using (ActionThrow(FaultSeverity.Warning))
 					{
-						using (var fs = new System.IO.FileStream((string) file, System.IO.FileMode.Open, System.IO.FileAccess.Read))
+						using (var fs = new System.IO.FileStream(file, System.IO.FileMode.Open, System.IO.FileAccess.Read))
 						{
 							using (var image = Image.FromStream(fs))
 							{
 								var fd = new System.Drawing.Imaging.FrameDimension(image.FrameDimensionsList[0]);
 								image.SelectActiveFrame(fd, page - 1);
-								image.Save((string) path, System.Drawing.Imaging.ImageFormat.Png);
+								image.Save(path, System.Drawing.Imaging.ImageFormat.Png);
 								fs.Close();
 								fs.Dispose();
 								image.Dispose();
