@@ -380,7 +380,7 @@ CREATE TABLE [SYS_LOG] (
 )
 GO
 
--- Archive ARC00001 "Fatture fornitori": the table is named by its DB_ELENCO.SYS_SERIALE (Archivio.2.cs).
+-- Archive ARC00001 "Fatture fornitori": the table is named by its DB_ELENCO.SYS_SERIALE (ArchivioRecord.cs).
 -- Indexes are named CUR_<SERIALE><name>: Archivio.Indexes strips the CUR_<SERIALE> prefix.
 CREATE TABLE [ARC00001] (
   [SYS_RECORD] INT IDENTITY(1,1) NOT NULL,

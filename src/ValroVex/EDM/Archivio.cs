@@ -150,8 +150,8 @@ namespace ValroVex.EDM
       // lettura record
       using (Fault.ActionNone(FaultSeverity.Information))
       {
-        using (Archivio a = new Archivio(seriale,config))
-          return a.OpenRowById(record) && !a.IsEmpty ? a.Row.Copy() : null;
+        using (Archivio archivio = new Archivio(seriale,config))
+          return archivio.OpenRowById(record) && !archivio.IsEmpty ? archivio.Row.Copy() : null;
       }
     }
     protected override void OnRowCreating(System.Data.DataTableNewRowEventArgs e)
@@ -173,8 +173,7 @@ namespace ValroVex.EDM
       // chiave descrizione
       TableKey key = Indexes.Item(m_info.SysIndexDescr);
       if (key != null) {
-        TableKeyColumnCollection cols = key.Columns;
-        foreach (var col in cols) a.Add(col.Name);
+        foreach (var col in key.Columns) a.Add(col.Name);
       }
       // ok
       return a.ToArray();
@@ -248,15 +247,15 @@ namespace ValroVex.EDM
                 return new QueryCondition().SetColumn("ID_QUERY",QueryOperator.In,QuerySelect.Simple(Query.FormatName("ID_QUERY"),Query.FormatName("DB_QUERYUTENTI"),w));
               };
             // filtri utente generali
-            using (DbQuery q0 = new DbQuery(Config))
+            using (DbQuery generalQueries = new DbQuery(Config))
             {
               QueryExpression w = new QueryExpression();
-              q0.Filter = getFilterQuery(null);
-              q0.Sequential = true;
-              if (!tc.Canceled && q0.Open()) while (!tc.Canceled && q0.MoveNext()) {
+              generalQueries.Filter = getFilterQuery(null);
+              generalQueries.Sequential = true;
+              if (!tc.Canceled && generalQueries.Open()) while (!tc.Canceled && generalQueries.MoveNext()) {
                 // lettura filtro
                 QueryExpression q = new QueryExpression();
-                DbQueryRecord row = q0.Row;
+                DbQueryRecord row = generalQueries.Row;
                 using (Fault.ActionNone(FaultSeverity.Information))
                 {
                   // elaborazione filtro
@@ -270,14 +269,14 @@ namespace ValroVex.EDM
               m.And(w);
             }
             // archivio corrente
-            using (DbQuery q1 = new DbQuery(Config))
+            using (DbQuery archivioQueries = new DbQuery(Config))
             {
-              q1.Filter = getFilterQuery(m_info.SysSeriale);
-              q1.Sequential = true;
-              if (!tc.Canceled && q1.Open()) while (!tc.Canceled && q1.MoveNext()) {
+              archivioQueries.Filter = getFilterQuery(m_info.SysSeriale);
+              archivioQueries.Sequential = true;
+              if (!tc.Canceled && archivioQueries.Open()) while (!tc.Canceled && archivioQueries.MoveNext()) {
                 // lettura filtro
                 QueryExpression q = new QueryExpression();
-                DbQueryRecord row = q1.Row;
+                DbQueryRecord row = archivioQueries.Row;
                 using (Fault.ActionNone(FaultSeverity.Information))
                 {
                   if (!q.Parse(row.SysQuery) || !q.FixByRecordset(rs)) throw new InvalidOperationException(string.Format("Il filtro '{0}' non è scritto correttamente",row.Query));
@@ -374,9 +373,9 @@ namespace ValroVex.EDM
               // dimensioni
               Any val = ols != null ? ols.GetValue(name) : Any.Null;
               if (!val.IsNull) {
-                ParamCollection ack = ParamCollection.ByPipe.FromString(val);
-                col.Position = ack[0].To<int>(-1);
-                col.Width = (int)ack[1];
+                ParamCollection positionWidth = ParamCollection.ByPipe.FromString(val);
+                col.Position = positionWidth[0].To<int>(-1);
+                col.Width = (int)positionWidth[1];
               }
             }
           }

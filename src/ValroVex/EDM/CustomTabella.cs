@@ -21,7 +21,7 @@ namespace ValroVex.EDM
             OnInit();
         }
 
-        protected CustomTabella(DbElencoRecord info, EDMConfig config = null) : base(config, info == null ? (string)null : info.SysSeriale)
+        protected CustomTabella(DbElencoRecord info, EDMConfig config = null) : base(config, info == null ? null : info.SysSeriale)
         {
             m_info = info;
             OnInit();
@@ -167,7 +167,7 @@ namespace ValroVex.EDM
                     if (column == null)
                         throw new RowsetException(RowsetExceptionCode.MissingColumnName);
 
-                    Fault.DebugInit(new Any((object)(m_nested > 0 ? string.Format("+{0}", m_nested) : null), null));
+                    Fault.DebugInit(new Any(m_nested > 0 ? string.Format("+{0}", m_nested) : null, null));
 
                     if (m_cdStates == null)
                     {
@@ -179,8 +179,8 @@ namespace ValroVex.EDM
 
                         m_cdStates = new Hashtable();
 
-                        foreach (DictionaryEntry entry2 in m_colsDiz)
-                            m_cdStates.Add(entry2.Key, new CDState(entry2.Value as ColumnDizionario));
+                        foreach (DictionaryEntry pair in m_colsDiz)
+                            m_cdStates.Add(pair.Key, new CDState(pair.Value as ColumnDizionario));
                     }
 
                     CDState state = m_cdStates[ColumnKey(column)] as CDState;

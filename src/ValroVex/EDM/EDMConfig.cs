@@ -155,7 +155,7 @@ namespace ValroVex.EDM
 			{
 				Fault.Catch(ex, nome);
 			}
-			if (ok && (object)EDMCore.Config == (object)this) EDMCore.UpdateSession(this);
+			if (ok && EDMCore.Config == this) EDMCore.UpdateSession(this);
 			return ok;
 		}
 

@@ -58,8 +58,7 @@ namespace ValroVex.EDM
                 {
                     // Cerca la base applicativa dalla directory di caricamento
                     PathItem mainPath = AppCore.MainPath;
-                    var names = Enum.GetValues(typeof(EDMBaseApp));
-                    foreach (EDMBaseApp baseApp in names)
+                    foreach (EDMBaseApp baseApp in Enum.GetValues(typeof(EDMBaseApp)))
                     {
                         PathItem exePath = mainPath.Append(GetName(baseApp)).NewExtension("exe", false);
                         if (exePath.FileExists())
@@ -82,7 +81,7 @@ namespace ValroVex.EDM
             }
         } // BaseApp
 
-        public static void UnkownBaseAppException()
+        public static void UnknownBaseAppException()
         {
             if (BaseApp == EDMBaseApp.Unknown)
                 throw new InvalidOperationException("Applicazione base sconosciuta");
@@ -128,8 +127,7 @@ namespace ValroVex.EDM
                 {
                     s_module = EDMModule.Base; // Se non viene trovato un titolo equivalente al titolo della base applicativa
                     String curTitle = AppCore.Title.ValidTrimmedString("");
-                    var names = Enum.GetValues(typeof(EDMModule));
-                    foreach (EDMModule module in names)
+                    foreach (EDMModule module in Enum.GetValues(typeof(EDMModule)))
                     {
                         if (curTitle.EqualsNoCase(GetModuleTitle(module)))
                         {
@@ -165,7 +163,7 @@ namespace ValroVex.EDM
         {
             get
             {
-                UnkownBaseAppException();
+                UnknownBaseAppException();
                 return new EDMCoreSettings();
             }
         } // Settings
@@ -177,7 +175,7 @@ namespace ValroVex.EDM
             get { return AppSession.Data[s_config].To<EDMConfig>(); }
             set
             {
-                if ((object)value == (object)Config)
+                if (value == Config)
                     return;
                 AppSession.Data[s_config] = value;
                 UpdateSession(value);
@@ -191,17 +189,17 @@ namespace ValroVex.EDM
         } // DisposeConfig
 
         [ThreadStatic]
-        static Boolean s_code;
+        static Boolean s_updating;
 
         internal static void UpdateSession(EDMConfig config, EDMUpdateItems items = EDMUpdateItems.All)
         {
             EDMConfig curConfig = Config;
             Boolean curExist = curConfig != null;
             Boolean newExist = config != null;
-            Boolean same = (object)config == (object)curConfig;
-            if ((newExist && !same) || s_code)
+            Boolean same = config == curConfig;
+            if ((newExist && !same) || s_updating)
                 return;
-            s_code = true;
+            s_updating = true;
             if (curExist && !newExist)
             {
                 if (items.HasFlag(EDMUpdateItems.Culture))
@@ -224,7 +222,7 @@ namespace ValroVex.EDM
                 if (upCulture || upUICulture)
                     AppCore.UpdateThreadCultures();
             }
-            s_code = false;
+            s_updating = false;
             return;
         } // UpdateSession
 
@@ -243,7 +241,7 @@ namespace ValroVex.EDM
             {
                 using (Fault.ActionThrow(FaultSeverity.Warning))
                 {
-                    remote = new EDMRemoteClient(url, (PathItem)publicKey, default(Passcode));
+                    remote = new EDMRemoteClient(url, publicKey, default(Passcode));
                     ValroVex.Remote.RemoteClient.DefaultClient.DisposeIfValid();
                     ValroVex.Remote.RemoteClient.DefaultClient = remote;
                 }
@@ -268,7 +266,7 @@ namespace ValroVex.EDM
             {
                 using (Fault.ActionThrow(FaultSeverity.Warning))
                 {
-                    UnkownBaseAppException();
+                    UnknownBaseAppException();
                     // Verifica gli argomenti
                     dbSeriale = dbSeriale.ValidTrimmedString();
                     if (dbSeriale == null)

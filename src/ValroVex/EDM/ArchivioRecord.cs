@@ -364,8 +364,7 @@ namespace ValroVex.EDM
             {
               var main = r;
               r = PathItem.Empty;
-              var es = Archivio.FileTypeExtensions(type);
-              foreach (var e in es)
+              foreach (var e in Archivio.FileTypeExtensions(type))
               {
                 var t = main.AppendExtension(e);
                 if (t.FileExists())
@@ -447,7 +446,7 @@ namespace ValroVex.EDM
               // Se è una copia ottiene il nome dell'origine
               var origine = (PathItem)SysOrigine;
               if (origine.Extensions().EqualsNoCase(PathHelper.ExtensionsOf(SysFilename)))
-                r = (string)((PathItem)origine.Name(false)).NewExtensionFor(file.Extensions(), false);
+                r = ((PathItem)origine.Name(false)).NewExtensionFor(file.Extensions(), false);
               break;
           }
         }
@@ -622,7 +621,7 @@ namespace ValroVex.EDM
       internal bool PostUpdateFiles()
       {
         var r = true;
-        var nf = (Row.RowState == DataRowState.Unchanged);
+        var wasUnchanged = (Row.RowState == DataRowState.Unchanged);
         var backupFolder = PathItem.Empty;
         Func<PathItem, PathItem> _BackupName = _file => { return backupFolder.Append(_file.Name()); };
         var backupFiles = new PathItemCollection();
@@ -793,14 +792,14 @@ namespace ValroVex.EDM
             // Se il record non è modificato vuol dire che teoricamente non ci dovrebbe essere non solo nessuna modifica
             // nel database, ma nemmeno nel record stesso, quindi si dovrebbe ottenere anche il nuovo file aggiornato,
             // per questo motivo è necessario accettare le modifice in caso di un record non modificato.
-            if (nf)
+            if (wasUnchanged)
               Row.AcceptChanges();
           }
         }
         catch (Exception e)
         {
           r = false;
-          if (nf)
+          if (wasUnchanged)
             Row.RejectChanges();
           Fault.Catch(e);
         }
