@@ -130,7 +130,7 @@ namespace DocPortalExt
         }
         
         [DirectMethod]
-        public bool IsSiteAdmininistrator()
+        public bool IsSiteAdministrator()
         {
             return SiteFunc.IsSiteAdministrator;
         }

@@ -97,7 +97,7 @@ namespace DocPortalExt
                             //Authenticating user
                             FormsAuthentication.SetAuthCookie(username, true);
 
-                            bool inserted = ValroVex.EDM.EDMCore.Config.LogEvent(ValroVex.EDM.SysLogDescrizione.TeamPortalLogin, null, -1, null);
+                            ValroVex.EDM.EDMCore.Config.LogEvent(ValroVex.EDM.SysLogDescrizione.TeamPortalLogin, null, -1, null);
 
                             if (tpsession.xmlsessione.preferenze.newlook.Int32() >= 1)
                             {
@@ -119,7 +119,7 @@ namespace DocPortalExt
                         else
                         {
                             //login failed
-                            bool inserted = ValroVex.EDM.EDMCore.Config.LogEvent(ValroVex.EDM.SysLogDescrizione.LoginFailed, null, -1, null);
+                            ValroVex.EDM.EDMCore.Config.LogEvent(ValroVex.EDM.SysLogDescrizione.LoginFailed, null, -1, null);
                         }
                     }
                     else

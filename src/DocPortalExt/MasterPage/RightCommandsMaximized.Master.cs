@@ -58,11 +58,11 @@ namespace DocPortalExt.MasterPage
 			{
 				Action<String> HideTR = (name) =>
 					{
-						var exName = X.Get(name);
-						if (exName != null)
+						var element = X.Get(name);
+						if (element != null)
 						{
-							exName.Hide();
-							exName.SetStyle("display", "none");
+							element.Hide();
+							element.SetStyle("display", "none");
 						}
 					};
 

@@ -332,7 +332,7 @@ namespace DocPortalExt.Secure
 					list.Add(new ArchivioInfo()
 					{
 						Serial = key,
-						Name   = (string)section.GetValue(key)
+						Name   = section.GetValue(key)
 					});
 			}
 

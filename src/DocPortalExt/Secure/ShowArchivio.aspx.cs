@@ -30,9 +30,7 @@ namespace DocPortalExt.Secure
         {
             get
             {
-                var data = Data["SysRecords" + ID];
-
-                if (data == null)
+                if (Data["SysRecords" + ID] == null)
                     SysRecords = new System.Collections.Hashtable();
 
                 return Data["SysRecords" + ID].To<System.Collections.Hashtable>();
@@ -62,7 +60,7 @@ namespace DocPortalExt.Secure
             {
                 using (Fault.ActionThrow(FaultSeverity.Warning))
                 {
-					var d = "";
+					var title = "";
                 // Recupero il controllo per sapere se viene chiamato in una finestra corretta
                 var winId = Request.QueryString["winName"] ?? Id ?? "";
 
@@ -73,9 +71,9 @@ namespace DocPortalExt.Secure
 					if (!IsPostBack)
 					{
 						this.SysRecords = null;
-						d = Request.QueryString["name"] ?? "";
-						if(!d.IsNullOrEmpty(false))
-						this.Title = d;
+						title = Request.QueryString["name"] ?? "";
+						if(!title.IsNullOrEmpty(false))
+						this.Title = title;
 					}
 
 				}
