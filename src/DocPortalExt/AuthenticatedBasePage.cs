@@ -14,12 +14,12 @@ namespace DocPortalExt
 {
     public class AuthenticatedBasePage : BasePage
     {
-        private AuthenticationKind fs;
+        private AuthenticationKind authKind;
 
         public AuthenticationKind AuthKind
         {
-            get { return fs; }
-            set { fs = value; }
+            get { return authKind; }
+            set { authKind = value; }
         }
 
         private List<DocumentItem> ListDoc
@@ -170,9 +170,9 @@ namespace DocPortalExt
                                 if (!newStyle.FileExists())
                                     srcStyle.CopyFileTo(newStyle);
                                 xslOut.DeleteFile(false);
-                                var xlstTrans = new XslCompiledTransform();
-                                xlstTrans.Load(newStyle);
-                                xlstTrans.Transform(d.Path, xslOut);
+                                var xslTransform = new XslCompiledTransform();
+                                xslTransform.Load(newStyle);
+                                xslTransform.Transform(d.Path, xslOut);
                                 path = xslOut;
                             }
                         }
@@ -220,9 +220,9 @@ namespace DocPortalExt
                     Width = 630
                 };
             window.DirectEvents.Close.Event += (sender, args) => Windows &= ~WindowKind.AppSettings;
-            var appTmp = LoadControl("~/UI/AppSettingsTab.ascx") as AppSettingsTab;
-            appTmp.ID = "uiAppSettings" + this.ID;
-            window.ContentControls.Add(appTmp);
+            var uiAppSettings = LoadControl("~/UI/AppSettingsTab.ascx") as AppSettingsTab;
+            uiAppSettings.ID = "uiAppSettings" + this.ID;
+            window.ContentControls.Add(uiAppSettings);
             Form.Controls.Add(window);
 
             if (render)
@@ -344,9 +344,9 @@ namespace DocPortalExt
                     Width = 350
                 };
             window.DirectEvents.Close.Event += (sender, args) => Windows &= ~WindowKind.UserSettings;
-            var uiLog = LoadControl("~/UI/UserSettingsGrid.ascx") as UserSettingsGrid;
-            uiLog.ID = "uiUserSettings" + this.ID;
-            window.ContentControls.Add(uiLog);
+            var uiUserSettings = LoadControl("~/UI/UserSettingsGrid.ascx") as UserSettingsGrid;
+            uiUserSettings.ID = "uiUserSettings" + this.ID;
+            window.ContentControls.Add(uiUserSettings);
             Form.Controls.Add(window);
 
             if (render)

@@ -61,11 +61,11 @@ namespace DocPortalExt
         {
             base.OnPreRender(e);
 
-            var css2 = ResolveUrl("~/Content/css/jquery.cookiebar.css");
+            var cookieBarCss = ResolveUrl("~/Content/css/jquery.cookiebar.css");
 
-            var js2 = ResolveUrl("~/Scripts/jquery.cookiebar.js");
+            var cookieBarJs = ResolveUrl("~/Scripts/jquery.cookiebar.js");
 
-            if (RegisterStyle(css2) && RegisterScript("CookiebarJS", js2)) {
+            if (RegisterStyle(cookieBarCss) && RegisterScript("CookiebarJS", cookieBarJs)) {
                 ClientScript.RegisterClientScriptBlock(GetType(), "Cookiebar", @"
 					$(document).ready(function () {{
 						$.cookieBar({{
@@ -123,12 +123,12 @@ namespace DocPortalExt
             {
                 using (Fault.ActionThrow(FaultSeverity.Warning))
                 {
-                    var cc = new HtmlGenericControl();
-                    cc.TagName = "link";
-                    cc.Attributes.Add("href", path);
-                    cc.Attributes.Add("rel", "stylesheet");
-                    cc.Attributes.Add("type", "text/css");
-                    Header.Controls.Add(cc);
+                    var link = new HtmlGenericControl();
+                    link.TagName = "link";
+                    link.Attributes.Add("href", path);
+                    link.Attributes.Add("rel", "stylesheet");
+                    link.Attributes.Add("type", "text/css");
+                    Header.Controls.Add(link);
 
                     return true;
                 }

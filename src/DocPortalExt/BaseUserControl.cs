@@ -69,8 +69,7 @@ namespace DocPortalExt
             // (u.firstname='nome' or u.firstname='' or u.firstname is null)
             else if (type == typeof(string))
             {
-                bool isnull = value.ToUpper().Contains(MACRO_FILTER_NULL);
-                if (!isnull)
+                if (!value.ToUpper().Contains(MACRO_FILTER_NULL))
                 {
                     exp.And(QueryExpression.FromValues(type, name, value));
                 }
@@ -213,8 +212,7 @@ namespace DocPortalExt
                                         continue;
 								
                                     // facendo found="cal" ricerca anche found="CalPO-1233" ed anche found="altro vale Cal"
-                                    bool isnull = word.ToUpper().Contains(MACRO_FILTER_NULL);
-                                    if (!isnull)
+                                    if (!word.ToUpper().Contains(MACRO_FILTER_NULL))
                                     {
                                         QueryCondition cond = new QueryCondition().SetColumn(name, QueryOperator.Like, Query.FormatLikeValue(word, QueryLikeMode.Partial), new Any());
                                         expr.Or(cond);

@@ -104,7 +104,7 @@ namespace DocPortalExt
 
 				if (drUser != null)
 				{
-					string pwd = (string)drUser.GetValue(PWD_REMOTE);
+					string pwd = drUser.GetValue(PWD_REMOTE);
 
 					if (pwd.EqualsCase(m_request.PwdUser)) valid = true;
 				}
@@ -120,9 +120,7 @@ namespace DocPortalExt
 		{
 			get
 			{
-				bool enabled = true;
-
-				return enabled;
+				return true;
 			}
 		}
 
@@ -187,9 +185,7 @@ namespace DocPortalExt
 				}
 			}
 
-			string str = response;
-
-			return str;
+			return response;
 		}
 
 		#endregion
@@ -242,9 +238,9 @@ namespace DocPortalExt
 								Token = SignToken(System.DateTime.Now.Ticks.To(""), m_request.Db, m_request.IdUser),
 								Db = m_request.Db,
 								IdUser = m_request.IdUser,
-								Denominazione = (string)drUser.GetValue(CONTRIBUENTE_DENOMINAZIONE),
-								CodFisc = (string)drUser.GetValue(CONTRIBUENTE_COD_FISC),
-								Piva = (string)drUser.GetValue(CONTRIBUENTE_PAR_IVA)
+								Denominazione = drUser.GetValue(CONTRIBUENTE_DENOMINAZIONE),
+								CodFisc = drUser.GetValue(CONTRIBUENTE_COD_FISC),
+								Piva = drUser.GetValue(CONTRIBUENTE_PAR_IVA)
 							};
 					}
 				}
@@ -252,9 +248,7 @@ namespace DocPortalExt
 
 			Any.DisposeAndNull(ref m_users);
 
-			string str = response;
-
-			return str;
+			return response;
 		}
 
 		#endregion
@@ -315,9 +309,9 @@ namespace DocPortalExt
 
 							PathItem pThisFile = m_docfolder.Append(new PathItem("TCP_{0}_{1}".With(request.EsitoData.IdUser, GetSequence())).Name());
 
-							PathItem actextension = ((string)fileUploaded.FileName).To<PathItem>();
+							PathItem uploadedName = fileUploaded.FileName.To<PathItem>();
 
-							file = pThisFile.NewExtension(actextension.Extension().ToLower(), false);
+							file = pThisFile.NewExtension(uploadedName.Extension().ToLower(), false);
 							xml = file.NewExtension("xml");
 
 							using (FileStream outStream = new FileStream(file, FileMode.Create))
@@ -348,9 +342,7 @@ namespace DocPortalExt
 				}
 			}
 
-			string str = response;
-
-			return str;
+			return response;
 		}
 
 		#endregion

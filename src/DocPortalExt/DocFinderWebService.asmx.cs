@@ -64,10 +64,10 @@ namespace DocPortalExt
             ValroVex.Fault.DebugWrite("AC: DocumentRequest (SetEDMConfig): " + timeSetEDMConfig.Elapsed.ToAutoUnitString());
 
             ValroVex.Chrono timeValidateUser = new ValroVex.Chrono(true);
-            bool validu = Membership.ValidateUser(login, password);
+            bool isUserValid = Membership.ValidateUser(login, password);
             timeValidateUser.Stop();
             ValroVex.Fault.DebugWrite("AC: DocumentRequest (Validate user): " + timeValidateUser.Elapsed.ToAutoUnitString());
-            if (!validu)
+            if (!isUserValid)
             {
                 docFinderWebXML.OUTPUT.Errore = "login fallito.";
                 EDM.EDMCore.Config.LogEvent(EDM.SysLogDescrizione.LoginFailed);
@@ -116,8 +116,7 @@ namespace DocPortalExt
                             string httpUrl = HttpContext.Current.Request.Url.GetComponents(UriComponents.AbsoluteUri, UriFormat.SafeUnescaped);
                             string baseUrl = httpUrl.Replace(httpRawUrl, "");
 
-                            string relativeFilePdf = baseUrl + SiteFunc.ReverseMapPath(cryptedPdf);
-                            docFinderWebXML.OUTPUT.NomeFile = relativeFilePdf;
+                            docFinderWebXML.OUTPUT.NomeFile = baseUrl + SiteFunc.ReverseMapPath(cryptedPdf);
                             docFinderWebXML.OUTPUT.DescrFile = archivioRecord.SysDescr;
 
                             timeElaborazione.Stop();

@@ -61,8 +61,7 @@ namespace DocPortalExt.Handlers
                                     }
                                     else if (dataType == typeof(string))
                                     {
-                                        bool nvalue = value.ToUpper().Contains(MACRO_FILTER_NULL);
-                                        if (!nvalue)
+                                        if (!value.ToUpper().Contains(MACRO_FILTER_NULL))
                                             query.And(QueryExpression.FromValues(dataType, property, value));
                                         else
                                         {
@@ -130,8 +129,7 @@ namespace DocPortalExt.Handlers
                                     if (dataType != typeof(string))
                                         continue;
 
-                                    bool nWord = word.ToUpper().Contains(MACRO_FILTER_NULL);
-                                    if (!nWord)
+                                    if (!word.ToUpper().Contains(MACRO_FILTER_NULL))
                                     {
                                         var qc = new QueryCondition()
                                             .SetColumn(columnName, QueryOperator.Like,
@@ -247,12 +245,11 @@ namespace DocPortalExt.Handlers
                             m_files = JSON.Deserialize<List<RecordFileItem>>(values);
                         PathItemCollection files = new PathItemCollection();
                         PathItemCollection files2 = new PathItemCollection();
-                        bool file1 = false;
-                        bool file2 = false;
+                        bool hasFile = false;
+                        bool hasFile2 = false;
                         foreach (RecordFileItem fileItem in m_files ?? new List<RecordFileItem>())
                         {
-                            PathItem pFile = Global.PathDocument;
-                            PathItem file = pFile.Append(new PathItem(fileItem.Name).Name());
+                            PathItem file = Global.PathDocument.Append(new PathItem(fileItem.Name).Name());
                             ArchivioSetFile which = ArchivioSetFile.File;
                             if (fileItem.Position == "SYS_FILENAME2")
                                 which = ArchivioSetFile.File2;
@@ -263,9 +260,9 @@ namespace DocPortalExt.Handlers
                                 case "File":
                                     newRecord.SetFile(which, file);
                                     if (which == ArchivioSetFile.File)
-                                        file1 = true;
+                                        hasFile = true;
                                     else if (which == ArchivioSetFile.File2)
-                                        file2 = true;
+                                        hasFile2 = true;
                                     break;
 
                                 case "Sign":
@@ -283,10 +280,10 @@ namespace DocPortalExt.Handlers
                             }
                         }
 
-                        if (file1 && files.Count > 0)
+                        if (hasFile && files.Count > 0)
                             newRecord.SetExtraFiles(ArchivioSetFile.File, files);
 
-                        if (file2 && files2.Count > 0)
+                        if (hasFile2 && files2.Count > 0)
                             newRecord.SetExtraFiles(ArchivioSetFile.File2, files2);
 
                         m_archivio.Add(newRecord);
@@ -498,8 +495,7 @@ namespace DocPortalExt.Handlers
             if (this.OpenArchive())
             {
                 //Apertura file temporaneo
-                PathItem pTempFile = Global.PathDocument;
-                PathItem fileTemp = pTempFile.Append(new PathItem(fileName).Name());
+                PathItem fileTemp = Global.PathDocument.Append(new PathItem(fileName).Name());
 
                 if (m_archivio.Count == 0)
                     return;

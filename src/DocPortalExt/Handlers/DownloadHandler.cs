@@ -23,7 +23,7 @@ namespace DocPortalExt.Handlers
         public void ProcessRequest(HttpContext context)
         {
             //Per download contestuale
-            int fileCount = context.Request["index"].To<int>(0);
+            int fileIndex = context.Request["index"].To<int>(0);
             int sysRecord = context.Request["record"].To<int>(-1);
             string sysSerial = context.Request["serial"].To<string>("");
 
@@ -49,9 +49,9 @@ namespace DocPortalExt.Handlers
                             ArchivioRecord row = Archivio.GetArchivioRecord(sysSerial, sysRecord);
                             if (row == null) return;
                             PathItemCollection allpaths = row.GetAllFilesPath();
-                            if (allpaths.Count > fileCount)
+                            if (allpaths.Count > fileIndex)
                             {
-                                PathItem pFile = row.ExportFileTo(allpaths[fileCount],
+                                PathItem pFile = row.ExportFileTo(allpaths[fileIndex],
                                     Global.PathDocument,
                                     ArchivioExportNameType.Complete,
                                     PathOverwrite.Forced);
