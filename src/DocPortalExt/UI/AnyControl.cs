@@ -53,20 +53,20 @@ namespace DocPortalExt.UI
 				switch (Kind)
 				{
 					case TypeKind.Numeric:
-						result = (Any)0;
+						result = 0;
 						break;
 					case TypeKind.Char:
 					case TypeKind.String:
-						result = (Any)"";
+						result = "";
 						break;
 					case TypeKind.DateTime:
 						switch (DateTimeType)
 						{
 							case AnyControlDateTimeType.Date:
-								result = (Any)new DateTime(1, 1, 1);
+								result = new DateTime(1, 1, 1);
 								break;
 							case AnyControlDateTimeType.Time:
-								result = (Any)long.MinValue;
+								result = long.MinValue;
 								break;
 						}
 						break;
@@ -74,11 +74,11 @@ namespace DocPortalExt.UI
 						switch (BooleanType)
 						{
 							case BooleanInputType.CheckBox:
-								result = (Any)false;
+								result = false;
 								break;
 							case BooleanInputType.RadioButton:
-								if (IsThreeState) result = (Any)(-1);
-								else result = (Any)false;
+								if (IsThreeState) result = -1;
+								else result = false;
 								break;
 						}
 						break;
@@ -235,8 +235,8 @@ namespace DocPortalExt.UI
 		{
 			get
 			{
-				var property = base.ConfigOptions;
-				property.Add("booleanType", new ConfigOption(
+				var configOptions = base.ConfigOptions;
+				configOptions.Add("booleanType", new ConfigOption(
 					   "booleanType",
 					   // Serialize as booleanType
 					   new SerializationOptions("booleanType", JsonMode.ToLower),
@@ -246,30 +246,30 @@ namespace DocPortalExt.UI
 					   BooleanType));
 
 				// SERIALIZZO E RENDO VISIBILI
-				property.Add("dateTimeType"	, new ConfigOption("dateTimeType", new SerializationOptions("dateTimeType", JsonMode.ToLower), AnyControlDateTimeType.Date, DateTimeType));
-				property.Add("editType"		, new ConfigOption("editType", new SerializationOptions("editType", JsonMode.ToLower), EditInputType.TextBox, EditType));
-				property.Add("readonly"		, new ConfigOption("readonly", new SerializationOptions("readonly", JsonMode.ToLower), false, ReadOnly));
-				property.Add("labelWidth"	, new ConfigOption("labelWidth", new SerializationOptions("labelWidth", JsonMode.ToLower), 100, LabelWidth));
-				property.Add("fieldLabel"	, new ConfigOption("fieldLabel", new SerializationOptions("fieldLabel", JsonMode.ToLower), "", FieldLabel));
-				property.Add("widthField"	, new ConfigOption("widthField", null, Unit.Pixel(150), WidthField));
-				property.Add("dataTypeCode"	, new ConfigOption("dataTypeCode", new SerializationOptions("dataTypeCode", JsonMode.ToLower), TypeCode.String, DataTypeCode));
-				property.Add("kind"			, new ConfigOption("kind", new SerializationOptions("kind", JsonMode.ToLower), TypeKind.String, Kind));
-				property.Add("dateFieldFormat",    new ConfigOption("dateFieldFormat",    new SerializationOptions("dateFieldFormat",    JsonMode.ToLower), "d/m/Y", DateFieldFormat));
-				property.Add("dateFieldMinDate",   new ConfigOption("dateFieldMinDate",  new SerializationOptions("dateFieldMinDate",  JsonMode.ToLower), "", DateFieldMinDate));
-				property.Add("dateFieldMaxDate",   new ConfigOption("dateFieldMaxDate",  new SerializationOptions("dateFieldMaxDate",  JsonMode.ToLower), "", DateFieldMaxDate));
-				property.Add("forceSelectionFirstItem", new ConfigOption("forceSelectionFirstItem", new SerializationOptions("forceSelectionFirstItem", JsonMode.ToLower), false, ForceSelectionFirstItem));
-				property.Add("isArrowDropFieldVisible", new ConfigOption("isArrowDropFieldVisible", new SerializationOptions("isArrowDropFieldVisible", JsonMode.ToLower), true, IsArrowDropFieldVisible));
-				property.Add("isDropFieldEditable", new ConfigOption("isDropFieldEditable", new SerializationOptions("isDropFieldEditable", JsonMode.ToLower), true, IsDropFieldEditable));
-				property.Add("fieldRightButtons", new ConfigOption("fieldRightButtons", new SerializationOptions("fieldRightButtons", typeof(ItemCollectionJsonConverter)), null, FieldRightButtons));
-				property.Add("fieldLeftButtons", new ConfigOption("fieldLeftButtons", new SerializationOptions("fieldLeftButtons", typeof(ItemCollectionJsonConverter)), null, FieldLeftButtons));
-				property.Add("value"		, new ConfigOption("value", new SerializationOptions("value", JsonMode.Raw), EmptyValue, Value));
-				property.Add("isThreeState"	, new ConfigOption("isThreeState", new SerializationOptions("isThreeState", JsonMode.ToLower), true, IsThreeState));
-				property.Add("maskRe", new ConfigOption("maskRe", new SerializationOptions("maskRe",typeof(RegexJsonConverter)), "", MaskRe));
-				property.Add("timeIncrement", new ConfigOption("timeIncrement", new SerializationOptions("timeIncrement", JsonMode.ToLower), 15, TimeIncrement));
-				property.Add("timeFieldFormat", new ConfigOption("timeFieldFormat", new SerializationOptions("timeFieldFormat", JsonMode.ToLower), "t", TimeFieldFormat));
-				property.Add("maxTimeProxy", new ConfigOption("maxTimeProxy", new SerializationOptions("maxValue"), "", MaxTimeProxy));
-				property.Add("minTimeProxy", new ConfigOption("minTimeProxy", new SerializationOptions("minValue"), "", MinTimeProxy));
-				return property;
+				configOptions.Add("dateTimeType"	, new ConfigOption("dateTimeType", new SerializationOptions("dateTimeType", JsonMode.ToLower), AnyControlDateTimeType.Date, DateTimeType));
+				configOptions.Add("editType"		, new ConfigOption("editType", new SerializationOptions("editType", JsonMode.ToLower), EditInputType.TextBox, EditType));
+				configOptions.Add("readonly"		, new ConfigOption("readonly", new SerializationOptions("readonly", JsonMode.ToLower), false, ReadOnly));
+				configOptions.Add("labelWidth"	, new ConfigOption("labelWidth", new SerializationOptions("labelWidth", JsonMode.ToLower), 100, LabelWidth));
+				configOptions.Add("fieldLabel"	, new ConfigOption("fieldLabel", new SerializationOptions("fieldLabel", JsonMode.ToLower), "", FieldLabel));
+				configOptions.Add("widthField"	, new ConfigOption("widthField", null, Unit.Pixel(150), WidthField));
+				configOptions.Add("dataTypeCode"	, new ConfigOption("dataTypeCode", new SerializationOptions("dataTypeCode", JsonMode.ToLower), TypeCode.String, DataTypeCode));
+				configOptions.Add("kind"			, new ConfigOption("kind", new SerializationOptions("kind", JsonMode.ToLower), TypeKind.String, Kind));
+				configOptions.Add("dateFieldFormat",    new ConfigOption("dateFieldFormat",    new SerializationOptions("dateFieldFormat",    JsonMode.ToLower), "d/m/Y", DateFieldFormat));
+				configOptions.Add("dateFieldMinDate",   new ConfigOption("dateFieldMinDate",  new SerializationOptions("dateFieldMinDate",  JsonMode.ToLower), "", DateFieldMinDate));
+				configOptions.Add("dateFieldMaxDate",   new ConfigOption("dateFieldMaxDate",  new SerializationOptions("dateFieldMaxDate",  JsonMode.ToLower), "", DateFieldMaxDate));
+				configOptions.Add("forceSelectionFirstItem", new ConfigOption("forceSelectionFirstItem", new SerializationOptions("forceSelectionFirstItem", JsonMode.ToLower), false, ForceSelectionFirstItem));
+				configOptions.Add("isArrowDropFieldVisible", new ConfigOption("isArrowDropFieldVisible", new SerializationOptions("isArrowDropFieldVisible", JsonMode.ToLower), true, IsArrowDropFieldVisible));
+				configOptions.Add("isDropFieldEditable", new ConfigOption("isDropFieldEditable", new SerializationOptions("isDropFieldEditable", JsonMode.ToLower), true, IsDropFieldEditable));
+				configOptions.Add("fieldRightButtons", new ConfigOption("fieldRightButtons", new SerializationOptions("fieldRightButtons", typeof(ItemCollectionJsonConverter)), null, FieldRightButtons));
+				configOptions.Add("fieldLeftButtons", new ConfigOption("fieldLeftButtons", new SerializationOptions("fieldLeftButtons", typeof(ItemCollectionJsonConverter)), null, FieldLeftButtons));
+				configOptions.Add("value"		, new ConfigOption("value", new SerializationOptions("value", JsonMode.Raw), EmptyValue, Value));
+				configOptions.Add("isThreeState"	, new ConfigOption("isThreeState", new SerializationOptions("isThreeState", JsonMode.ToLower), true, IsThreeState));
+				configOptions.Add("maskRe", new ConfigOption("maskRe", new SerializationOptions("maskRe",typeof(RegexJsonConverter)), "", MaskRe));
+				configOptions.Add("timeIncrement", new ConfigOption("timeIncrement", new SerializationOptions("timeIncrement", JsonMode.ToLower), 15, TimeIncrement));
+				configOptions.Add("timeFieldFormat", new ConfigOption("timeFieldFormat", new SerializationOptions("timeFieldFormat", JsonMode.ToLower), "t", TimeFieldFormat));
+				configOptions.Add("maxTimeProxy", new ConfigOption("maxTimeProxy", new SerializationOptions("maxValue"), "", MaxTimeProxy));
+				configOptions.Add("minTimeProxy", new ConfigOption("minTimeProxy", new SerializationOptions("minValue"), "", MinTimeProxy));
+				return configOptions;
 			}
 		}
 
@@ -683,7 +683,7 @@ namespace DocPortalExt.UI
 				cmb.Items.AddRange(m_cmbItems);
 				if (m_cmbItems.Count > 0)
 				{
-					int index = GetIndexCombo((string)this.Value);
+					int index = GetIndexCombo(this.Value);
 					if (index >= 0) cmb.Select(index);
 					else if (this.ForceSelectionFirstItem) cmb.Select(0);
 				}
@@ -740,13 +740,13 @@ namespace DocPortalExt.UI
 			grp.Listeners.AfterRender.Handler = "#{" + this.ID + "}.setValue('" + System.Web.HttpUtility.JavaScriptStringEncode(this.Value.ToString().ToLower()) + "')";
 			m_radio = grp;
 
-			Action<AnyControlRadioState> add = delegate(AnyControlRadioState _id)
+			Action<AnyControlRadioState> add = delegate(AnyControlRadioState state)
 			{
-				string value = (IsThreeState ? ((int)_id).ToString() : (_id == AnyControlRadioState.Yes).ToString());
+				string value = (IsThreeState ? ((int)state).ToString() : (state == AnyControlRadioState.Yes).ToString());
 				grp.Items.Add(new Radio()
 				{
-					ID = m_radio.ID + _id.ToString(),
-					BoxLabel = StringExtension.GetResourceString(EnumStringAttribute.FirstStringOf<AnyControlRadioState>(_id, null)),
+					ID = m_radio.ID + state.ToString(),
+					BoxLabel = StringExtension.GetResourceString(EnumStringAttribute.FirstStringOf<AnyControlRadioState>(state, null)),
 					InputValue = value,
 					Value = value,
 					Width = 70
@@ -798,7 +798,7 @@ namespace DocPortalExt.UI
 				EnableKeyEvents = true,
 			};
 			m_time = time;
-			if (!this.ForceSelectionFirstItem || !this.IsEmpty) m_time.Listeners.AfterRender.Handler = "item.select('" + System.Web.HttpUtility.JavaScriptStringEncode((string)this.Value) + "')";
+			if (!this.ForceSelectionFirstItem || !this.IsEmpty) m_time.Listeners.AfterRender.Handler = "item.select('" + System.Web.HttpUtility.JavaScriptStringEncode(this.Value) + "')";
 			else m_time.Listeners.AfterRender.Handler = @"
 					var store = item.getStore(),
 						itms = store.data.items;
@@ -810,7 +810,7 @@ namespace DocPortalExt.UI
 
 		public int GetIndexCombo(string str, ComboSearchKind kind = ComboSearchKind.ByValue)
 		{
-			Func<int, string, bool> aFunc = delegate (int _index, string _value)
+			Func<int, string, bool> isMatch = delegate (int _index, string _value)
 			{
 				return (kind == ComboSearchKind.ByValue ?
 					m_cmbItems[_index].Value.EqualsCase(_value) :
@@ -821,7 +821,7 @@ namespace DocPortalExt.UI
 			if (m_cmbItems != null)
 			{
 				for (int i = 0; i < m_cmbItems.Count; i++)
-					if (aFunc(i, str))
+					if (isMatch(i, str))
 					{
 						index = i;
 						break;
@@ -835,7 +835,7 @@ namespace DocPortalExt.UI
 		protected override bool LoadPostData(string postDataKey, NameValueCollection postCollection)
 		{
 			string id = "";
-			Action<string> foo = delegate(string _id) {
+			Action<string> findPostKey = delegate(string _id) {
 				foreach (string s in postCollection.AllKeys)
 					if (s == _id || s.EndsWith("$" + _id))
 					{
@@ -848,17 +848,17 @@ namespace DocPortalExt.UI
 				case TypeKind.Numeric:
 				case TypeKind.Char:
 				case TypeKind.String:
-					if (this.EditType == EditInputType.TextBox || Kind == TypeKind.Numeric) foo(this.ID + "_txtValue");
-					else if (EditType == EditInputType.ComboBox) foo(this.ID + "_cmbValue");
+					if (this.EditType == EditInputType.TextBox || Kind == TypeKind.Numeric) findPostKey(this.ID + "_txtValue");
+					else if (EditType == EditInputType.ComboBox) findPostKey(this.ID + "_cmbValue");
 					break;
 				case TypeKind.DateTime:
 					switch (DateTimeType)
 					{
 						case AnyControlDateTimeType.Date:
-							foo(this.ID + "_dateValue");
+							findPostKey(this.ID + "_dateValue");
 							break;
 						case AnyControlDateTimeType.Time:
-							foo(this.ID + "_timeValue");
+							findPostKey(this.ID + "_timeValue");
 							break;
 					}
 					break;
@@ -866,10 +866,10 @@ namespace DocPortalExt.UI
 					switch (BooleanType)
 					{
 						case BooleanInputType.CheckBox:
-							foo(this.ID + "_chkValue");
+							findPostKey(this.ID + "_chkValue");
 							break;
 						case BooleanInputType.RadioButton:
-							foo(this.ID + "_radValue");
+							findPostKey(this.ID + "_radValue");
 							break;
 					}
 					break;
@@ -881,7 +881,7 @@ namespace DocPortalExt.UI
 					this.Value = postCollection[id];
 					if(id.Contains("_cmbValue"))
 					{
-						int i = GetIndexCombo((string)this.Value, ComboSearchKind.ByText);
+						int i = GetIndexCombo(this.Value, ComboSearchKind.ByText);
 						if(i > -1)
 							this.Value = m_cmbItems[i].Value;
 					}

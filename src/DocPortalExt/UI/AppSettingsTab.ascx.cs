@@ -39,7 +39,7 @@ namespace DocPortalExt.UI
 				return;
 			}
 
-			bool psw = false;
+			bool passwordChanged = false;
 			try
 			{
 				using (Fault.ActionThrow(FaultSeverity.Warning))
@@ -54,7 +54,7 @@ namespace DocPortalExt.UI
 					{
 						current = WUserProvider.HashAdminPassword(newPsw);
 						cfg.General.WebAdmin.Password = current;
-						psw = true;
+						passwordChanged = true;
 					}
 				}
 			}
@@ -63,7 +63,7 @@ namespace DocPortalExt.UI
 				Fault.Catch(err);
 			}
 
-			if (psw)
+			if (passwordChanged)
 				X.Msg.Alert("", "PasswordChangedSuccess".GetResourceString()).Show();
 
 		}
@@ -94,9 +94,9 @@ namespace DocPortalExt.UI
 			keyPath.DeleteFile(true);
 			publicPath.DeleteFile(true);
 
-			TeamExchange t = new TeamExchange();
-			t.SaveRSAkeys(keyPath);
-			t.ExportRSApublicKey(keyPath, publicPath);
+			TeamExchange exchange = new TeamExchange();
+			exchange.SaveRSAkeys(keyPath);
+			exchange.ExportRSApublicKey(keyPath, publicPath);
 		}
 
 		protected void OnPathActivevateClick(object sender, DirectEventArgs e)
@@ -165,8 +165,7 @@ namespace DocPortalExt.UI
 
 							if (cfgEdm.Engine != DatabaseEngine.Sql)
 							{
-								var message = "DBAccessError".GetResourceString();
-								X.Msg.Alert("", message).Show();
+								X.Msg.Alert("", "DBAccessError".GetResourceString()).Show();
 							}
 							else
 							{

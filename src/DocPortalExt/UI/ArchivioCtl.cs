@@ -236,9 +236,9 @@ namespace DocPortalExt.UI
 			this.Call("refreshGrid", sysRecord);
 		}
 
-		public void SetFileSize(int v)
+		public void SetFileSize(int fileSize)
 		{
-			this.Call("setFileSize",v);
+			this.Call("setFileSize",fileSize);
 		}
 		#endregion
 	}

@@ -67,7 +67,7 @@ namespace DocPortalExt.UI
                         {
                             UtentiRecord u = utenti.Row;
                             string signer = "{0} {1}".With(u.CNIPA.Cognome, u.CNIPA.Nome).Trim();
-                            firme.Add(new ArchivioMediaCNIPA { Signer = signer.ValidString(u.UtenteCompleto), Verified = u.GetValue(UtentiRecordCNIPA_SysInfoOk, false) });
+                            firme.Add(new ArchivioMediaCNIPA { Signer = signer.ValidString(u.UtenteCompleto), Verified = u.GetValue(UtentiRecord._AIPA_SYS_INFO_OK_, false) });
                         }
                     result.Add(new
                     {
@@ -84,8 +84,6 @@ namespace DocPortalExt.UI
             }
             return result;
         }
-
-        private const string UtentiRecordCNIPA_SysInfoOk = "AIPA_SYS_INFO_OK";
 
         private static string Denomination(EDMConfig config, string cf)
         {

@@ -64,7 +64,7 @@ namespace DocPortalExt.UI
 				}
 				foreach (var key in section.GetKeys())
 				{
-					var etd = new DbElencoTreeData(key, (string)section.GetValue(key));
+					var etd = new DbElencoTreeData(key, section.GetValue(key));
 					if (etd.IsValid) nodes.Add(CreateNode(etd, config));
 				}
 			}

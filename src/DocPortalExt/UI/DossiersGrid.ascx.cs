@@ -169,8 +169,7 @@ namespace DocPortalExt.UI
                 if (Documents.Count > 0)
                 {
                     count = Documents.Table.DefaultView.Count;
-                    DataTable data = Documents.Table.DefaultView.ToTable();
-                    result = data.GetPagedTable(e.Page, e.Limit);
+                    result = Documents.Table.DefaultView.ToTable().GetPagedTable(e.Page, e.Limit);
                 }
                 else
                 {
@@ -198,7 +197,7 @@ namespace DocPortalExt.UI
             {
                 PageIndex = e.Page - 1,
                 PageSize = e.Limit,
-                Sort = e.Sort.Length > 0 ? GetSortCondition(e.Sort) : (string)qsorter,
+                Sort = e.Sort.Length > 0 ? GetSortCondition(e.Sort) : qsorter,
                 Filter = GetFilterCondition(e.Filter),
                 PageIndexBy = RecordsetPageIndexBy.Page
             };

@@ -65,7 +65,7 @@ namespace DocPortalExt.UI
                             result.Add(new FileItem
                             {
                                 Name = file.Name(true),
-                                Size = new System.IO.FileInfo((string)file).Length.To<string>("0"),
+                                Size = new System.IO.FileInfo(file).Length.To<string>("0"),
                                 SysRecord = archivio.SysRecord,
                                 SysSeriale = archivio.SysSeriale,
                                 Index = i

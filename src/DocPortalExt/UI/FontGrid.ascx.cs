@@ -26,14 +26,14 @@ namespace DocPortalExt.UI
                         using (EDMSettings settings = EDMCore.Config.Settings)
                         {
                             int currentFontSize = settings.Utente.General.FontSize.To(17);
-                            int selectedFontSize = 1;
+                            int selectedIndex = 1;
                             switch (currentFontSize)
                             {
-                                case 16: selectedFontSize = 0; break;
-                                case 17: selectedFontSize = 1; break;
-                                case 19: selectedFontSize = 2; break;
+                                case 16: selectedIndex = 0; break;
+                                case 17: selectedIndex = 1; break;
+                                case 19: selectedIndex = 2; break;
                             }
-                            this.gridFont.Call("selModel.select", selectedFontSize, true, true);
+                            this.gridFont.Call("selModel.select", selectedIndex, true, true);
                         }
                     }
                 }
