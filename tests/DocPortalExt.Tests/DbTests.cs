@@ -89,7 +89,7 @@ namespace DocPortalExt.Tests
           Assert.Equal(TableColumnDateTime.DateTimeOffset, columns["T"].DateTimeKind);
           Assert.Equal(QueryFunction.Now, columns["D"].DefaultFunction);
           Assert.Equal(1, (int)columns["N"].Default);
-          dm.AlterColumn(table, new TableColumnChanges { X = new TableColumn("N", QueryValueType.Int) { Default = 2 }, Y = columns["N"], DefaultValue = true });
+          dm.AlterColumn(table, new TableColumnChanges { NewColumn = new TableColumn("N", QueryValueType.Int) { Default = 2 }, OldColumn = columns["N"], DefaultValue = true });
           using (var dc = new DatabaseConnection(m_db, DataAccess.Updatable))
           {
             dc.Execute("INSERT INTO [DbTestsColonne] ([X]) VALUES ('<a/>')");

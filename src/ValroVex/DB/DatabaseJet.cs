@@ -74,9 +74,9 @@ namespace ValroVex.DB
     }
 
     protected override void OnLoadFromConfig(IConfigSection section)
-    { Name = (string)section.GetValue("File");
-      Password = (string)section.GetValue("Password");
-      SystemDatabase = (string)section.GetValue("SystemDatabase");
+    { Name = section.GetValue("File");
+      Password = section.GetValue("Password");
+      SystemDatabase = section.GetValue("SystemDatabase");
     }
 
     protected override void OnSaveToConfig(IConfigSection section)

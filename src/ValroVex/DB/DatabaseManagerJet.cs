@@ -79,9 +79,7 @@ namespace ValroVex.DB
                 column.DefaultFunction = QueryFunction.Undefined;
                 
                 string val = value.RemoveSpaces();
-                var values = Enum.GetValues(typeof(QueryFunction));
-
-                foreach (QueryFunction fn in values)
+                foreach (QueryFunction fn in Enum.GetValues(typeof(QueryFunction)))
                 {
                     string cmd = QueryFunctionCommand(fn).TrimDelimiters('\'');
 
@@ -424,7 +422,7 @@ namespace ValroVex.DB
 
         protected override void OnAlterColumn(TableSchema table, TableColumnChanges changes)
         {
-            TableColumn column = changes.X;
+            TableColumn column = changes.NewColumn;
 
             if (changes.DataType)
                 m_dbc.Execute(string.Format("ALTER TABLE {0} ALTER COLUMN {1}", Query.FormatName(table.Name), ColumnCmd(column, false)));
@@ -546,8 +544,7 @@ namespace ValroVex.DB
 
         protected override ViewSchema OnGetView(string name)
         {
-            ViewSchema view = new ViewSchema(name) { CommandText = ((Command)m_catalog.Views[name].Command).CommandText };
-            return view;
+            return new ViewSchema(name) { CommandText = ((Command)m_catalog.Views[name].Command).CommandText };
         }
 
         protected override void OnCreateView(ViewSchema view)

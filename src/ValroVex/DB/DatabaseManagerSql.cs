@@ -79,8 +79,7 @@ namespace ValroVex.DB
 
         column.DefaultFunction = QueryFunction.Undefined;
         var v = value.RemoveSpaces();
-        var fn_type = typeof(QueryFunction);
-        var fns = Enum.GetValues(fn_type);
+        var fns = Enum.GetValues(typeof(QueryFunction));
         for(var i = 0; i < fns.Length; i++)
         {
           var fn = (QueryFunction)fns.GetValue(i);
@@ -232,8 +231,8 @@ namespace ValroVex.DB
 
       string cmd;
 
-      var pz = new ParamCollection(", ");
-      var keysh = new Hashtable();
+      var ids = new ParamCollection(", ");
+      var keyNames = new Hashtable();
       using (var rs = new Recordset(m_db, null))
       {
         if (IsV2005) cmd = ("SELECT name AS [Name], index_id AS [ID], is_primary_key AS [IsPrimary], is_unique_constraint AS [IsUnique] FROM sys.indexes WHERE (OBJECT_NAME(object_id) = '" + Literal(name) + "') AND (index_id > 0) ORDER BY index_id");
@@ -248,17 +247,17 @@ namespace ValroVex.DB
           else if ((bool)row.GetValue("IsUnique")) key.Type = TableKeyType.Unique;
           else key.Type = TableKeyType.Index;
           var id = (int)row.GetValue("ID");
-          pz.Add(id);
-          keysh.Add(id, key.Name);
+          ids.Add(id);
+          keyNames.Add(id, key.Name);
         }
       }
 
-      if (pz.Count > 0)
+      if (ids.Count > 0)
       {
         using (var rs = new Recordset(m_db, null))
         {
-          if (IsV2005) cmd = ("SELECT COL_NAME(object_id, column_id) AS [Name], index_id AS [ID], is_descending_key AS [IsDescending] FROM sys.index_columns WHERE (OBJECT_NAME(object_id) = '" + Literal(name) + "') AND (index_id IN (" + pz + ")) ORDER BY index_id, index_column_id");
-          else cmd = ("SELECT COL_NAME(id, colid) AS [Name], indid AS [ID], INDEXKEY_PROPERTY(id, indid, keyno, 'IsDescending') AS [IsDescending] FROM sysindexkeys WHERE (OBJECT_NAME(id) = '" + Literal(name) + "') AND (indid IN (" + pz + ")) ORDER BY indid, keyno");
+          if (IsV2005) cmd = ("SELECT COL_NAME(object_id, column_id) AS [Name], index_id AS [ID], is_descending_key AS [IsDescending] FROM sys.index_columns WHERE (OBJECT_NAME(object_id) = '" + Literal(name) + "') AND (index_id IN (" + ids + ")) ORDER BY index_id, index_column_id");
+          else cmd = ("SELECT COL_NAME(id, colid) AS [Name], indid AS [ID], INDEXKEY_PROPERTY(id, indid, keyno, 'IsDescending') AS [IsDescending] FROM sysindexkeys WHERE (OBJECT_NAME(id) = '" + Literal(name) + "') AND (indid IN (" + ids + ")) ORDER BY indid, keyno");
 
           rs.Sequential = true;
           rs.Open(cmd, false);
@@ -272,7 +271,7 @@ namespace ValroVex.DB
             if (id != last_id)
             {
               last_id = id;
-              var key_name = keysh[last_id] as string;
+              var key_name = keyNames[last_id] as string;
               key = key_name == null ? null : rc[key_name];
             }
             if (key != null) key.Columns.Add((string)row.GetValue("Name"), ((bool)row.GetValue("IsDescending")) ? QueryDirection.Desc : QueryDirection.Asc);
@@ -282,8 +281,8 @@ namespace ValroVex.DB
 
       if (includeForeign)
       {
-        pz.Clear();
-        keysh.Clear();
+        ids.Clear();
+        keyNames.Clear();
         using (var rs = new Recordset(m_db, null))
         {
           if (IsV2005) cmd = ("SELECT name AS [Name], object_id AS [ID], OBJECT_NAME(referenced_object_id) AS [ForeignTable], delete_referential_action AS [OnDelete], update_referential_action AS [OnUpdate] FROM sys.foreign_keys WHERE (OBJECT_NAME(parent_object_id) = '" + Literal(name) + "') ORDER BY name");
@@ -299,17 +298,17 @@ namespace ValroVex.DB
             key.ForeignDeleteAction = ForeignAction((int)row.GetValue("OnDelete"));
             key.ForeignUpdateAction = ForeignAction((int)row.GetValue("OnUpdate"));
             var id = (int)row.GetValue("ID");
-            pz.Add(id);
-            keysh.Add(id, key.Name);
+            ids.Add(id);
+            keyNames.Add(id, key.Name);
           }
         }
 
-        if (pz.Count > 0)
+        if (ids.Count > 0)
         {
           using (var rs = new Recordset(m_db, null))
           {
-            if (IsV2005) cmd = ("SELECT COL_NAME(parent_object_id, parent_column_id) AS [Name], constraint_object_id AS [ID], COL_NAME(referenced_object_id, referenced_column_id) AS [ForeignName] FROM sys.foreign_key_columns WHERE (constraint_object_id IN (" + pz + ")) ORDER BY constraint_object_id, constraint_column_id");
-            else cmd = ("SELECT COL_NAME(fkeyid, fkey) AS [Name], constid AS [ID], COL_NAME(rkeyid, rkey) AS [ForeignName] FROM sysforeignkeys WHERE (constid IN (" + pz + ")) ORDER BY constid, keyno");
+            if (IsV2005) cmd = ("SELECT COL_NAME(parent_object_id, parent_column_id) AS [Name], constraint_object_id AS [ID], COL_NAME(referenced_object_id, referenced_column_id) AS [ForeignName] FROM sys.foreign_key_columns WHERE (constraint_object_id IN (" + ids + ")) ORDER BY constraint_object_id, constraint_column_id");
+            else cmd = ("SELECT COL_NAME(fkeyid, fkey) AS [Name], constid AS [ID], COL_NAME(rkeyid, rkey) AS [ForeignName] FROM sysforeignkeys WHERE (constid IN (" + ids + ")) ORDER BY constid, keyno");
 
             rs.Sequential = true;
             rs.Open(cmd, false);
@@ -322,7 +321,7 @@ namespace ValroVex.DB
               if (id != last_id)
               {
                 last_id = id;
-                var key_name = keysh[last_id] as string;
+                var key_name = keyNames[last_id] as string;
                 key = key_name == null ? null : rc[key_name];
               }
               if (key != null) key.Columns.Add((string)row.GetValue("Name"), (string)row.GetValue("ForeignName"));
@@ -409,12 +408,12 @@ namespace ValroVex.DB
 
       if (IsV2005)
       {
-        var atype = type;
+        var originalType = type;
         if (type == SqlDbType.Text) type = SqlDbType.VarChar;
         if (type == SqlDbType.NText) type = SqlDbType.NVarChar;
         if (type == SqlDbType.Image) type = SqlDbType.VarBinary;
 
-        if (atype != type) pz.FromString("max");
+        if (originalType != type) pz.FromString("max");
       }
 
       var dtype = Q.FormatSqlType(type);
@@ -456,12 +455,12 @@ namespace ValroVex.DB
     protected override void OnAlterColumn(TableSchema table, TableColumnChanges changes)
     {
       var tbname = Q.FormatName(table.Name);
-      var cnext = changes.X;
+      var cnext = changes.NewColumn;
       var clname = Q.FormatName(cnext.Name);
       if (changes.DataType) m_dbc.Execute(string.Format("ALTER TABLE {0} ALTER COLUMN {1}", tbname, ColumnCmd(cnext, false)));
       if (changes.DefaultValue)
       {
-        if (changes.Y.HasDefault) m_dbc.Execute(string.Format("ALTER TABLE {0} DROP CONSTRAINT {1}", tbname, Q.FormatName(m_dbc.ExecuteScalar<string>("SELECT OBJECT_NAME(cdefault) FROM syscolumns WHERE id = OBJECT_ID('" + Literal(table.Name) + "') AND name = '" + Literal(cnext.Name) + "'", null))));
+        if (changes.OldColumn.HasDefault) m_dbc.Execute(string.Format("ALTER TABLE {0} DROP CONSTRAINT {1}", tbname, Q.FormatName(m_dbc.ExecuteScalar<string>("SELECT OBJECT_NAME(cdefault) FROM syscolumns WHERE id = OBJECT_ID('" + Literal(table.Name) + "') AND name = '" + Literal(cnext.Name) + "'", null))));
         if (cnext.HasDefault) m_dbc.Execute(string.Format("ALTER TABLE {0} ADD DEFAULT {1} FOR {2}", tbname, FormatDefault(cnext), clname));
       }
     }
@@ -512,23 +511,23 @@ namespace ValroVex.DB
       var name = key.Name;
       var tbname = table.Name;
       {
-        int len1 = name.Length;
-        int len2 = tbname.Length;
+        int nameLength = name.Length;
+        int tableLength = tbname.Length;
         int LIMIT = 240;
 
-        if (len2 + len1 > LIMIT)
+        if (tableLength + nameLength > LIMIT)
         {
-          int len3 = len2;
+          int tableMax = tableLength;
           const int minsize = 16;
-          if (len3 > minsize)
+          if (tableMax > minsize)
           {
-            len3 = LIMIT - len1;
-            if (len3 < minsize) len3 = minsize;
+            tableMax = LIMIT - nameLength;
+            if (tableMax < minsize) tableMax = minsize;
           }
 
-          int newl = LIMIT - len3;
-          if (newl < len1) name = name.Substring(0, newl);
-          if (len3 < len2) tbname = tbname.Substring(0, len3);
+          int nameMax = LIMIT - tableMax;
+          if (nameMax < nameLength) name = name.Substring(0, nameMax);
+          if (tableMax < tableLength) tbname = tbname.Substring(0, tableMax);
         }
       }
 

@@ -52,8 +52,7 @@ namespace ValroVex.DB
 			{
 				using(Fault.ActionThrow())
 				{
-					var sds=SqlDataSourceEnumerator.Instance;
-					var dt=sds.GetDataSources();
+					var dt=SqlDataSourceEnumerator.Instance.GetDataSources();
 					var list=new List<string>();
 					var dtRows=dt.Rows;
 					for(var i=0; i<dtRows.Count; i++)
@@ -199,12 +198,12 @@ namespace ValroVex.DB
 
 		protected override void OnLoadFromConfig(IConfigSection section)
 		{
-			Server=(string)section.GetValue("Server");
+			Server=section.GetValue("Server");
 			IntegratedSecurity=section.GetValue<bool>("IntegratedSecurity",true);
-			User=(string)section.GetValue("User");
-			Password=(string)section.GetValue("Password");
+			User=section.GetValue("User");
+			Password=section.GetValue("Password");
 			Timeout=section.GetValue<int>("Timeout",30);
-			Name=(string)section.GetValue("Name");
+			Name=section.GetValue("Name");
 		}
 
 		protected override void OnSaveToConfig(IConfigSection section)
@@ -280,7 +279,7 @@ namespace ValroVex.DB
 						var list=new List<string>();
 						var rows=dt.Select(filter);
 						foreach(var row in rows)
-							list.Add((string)row.GetValue("database_name"));
+							list.Add(row.GetValue("database_name"));
 						names=list.ToArray();
 					}
 				}

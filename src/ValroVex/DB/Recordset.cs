@@ -348,18 +348,16 @@ namespace ValroVex.DB
             { DRCount = null;
               int pageSize = PageSize;
               if (pageSize > 0)
-              { var fc = new
-                { filter = (string)QueryCondition.ForNoRows
-                };
+              { string filter = QueryCondition.ForNoRows;
                 DataColumn idc = IdentityColumn;
                 if (idc == null) throw new RowsetException(RowsetExceptionCode.MissingIdColumn);
-                string fn = idc.ColumnName;
+                string idColumnName = idc.ColumnName;
                 var qp = new QueryParam();
                 var ids = new ParamCollection(", ");
                 tc.Begin();
                 using (Recordset r = new Recordset(m_db))
                 { r.Source = m_source;
-                  r.SourceParams = fn;
+                  r.SourceParams = idColumnName;
                   r.Filter = m_filter;
                   r.Sort = m_sort;
                   r.Sequential = true;
@@ -368,17 +366,17 @@ namespace ValroVex.DB
                   int pageFirstRow = PageIndex;
                   if (byPage) pageFirstRow *= pageSize;
                   int i = 0;
-                  long pi = 0;
-                  Any qi = PageWithId;
-                  bool qx = qi.IsNull;
+                  long firstIndex = 0;
+                  Any pageWithId = PageWithId;
+                  bool idFound = pageWithId.IsNull;
                   while (ids.Count < pageSize && r.MoveNext() && tc.Success)
                   { if (i >= pageFirstRow)
                     { Any v = r.Row.GetValue(0);
-                      if (!qx) qx = v.Equals(qi);
-                      if (!qx && (!byPage || ids.Count == pageSize - 1))
+                      if (!idFound) idFound = v.Equals(pageWithId);
+                      if (!idFound && (!byPage || ids.Count == pageSize - 1))
                         ids.Clear();
                       else
-                      { if (ids.Count == 0) pi = i;
+                      { if (ids.Count == 0) firstIndex = i;
                         qp.SetDataValue(v);
                         qp.ConvertDataValueTo(idc.DataType);
                         ids.Add(qp.ToString());
@@ -386,16 +384,16 @@ namespace ValroVex.DB
                     }
                     tc.Update(++i);
                   }
-                  if (!qx)
+                  if (!idFound)
                     ids.Clear();
                   else
-                  { if (byPage) pi /= pageSize;
-                    m_pageIndex = (int)pi;
+                  { if (byPage) firstIndex /= pageSize;
+                    m_pageIndex = (int)firstIndex;
                   }
-                  if (ids.Count > 0) fc = new { filter = (string)new QueryCondition().SetColumn(fn, QueryOperator.In, ids.ToString()) };
+                  if (ids.Count > 0) filter = new QueryCondition().SetColumn(idColumnName, QueryOperator.In, ids.ToString());
                 }
-                m_drselect = QuerySelect.Simple(m_sourceParams, m_source, fc.filter, m_sort);
-                if (PreloadCount) DRCount = () => GetRecordCount(m_db, m_source, fc.filter);
+                m_drselect = QuerySelect.Simple(m_sourceParams, m_source, filter, m_sort);
+                if (PreloadCount) DRCount = () => GetRecordCount(m_db, m_source, filter);
               }
               else
               { m_drselect = OpenSelect;

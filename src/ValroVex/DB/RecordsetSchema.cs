@@ -40,14 +40,14 @@ namespace ValroVex.DB
   {
     public SqlServerVersion(string version)
     { Text = version;
-      System.Version version_;
-      if (!System.Version.TryParse(version ?? "", out version_)) Version = SqlVersion.Untested;
-      else switch (version_.Major)
+      System.Version parsed;
+      if (!System.Version.TryParse(version ?? "", out parsed)) Version = SqlVersion.Untested;
+      else switch (parsed.Major)
       { case 8:  Version = SqlVersion.SQL2000; break;
         case 9:  Version = SqlVersion.SQL2005; break;
-        case 10: Version = version_.Minor >= 50 ? SqlVersion.SQL2008R2 : SqlVersion.SQL2008; break;
+        case 10: Version = parsed.Minor >= 50 ? SqlVersion.SQL2008R2 : SqlVersion.SQL2008; break;
         case 11: Version = SqlVersion.SQL2012; break;
-        default: Version = version_.Major < 8 ? SqlVersion.TooOld : SqlVersion.Untested; break;
+        default: Version = parsed.Major < 8 ? SqlVersion.TooOld : SqlVersion.Untested; break;
       }
     }
 

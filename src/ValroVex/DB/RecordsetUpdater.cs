@@ -47,9 +47,9 @@ namespace ValroVex.DB
 
     /// <summary>Stato dello schema letto da <see cref="Open"/>: aggiornamenti possibili solo se SelfUpdatable.</summary>
     public RecordsetUpdaterState State
-    { get { return m_da == null ? RecordsetUpdaterState.Closed : m_schema != RecordsetUpdaterState.SelfUpdatable ? m_schema : m_keys.Length > 0 ? m_schema : RecordsetUpdaterState.MissingKey; }
+    { get { return m_da == null ? RecordsetUpdaterState.Closed : m_schemaState != RecordsetUpdaterState.SelfUpdatable ? m_schemaState : m_keys.Length > 0 ? m_schemaState : RecordsetUpdaterState.MissingKey; }
     }
-    private RecordsetUpdaterState m_schema;
+    private RecordsetUpdaterState m_schemaState;
 
     public void Open()
     { Dispose();
@@ -77,7 +77,7 @@ namespace ValroVex.DB
       m_da = m_dc.NewDbDataAdapter(SelectCommand);
       OnOpen(m_da);
       SetKey(RecordsetUpdaterKey.PrimaryKey);
-      m_schema = schema == null ? RecordsetUpdaterState.IncompleteSchema
+      m_schemaState = schema == null ? RecordsetUpdaterState.IncompleteSchema
         : tables.Count != 1 ? (tables.Count == 0 ? RecordsetUpdaterState.MissingTableName : RecordsetUpdaterState.JoinNotSupported)
         : !m_columns.Any(_c => _c.IsUpdatable) ? RecordsetUpdaterState.MissingColumns : RecordsetUpdaterState.SelfUpdatable;
     }

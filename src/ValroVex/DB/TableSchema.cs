@@ -66,11 +66,11 @@ namespace ValroVex.DB
     }
   }
 
-  /// <summary>Differenze tra la colonna nuova (X) e quella esistente (Y).</summary>
+  /// <summary>Differenze tra la colonna nuova (NewColumn) e quella esistente (OldColumn).</summary>
   public sealed class TableColumnChanges
   {
-    public TableColumn X { get; set; }
-    public TableColumn Y { get; set; }
+    public TableColumn NewColumn { get; set; }
+    public TableColumn OldColumn { get; set; }
     public bool DataType { get; set; }
     public bool DefaultValue { get; set; }
   }

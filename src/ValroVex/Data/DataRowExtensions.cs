@@ -43,7 +43,7 @@ namespace ValroVex.Data
     /// <returns>Valore della cella.</returns>
     public static T GetValue<T>(this DataRow row, object column, T defValue, DataRowVersion version = DataRowVersion.Default)
     {
-      return ((Any)row.GetValue(column, version)).To(defValue);
+      return row.GetValue(column, version).To(defValue);
     }
 
     /// <summary>
@@ -55,13 +55,13 @@ namespace ValroVex.Data
     /// <returns>True valore impostato, false errore.</returns>
     public static bool SetValue(this DataRow row, object column, Any value)
     {
-      string nam = null;
+      string columnName = null;
       try
       {
         using (Fault.ActionThrow(FaultSeverity.Warning))
         {
           DataColumn col = GetColumn(row, column);
-          nam = col.ColumnName;
+          columnName = col.ColumnName;
           // per impostare un DBNull è sufficiente non convertirlo
           if (!value.IsDBNull)
           {
@@ -81,7 +81,7 @@ namespace ValroVex.Data
       }
       catch (Exception e)
       {
-        Fault.Catch(e, nam, value);
+        Fault.Catch(e, columnName, value);
         return false;
       }
     }
@@ -123,9 +123,8 @@ namespace ValroVex.Data
         using (Fault.ActionThrow(FaultSeverity.Warning))
         {
           var tb = row.Table;
-          var cs = tb.Columns;
           DataColumn[] pk = tb.PrimaryKey;
-          foreach (DataColumn col in cs)
+          foreach (DataColumn col in tb.Columns)
           {
             // le colonne AutoIncrement hanno già un valore
             if (col.AutoIncrement) continue;
@@ -148,13 +147,13 @@ namespace ValroVex.Data
               case TypeCode.Single:
               case TypeCode.Double:
               case TypeCode.Decimal:
-                val = (Any)Rnd.Next(100); // numeri in base 100
+                val = Rnd.Next(100); // numeri in base 100
                 break;
               case TypeCode.Boolean:
-                val = (Any)Rnd.NextBoolean();
+                val = Rnd.NextBoolean();
                 break;
               case TypeCode.DateTime:
-                val = (Any)Rnd.NextDateTime();
+                val = Rnd.NextDateTime();
                 break;
               case TypeCode.String:
                 int limit = col.MaxLength;
