@@ -262,11 +262,11 @@ namespace ValroVex.Data
 
 				if (i >= 0)
 				{
-					string yns = name.Substring(0, i);
+					string schema = name.Substring(0, i);
 
-					is_sys = yns.EqualsNoCase(SYS);
+					is_sys = schema.EqualsNoCase(SYS);
 
-					if (!is_sys && yns.EqualsNoCase(DBO))
+					if (!is_sys && schema.EqualsNoCase(DBO))
 					{
 						name = name.Substring(++i);
 						i = name.IndexOf('.');
@@ -328,7 +328,7 @@ namespace ValroVex.Data
 			
 			if (!value.IsDBNull)
 			{
-				if (value.IsString) value = ParseValue((string)value, type, delimiter);
+				if (value.IsString) value = ParseValue(value, type, delimiter);
 				
 				switch (type)
 				{
@@ -341,7 +341,7 @@ namespace ValroVex.Data
 				case QueryValueType.Double:
 				case QueryValueType.Decimal:
 				
-					text = ((Any)value.TryConvertTo(GetType(type))).ToInvariant();
+					text = value.TryConvertTo(GetType(type)).ToInvariant();
 					
 					break;
 				

@@ -179,9 +179,9 @@ namespace ValroVex.Data
 							
 							bool is_ge = op == QueryOperator.GreaterOrEqual;
 
-							QueryOperator g = is_ge ? QueryOperator.LessOrEqual : QueryOperator.Less;
+							QueryOperator lessOp = is_ge ? QueryOperator.LessOrEqual : QueryOperator.Less;
 					
-							if (_Skip(sp, _AND_) && sp.Next() && sp.Current.Text.EqualsNoCase(text_a) && sp.Next() && sp.Current.Text.EqualsNoCase(FormatOperator(g)))
+							if (_Skip(sp, _AND_) && sp.Next() && sp.Current.Text.EqualsNoCase(text_a) && sp.Next() && sp.Current.Text.EqualsNoCase(FormatOperator(lessOp)))
 							{
 								_IncompleteException(sp.Next(), name);
 								Operator = is_ge ? QueryOperator.Between : QueryOperator.NotBetween;

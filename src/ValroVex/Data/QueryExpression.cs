@@ -46,7 +46,7 @@ namespace ValroVex.Data
                         sp.Delimiters.Add(delimLogic);
                         QueryOperator opDef = QueryOperator.Equal;
 
-                        bool convert = false, expression1 = (type == typeof(DateTime));
+                        bool convert = false, isDate = (type == typeof(DateTime));
 
                         switch(Any.GetTypeKind(type))
                         {
@@ -89,7 +89,7 @@ namespace ValroVex.Data
                                     {
                                         value1 = pt.Text;
 
-                                        if(expression1)
+                                        if(isDate)
                                         {
                                             op = QueryOperator.Between;
                                             value2 = value1;
@@ -100,7 +100,7 @@ namespace ValroVex.Data
                                         value1 = value1.ConvertTo(type);
                                         value2 = value2.ConvertTo(type);
 
-                                        if(expression1)
+                                        if(isDate)
                                         {
                                             value1 = value1.ToDate(false);
                                             value2 = value2.ToDate(true);

@@ -29,7 +29,7 @@ namespace ValroVex.Data
         {
             this.Type = type;
 
-            if(this.IsObjectName) value = ParseName((string)value); // Rimozione eventuali delimitatori
+            if(this.IsObjectName) value = ParseName(value); // Rimozione eventuali delimitatori
 
             this.Value = value;
             return this;
@@ -59,13 +59,13 @@ namespace ValroVex.Data
         #region Rowset
         private int IndexOfColumnIn(Rowset rs)
         {
-            return (rs != null && !IsDataValue ? rs.Columns.IndexOf((string)Value) : -1);
+            return (rs != null && !IsDataValue ? rs.Columns.IndexOf(Value) : -1);
         }
         public bool IsColumnOf(Rowset rs) { return (this.IndexOfColumnIn(rs) >= 0); }
         public int FixColumnByRecordset(Rowset rs)
         {
             int index = this.IndexOfColumnIn(rs);
-            if(index >= 0 && !this.IsObjectName) this.SetObjectName((string)Value);
+            if(index >= 0 && !this.IsObjectName) this.SetObjectName(Value);
             return index;
         }
         #endregion
@@ -101,11 +101,11 @@ namespace ValroVex.Data
         }
         public override string ToString(QueryView view)
         {
-            string value = (string)this.Value;
+            string value = this.Value;
 
             switch(this.Type)
             {
-                case QueryParamType.ObjectName: value = FormatName((string)this.Value); break;
+                case QueryParamType.ObjectName: value = FormatName(this.Value); break;
                 case QueryParamType.DataValue: value = FormatValue(this.Value); break;
             }
 

@@ -53,7 +53,7 @@ namespace ValroVex.Data
                         new string[]
                         {
                             QuerySelect._SELECT_, pars.ValidTrimmedString("*"),
-                            (string)from
+                            from
                         });
                     if(filter != null) query = String.Join(" ", new string[] { query, QuerySelect._WHERE_, filter });
                     if(sort != null) query = String.Join(" ", new string[] { query, QuerySelect._ORDER_BY_, sort });

@@ -10,7 +10,7 @@ namespace ValroVex.Data
   {
     private int m_position = -1;
     private int m_updates;
-    private string m_id, m_parentId, m_desc;
+    private string m_idColumn, m_parentIdColumn, m_descColumn;
 
     public Rowset(DataTable table = null)
     { Table = table ?? new DataTable();
@@ -53,9 +53,9 @@ namespace ValroVex.Data
     { if (IsReadOnly) throw new RowsetException(RowsetExceptionCode.ReadOnly);
     }
 
-    public virtual string IdColumn { get { return m_id; } set { m_id = value.ValidTrimmedString(); } }
-    public virtual string ParentIdColumn { get { return m_parentId; } set { m_parentId = value.ValidTrimmedString(); } }
-    public virtual string DescColumn { get { return m_desc; } set { m_desc = value.ValidTrimmedString(); } }
+    public virtual string IdColumn { get { return m_idColumn; } set { m_idColumn = value.ValidTrimmedString(); } }
+    public virtual string ParentIdColumn { get { return m_parentIdColumn; } set { m_parentIdColumn = value.ValidTrimmedString(); } }
+    public virtual string DescColumn { get { return m_descColumn; } set { m_descColumn = value.ValidTrimmedString(); } }
     public string NameColumn { get; set; }
     public string GuidColumn { get; set; }
 

@@ -167,8 +167,7 @@ namespace ValroVex.Data
                     using (Fault.ActionThrow())
                     {
                         m_sorted = new List<CL>();
-                        var cc = Rowset.Columns;
-                        foreach(DataColumn column in cc) m_sorted.Add(new CL(this, column));
+                        foreach(DataColumn column in Rowset.Columns) m_sorted.Add(new CL(this, column));
                         m_cls = m_sorted.ToArray();
                         OnInit();
                     }
@@ -240,7 +239,7 @@ namespace ValroVex.Data
 
         public IColumnLayout[] Sorted()
         {
-            return !Init() ? (IColumnLayout[])null : m_sorted.ToArray();
+            return !Init() ? null : m_sorted.ToArray();
         }
         #endregion
 
