@@ -2,7 +2,7 @@
 -- Column names come from the record classes under src/ValroVex/EDM (and the portal's own SQL);
 -- batches are separated by lines holding only GO. Run on an empty database, then seed.sql.
 
--- Users and permissions (UtentiRecord.cs, Utenti.Base.cs, Orm.Records.cs, clsDbElenco.cs)
+-- Users and permissions (UtentiRecord.cs, Utenti.cs, EDMTablesRecords.cs, clsDbElenco.cs)
 CREATE TABLE [UTENTI] (
   [ID_UTENTE] INT IDENTITY(1,1) NOT NULL,
   [UTENTE] NVARCHAR(50) NOT NULL,

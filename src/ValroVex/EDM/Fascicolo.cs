@@ -42,7 +42,7 @@ namespace ValroVex.EDM
           if (!column.ColumnName.IsSysObjectName())
             sort.Add(column.ColumnName, Data.QueryDirection.Asc);
         }
-        m_sort = (string)(Data.Query)sort;
+        m_sort = sort;
       }
     }
 

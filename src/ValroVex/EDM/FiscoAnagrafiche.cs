@@ -35,18 +35,18 @@ namespace ValroVex.EDM
       if (Filtered)
       {
         // Considero solo le ditte non disattivate:
-        var expr1 = new QueryExpression();
-        expr1.And(new QueryCondition().SetColumn("AnagraficaDisattivata", QueryOperator.IsNull, default(Any)));
-        expr1.Or(new QueryCondition().SetColumn("AnagraficaDisattivata", QueryOperator.NotEqual, "S"));
-        m_filter = QueryExpression.Concat(expr1, m_filter, QueryJunction.And);
+        var attive = new QueryExpression();
+        attive.And(new QueryCondition().SetColumn("AnagraficaDisattivata", QueryOperator.IsNull, default(Any)));
+        attive.Or(new QueryCondition().SetColumn("AnagraficaDisattivata", QueryOperator.NotEqual, "S"));
+        m_filter = QueryExpression.Concat(attive, m_filter, QueryJunction.And);
         if (Config.IsLogin)
         {
           var user = Config.Utente;
           if (user.HasIntermediari)
           {
             // Include solo quelle associate agli intermediari dell'utente:
-            var expr2 = QuerySelect.Simple(Query.FormatName("ID_ANAG"), Query.FormatName("UTENTE_INTERMEDIARI"), new QueryCondition().SetColumn("ID_UTENTE", QueryOperator.Equal, user.Id));
-            m_filter = QueryExpression.Concat(m_filter, new QueryCondition().SetColumn(FiscoAnagraficheRecord._CodTrasmInt_, QueryOperator.In, expr2), QueryJunction.And);
+            var intermediari = QuerySelect.Simple(Query.FormatName("ID_ANAG"), Query.FormatName("UTENTE_INTERMEDIARI"), new QueryCondition().SetColumn("ID_UTENTE", QueryOperator.Equal, user.Id));
+            m_filter = QueryExpression.Concat(m_filter, new QueryCondition().SetColumn(FiscoAnagraficheRecord._CodTrasmInt_, QueryOperator.In, intermediari), QueryJunction.And);
           }
         }
       }

@@ -81,7 +81,7 @@ namespace ValroVex.EDM
                                 rs.Sequential = true; using (Fault.ActionNone()) rs.Open();
                                 while (!tc.Canceled && rs.MoveNext())
                                 {
-                                    var rsrecord = (DbElencoRecord)_TableInfo(rs);
+                                    var rsrecord = _TableInfo(rs);
                                     var dest = NewRow();
                                     dest.SetValue(_SYS_SERIALE_, seriale);
                                     dest.SetValue(m_desc.Table, rsrecord.Archivio);

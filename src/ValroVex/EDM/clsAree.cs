@@ -67,7 +67,7 @@ namespace ValroVex.EDM
                     list.AddRange(SelectByParentId(id, null, DataViewRowState.CurrentRows));
                 }
                 
-                if (id == 0)
+                if (id == AreeRecord.RootId)
                 {
                     foreach (var row in this)
                         if (SelectArea(row.IdParent) == null)
@@ -93,7 +93,7 @@ namespace ValroVex.EDM
                 SaveToSection(section, childs[i]);
         }
 
-        public Boolean ToSection(ConfigXmlSection section, Int32 id = 0)
+        public Boolean ToSection(ConfigXmlSection section, Int32 id = AreeRecord.RootId)
         {
             Boolean ok = IsOpen && section != null;
 

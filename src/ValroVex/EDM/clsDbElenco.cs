@@ -119,22 +119,22 @@ namespace ValroVex.EDM
                 {
                     using (Fault.ActionThrow(FaultSeverity.Warning))
                     {
-                        using (var a = new Aree(Config))
+                        using (var aree = new Aree(Config))
                         {
-                            a.Sort = AreeRecord._AREA_;
-                            a.Open();
+                            aree.Sort = AreeRecord._AREA_;
+                            aree.Open();
 
-                            a.ToSection(section, area);
+                            aree.ToSection(section, area);
                         }
 
-                        var na = area == AreeRecord.RootId ? section.Section((String)new Any(area, null)) : null;
+                        var rootSection = area == AreeRecord.RootId ? section.Section((String)new Any(area, null)) : null;
                         
                         foreach (var rec in this)
                         {
                             var secs = section.FindSections((String)new Any(rec.IdArea, null));
-                            var ns = secs.Length > 0 ? secs[0] : na;
-                            if (ns != null)
-                                ns.SetValue(rec.SysSeriale, rec.Archivio);
+                            var areaSection = secs.Length > 0 ? secs[0] : rootSection;
+                            if (areaSection != null)
+                                areaSection.SetValue(rec.SysSeriale, rec.Archivio);
                         }
 
                         RemoveEmptyAree(section);
@@ -229,23 +229,23 @@ namespace ValroVex.EDM
                 String f = "";
                 if (Config.IsLogin)
                 {
-                    bool b = Type == DbElencoType.Fascicoli;
-                    if (!b)
+                    bool fascicoli = Type == DbElencoType.Fascicoli;
+                    if (!fascicoli)
                     {
-                        ParamCollection m = new ParamCollection(" AND ");
+                        ParamCollection conditions = new ParamCollection(" AND ");
                         var ps = Enum.GetValues(typeof(PermessiUtente));
                         foreach (PermessiUtente p in ps)
                         {
-                            if ((p != PermessiUtente.Tutti) && (p != 0) && m_permessi.HasFlag(p))
-                                m.Add(String.Format("([{0}] <> 0)", Permessi.ColumnName(p)));
+                            if ((p != PermessiUtente.Tutti) && (p != PermessiUtente.Nessuno) && m_permessi.HasFlag(p))
+                                conditions.Add(String.Format("([{0}] <> 0)", Permessi.ColumnName(p)));
                         }
-                        if (m.Count > 0)
-                           f = string.Format("SYS_SERIALE IN (SELECT [SYS_SERIALE] FROM [DB_PERMESSI] WHERE [ID_PERMESSO] IN (SELECT [ID_PERMESSO] FROM [PERMESSI] WHERE [ID_PERMESSO] IN (SELECT [ID_PERMESSO] FROM [UTENTE_PERMESSI] WHERE [ID_UTENTE] = {0}) AND {1}))", Config.Utente.Id, m.ToString());
+                        if (conditions.Count > 0)
+                           f = string.Format("SYS_SERIALE IN (SELECT [SYS_SERIALE] FROM [DB_PERMESSI] WHERE [ID_PERMESSO] IN (SELECT [ID_PERMESSO] FROM [PERMESSI] WHERE [ID_PERMESSO] IN (SELECT [ID_PERMESSO] FROM [UTENTE_PERMESSI] WHERE [ID_UTENTE] = {0}) AND {1}))", Config.Utente.Id, conditions.ToString());
                     }
-                    f = QueryExpression.Concat((String)(Query)new QueryCondition(null).SetColumn("SYS_DOSSIER", QueryOperator.Equal, b), f, QueryJunction.And);
+                    f = QueryExpression.Concat(new QueryCondition(null).SetColumn("SYS_DOSSIER", QueryOperator.Equal, fascicoli), f, QueryJunction.And);
                 }
                 else
-                    f = (String)(Query)QueryCondition.ForNoRows;
+                    f = QueryCondition.ForNoRows;
 
                 m_filter = QueryExpression.Concat(f, m_filter, QueryJunction.And);
             }

@@ -93,13 +93,13 @@ namespace ValroVex.EDM
         public Double SysCatSize
         {
             get { return (Double)GetValue(_SYS_CAT_SIZE_); }
-            set { SetValue(_SYS_CAT_SIZE_, (Double)value); }
+            set { SetValue(_SYS_CAT_SIZE_, value); }
         }
 
         public Double SysCatFree
         {
             get { return (Double)GetValue(_SYS_CAT_FREE_); }
-            set { SetValue(_SYS_CAT_FREE_, (Double)value); }
+            set { SetValue(_SYS_CAT_FREE_, value); }
         }
 
         public Boolean FlagPathErr

@@ -30,17 +30,17 @@ namespace ValroVex.EDM
 		{
 			base.GetObjectData(info, context);
 			info.AddValue(s_code, Code);
-			info.AddValue(s_utente, ((string)Utente).ValidTrimmedString());
+			info.AddValue(s_utente, Utente.ValidTrimmedString());
 		}
 
 		public override string Message
 		{
 			get
 			{
-				string m= Code.FirstStringOf();
-				string t= ((string)Utente).ValidTrimmedString();
-				if (t != null) m+= string.Format(" ({0})", t);
-				return m;
+				string message= Code.FirstStringOf();
+				string utente= Utente.ValidTrimmedString();
+				if (utente != null) message+= string.Format(" ({0})", utente);
+				return message;
 			}
 		}
 
@@ -155,109 +155,109 @@ namespace ValroVex.EDM
 		/// <summary>Inizializza la tabella all'avvio della configurazione.</summary>
 		public static bool InitDefaults(EDMConfig config)
 		{
-			bool k= true;
+			bool ok= true;
 			try
 			{
 				using (Fault.ActionThrow(FaultSeverity.Warning))
-				using (Utenti T= new Utenti(config))
+				using (Utenti utenti= new Utenti(config))
 				{
-					T.Access= DataAccess.Updatable;
-					T.SkipLoad= true; // PERF
-					T.Open();
+					utenti.Access= DataAccess.Updatable;
+					utenti.SkipLoad= true; // PERF
+					utenti.Open();
 
-					if (T.GetSourceCount() == 0)
+					if (utenti.GetSourceCount() == 0)
 					{
-						T.AddNewRow(UtentiRecord.Admin);
-						T.Update();
+						utenti.AddNewRow(UtentiRecord.Admin);
+						utenti.Update();
 					}
 				}
 			}
-			catch (Exception tr)
+			catch (Exception ex)
 			{
-				k= false;
-				Fault.Catch(tr);
+				ok= false;
+				Fault.Catch(ex);
 			}
 
-			return k;
+			return ok;
 		}
 
 		/// <summary>Accesso utente.</summary>
 		public static UtentiRecord GetUtente(EDMConfig config, string nome)
 		{
-			UtentiRecord T= null;
+			UtentiRecord record= null;
 			try
 			{
 				using (Fault.ActionThrow(FaultSeverity.Warning))
-				using (Utenti U= new Utenti(config))
+				using (Utenti utenti= new Utenti(config))
 				{
 					nome= nome.ValidTrimmedString()?.ToUpper();
 					if (nome.IsNullOrEmpty()) throw new UtentiException(UtentiExceptionCode.MissingUtente);
 
-					U.OpenRowByName(nome);
-					if (U.IsEmpty) throw new UtentiException(UtentiExceptionCode.UtenteNotFound, nome);
+					utenti.OpenRowByName(nome);
+					if (utenti.IsEmpty) throw new UtentiException(UtentiExceptionCode.UtenteNotFound, nome);
 
-					T= U.Row.Copy();
+					record= utenti.Row.Copy();
 				}
 			}
-			catch (Exception tr)
+			catch (Exception ex)
 			{
-				Fault.Catch(tr);
+				Fault.Catch(ex);
 			}
 
-			return T;
+			return record;
 		}
 
 		/// <summary>Accesso automatico.</summary>
 		public static UtentiRecord GetAutoUtente(EDMConfig config)
 		{
-			UtentiRecord T= null;
+			UtentiRecord record= null;
 			try
 			{
 				using (Fault.ActionThrow(FaultSeverity.Warning))
-				using (Utenti U= new Utenti(config))
+				using (Utenti utenti= new Utenti(config))
 				{
-					U.Filter= (string)(Query)new QueryCondition().SetColumn("USID", QueryOperator.Equal, AppCore.CurrentUserName.ToUpper());
-					U.OpenRow();
+					utenti.Filter= new QueryCondition().SetColumn("USID", QueryOperator.Equal, AppCore.CurrentUserName.ToUpper());
+					utenti.OpenRow();
 
-					if (U.IsEmpty) throw new UtentiException(UtentiExceptionCode.USIDNotFound);
+					if (utenti.IsEmpty) throw new UtentiException(UtentiExceptionCode.USIDNotFound);
 
-					T= U.Row.Copy();
+					record= utenti.Row.Copy();
 				}
 			}
-			catch (Exception tr)
+			catch (Exception ex)
 			{
-				Fault.Catch(tr);
+				Fault.Catch(ex);
 			}
 
-			return T;
+			return record;
 		}
 
 		/// <summary>Modifica record utente.</summary>
 		public static bool UpdateUtente(EDMConfig config, UtentiRecord utente)
 		{
-			bool k= true;
+			bool ok= true;
 			try
 			{
 				using (Fault.ActionThrow(FaultSeverity.Warning))
-				using (Utenti U= new Utenti(config))
+				using (Utenti utenti= new Utenti(config))
 				{
 					if (utente == null) throw new UtentiException(UtentiExceptionCode.MissingUtente);
 
-					U.Access= DataAccess.Updatable;
-					U.OpenRowByName(utente.Utente);
-					if (U.IsEmpty) throw new UtentiException(UtentiExceptionCode.UtenteNotFound, utente.Utente);
+					utenti.Access= DataAccess.Updatable;
+					utenti.OpenRowByName(utente.Utente);
+					if (utenti.IsEmpty) throw new UtentiException(UtentiExceptionCode.UtenteNotFound, utente.Utente);
 
-					utente.CopyValuesTo(U.Row);
-					U.Update();
+					utente.CopyValuesTo(utenti.Row);
+					utenti.Update();
 				}
 			}
-			catch (Exception tr)
+			catch (Exception ex)
 			{
-				k= false;
-				Fault.Catch(tr);
+				ok= false;
+				Fault.Catch(ex);
 			}
 
-			return k;
+			return ok;
 		}
 	}
 
