@@ -158,7 +158,7 @@ namespace ValroVex.Forms
     /// <returns>Valore individuato.</returns>
     public static T GetValue<T>(this DataGridViewRow row, object cell, T defValue)
     {
-      return ((Any)row.GetValue(cell)).To(defValue);
+      return row.GetValue(cell).To(defValue);
     }
 
     /// <summary>

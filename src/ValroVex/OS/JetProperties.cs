@@ -65,7 +65,7 @@ namespace ValroVex.OS
 
     private string SubPath(string name = null)
     {
-      return (string)((PathItem)m_path).Append(name);
+      return ((PathItem)m_path).Append(name);
     }
 
     private bool ParseLine(string line)
@@ -99,13 +99,13 @@ namespace ValroVex.OS
 
     private bool IsChildSection
     {
-      get { return (!m_path.IsNullOrEmpty()) ? ((string)m_section).StartsWith((string)((PathItem)m_path).WithSeparator()) : true; }
+      get { return (!m_path.IsNullOrEmpty()) ? m_section.StartsWith(((PathItem)m_path).WithSeparator()) : true; }
     }
 
     private string ChildFirstSectionName
     {
       get
-      { string res = ((string)m_section).ValidString();
+      { string res = m_section.ValidString();
         int np = (m_path).Length;
         if (np>0)
           res = res.Substring(np+1);
@@ -123,7 +123,7 @@ namespace ValroVex.OS
       m_lastLine = -1;
       m_keys.Clear();
       if (IsSet)
-      { key = ((string)key).ValidTrimmedString(null);
+      { key = key.ValidTrimmedString(null);
         bool keys = key.IsNullOrEmpty();
         for (int i = 0; i<Lines.Count; i++)
           if (ParseLine(Lines[i]))
@@ -172,7 +172,7 @@ namespace ValroVex.OS
 
     public bool SectionExists(string name)
     {
-      return GetSections().Contains(((string)name).ValidTrimmedString());
+      return GetSections().Contains(name.ValidTrimmedString());
     }
 
     public ConfigIniSection Section(string name)
@@ -180,7 +180,7 @@ namespace ValroVex.OS
       ConfigIniSection res = new ConfigIniSection();
       try
       { CheckSet();
-        name = ((string)name).ValidTrimmedString();
+        name = name.ValidTrimmedString();
         if (name.IsNullOrEmpty())
           throw new ArgumentException("Nome sezione non specificato");
         res.m_params = m_params;
@@ -238,7 +238,7 @@ namespace ValroVex.OS
     public bool ValueExists(string key)
     {
       Parse();
-      return m_keys.Contains(((string)key).ValidTrimmedString());
+      return m_keys.Contains(key.ValidTrimmedString());
     }
 
     public Any GetValue(string key)
@@ -274,7 +274,7 @@ namespace ValroVex.OS
           }
           else if (!val.EqualsCase(value))
           { Any ini = value.ToInvariant();
-            string vc = (string)ini.Encrypt(encryption);
+            string vc = ini.Encrypt(encryption);
             string kv = string.Format("{0}={1}", key.Trim(), vc);
             if (m_keyFound)
               Lines[m_lastLine] = kv;

@@ -280,7 +280,7 @@ namespace ValroVex.OS
     {
       List<string> res = new List<string>();
       for (int i = 0; i<Items.Count; i++)
-        res.Add((string)Items[i]);
+        res.Add(Items[i]);
       return res.ToArray();
     }
 

@@ -166,9 +166,9 @@ namespace ValroVex.OS
 
     public static FileAttributes GetFileAttributesOf(string path)
     {
-      FileAttributes a = 0;
-      Do(() => a = File.GetAttributes(path), path);
-      return a;
+      FileAttributes attributes = 0;
+      Do(() => attributes = File.GetAttributes(path), path);
+      return attributes;
     }
 
     public static bool SetFileAttributesOf(string path, FileAttributes attributes) => Do(() => File.SetAttributes(path, attributes), path);

@@ -187,7 +187,7 @@ namespace ValroVex.Remote
         //----------------------------------------------------------------------------
         public BinaryData Invoke()
         {
-            return ((BinaryData)(Invoke<byte[]>()));
+            return Invoke<byte[]>();
         }
         //----------------------------------------------------------------------------
     }

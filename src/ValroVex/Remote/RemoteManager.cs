@@ -240,7 +240,7 @@ namespace ValroVex.Remote
                     {
                         PathItem item = (PathItem)(Object)source;
 
-                        src = fileStream = new FileStream((String)item, FileMode.Open, FileAccess.Read);
+                        src = fileStream = new FileStream(item, FileMode.Open, FileAccess.Read);
 
                         sp.FileInfo = item.GetInfo(true);
                     }
@@ -290,7 +290,7 @@ namespace ValroVex.Remote
                             {
                                 hashStream.Close();
 
-                                destination.WriteBytes((byte[])hashStream.Hash);
+                                destination.WriteBytes(hashStream.Hash);
                             }
                         }
 
@@ -364,7 +364,7 @@ namespace ValroVex.Remote
 
                         PathItem.InitDestinationFile(tempFile, PathOverwrite.Forced);
 
-                        dst = fileStream = new FileStream((String)tempFile, FileMode.CreateNew);
+                        dst = fileStream = new FileStream(tempFile, FileMode.CreateNew);
                     }
                     else
                         dst = memStream = new MemoryStream();
@@ -390,13 +390,13 @@ namespace ValroVex.Remote
                             {
                                 hashStream.Close();
 
-                                String sourceHash = hashStream.Hash.Format();
+                                String computedHash = hashStream.Hash.Format();
 
-                                String destinationHash = ((BinaryData)source.ReadBytes(sourceHash.Length)).Format();
+                                String sentHash = ((BinaryData)source.ReadBytes(computedHash.Length)).Format();
 
-                                Fault.DebugWrite("{0}, Source: '{1}', Destination: '{2}'", sp.HashType, destinationHash, sourceHash);
+                                Fault.DebugWrite("{0}, Source: '{1}', Destination: '{2}'", sp.HashType, sentHash, computedHash);
 
-                                if (destinationHash != sourceHash)
+                                if (sentHash != computedHash)
                                     throw (new InvalidDataException("Errore nella verifica dello stream"));
                             }
                         }
