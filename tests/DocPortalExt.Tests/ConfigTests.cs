@@ -6,7 +6,7 @@ using Xunit;
 
 namespace DocPortalExt.Tests
 {
-    // Needs the Encrypt/Decrypt string extensions of ValroVex.Security (Any.Encrypt.cs, ConfigXmlSection.cs, JetProperties.cs).
+    // Needs the Encrypt/Decrypt string extensions of ValroVex.Security (Any.Encrypt.cs, ConfigXmlSection.cs, ConfigIniSection.cs).
     public class ConfigTests : IDisposable
     {
         private readonly PathItem m_dir = Path.Combine(Path.GetTempPath(), "vvcfg_" + Guid.NewGuid().ToString("N"));
