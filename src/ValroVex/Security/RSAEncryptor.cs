@@ -62,9 +62,9 @@ namespace ValroVex.Security
             return result.ToArray();
         }
 
-        public BinaryData Encrypt(BinaryData data) => (BinaryData)Transform((byte[])data, true);
+        public BinaryData Encrypt(BinaryData data) => Transform(data, true);
 
-        public BinaryData Decrypt(BinaryData data) => (BinaryData)Transform((byte[])data, false);
+        public BinaryData Decrypt(BinaryData data) => Transform(data, false);
 
         public string EncryptString(string str)
         {

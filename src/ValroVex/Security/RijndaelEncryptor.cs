@@ -41,9 +41,9 @@ namespace ValroVex.Security
                 return transform.TransformFinalBlock(data, 0, data.Length);
         }
 
-        public BinaryData Encrypt(BinaryData data) => (BinaryData)Transform((byte[])data, true);
+        public BinaryData Encrypt(BinaryData data) => Transform(data, true);
 
-        public BinaryData Decrypt(BinaryData data) => (BinaryData)Transform((byte[])data, false);
+        public BinaryData Decrypt(BinaryData data) => Transform(data, false);
 
         public string EncryptString(string str)
         {

@@ -91,8 +91,8 @@ namespace ValroVex.Teamportal
 					{
 						RSA.FromXmlString(LoadRSAkeys(fileKeysContainer));
 
-						var stringToEncryptBase64 = new System.Text.UTF8Encoding();
-						var byteToEncrypt = stringToEncryptBase64.GetBytes(textToEncrypt);
+						var utf8 = new System.Text.UTF8Encoding();
+						var byteToEncrypt = utf8.GetBytes(textToEncrypt);
 
 						var MAX_ENCRYPT_BLOCK = RSA.KeySize / 8;
 						var maxbufferlength = MAX_ENCRYPT_BLOCK - 42;
@@ -125,7 +125,7 @@ namespace ValroVex.Teamportal
 						RSA.FromXmlString(LoadRSAkeys(fileKeysContainer));
 						int Base64StringLength;
 
-						var stringToDecryptBase64 = new System.Text.UTF8Encoding();
+						var utf8 = new System.Text.UTF8Encoding();
 						var decryptedByteList = new ArrayList();
 
 						var MAX_DECRYPT_BLOCK = RSA.KeySize;
@@ -143,7 +143,7 @@ namespace ValroVex.Teamportal
 						}
 
 						var decryptedBytes = decryptedByteList.ToArray(Type.GetType("System.Byte")) as byte[];
-						return stringToDecryptBase64.GetString(decryptedBytes);
+						return utf8.GetString(decryptedBytes);
 					}
 				}
 			}

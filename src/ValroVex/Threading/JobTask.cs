@@ -49,9 +49,9 @@ namespace ValroVex.Threading
         public bool Start(String status = null)
         {
             Action done = () => OnAfterTask(this, EventArgs.Empty);
-            bool r = !IsRunning;
+            bool result = !IsRunning;
 
-            if (r)
+            if (result)
             {
                 using (var tc = new TaskControl(status))
                     try
@@ -71,12 +71,12 @@ namespace ValroVex.Threading
                     {
                         Fault.Try(done);
                         IsRunning = false;
-                        r = tc.Success;
+                        result = tc.Success;
                         TC = null;
                     }
             }
 
-            return r;
+            return result;
         }
     }
 }

@@ -6,7 +6,7 @@ namespace ValroVex.Web {
         public static void SetContentLength(this HttpResponse response, long length) {
 
             if (response != null)
-                response.AppendHeader(HttpWorkerRequest.GetKnownResponseHeaderName(HttpWorkerRequest.HeaderContentLength), (string)length.ToAny());
+                response.AppendHeader(HttpWorkerRequest.GetKnownResponseHeaderName(HttpWorkerRequest.HeaderContentLength), length.ToAny());
 
         } // SetContentLength
 

@@ -94,8 +94,8 @@ namespace ValroVex.Web
 				HttpRequest request = Request;
 				if(request == null) return "";
 				string header = request.ServerVariables["HTTP_VIA"];
-				return (string)new Any(header.IsNullOrEmpty(false) ? request.ServerVariables["REMOTE_ADDR"] :
-					(request.ServerVariables["HTTP_X_FORWARDED_FOR"] ?? request.ServerVariables["REMOTE_ADDR"]).Split(',')[0]);
+				return header.IsNullOrEmpty(false) ? request.ServerVariables["REMOTE_ADDR"] :
+					(request.ServerVariables["HTTP_X_FORWARDED_FOR"] ?? request.ServerVariables["REMOTE_ADDR"]).Split(',')[0];
 			}
 		}
 		/// <summary>

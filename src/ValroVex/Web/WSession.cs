@@ -93,13 +93,13 @@ namespace ValroVex.Web
 
         public static string ClientIP
         {
-            get { return (string)Data[s_clientIP].ToAny(); }
+            get { return Data[s_clientIP].ToAny(); }
             private set { Data[s_clientIP] = value; }
         }
 
         public static string ClientName
         {
-            get { return (string)Data[s_clientName].ToAny(); }
+            get { return Data[s_clientName].ToAny(); }
             private set { Data[s_clientName] = value; }
         }
 
@@ -143,9 +143,7 @@ namespace ValroVex.Web
 
                     foreach (PathItem authorizedPath in AuthorizedPaths)
                     {
-                        string authorizedStr = authorizedPath;
-
-                        if (IsWithin(str, authorizedStr)) return true;
+                        if (IsWithin(str, authorizedPath)) return true;
                     }
 
                     throw new UnauthorizedAccessException("Accesso al percorso non consentito");
